@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// This class monitors the player as they enter the restart arena trigger volume and messages the player
+/// to reset themselves to the set point. This is controlled from the editor by moving an object into position
+/// </summary>
+public class RestartTrigger : MonoBehaviour {
+	
+	/// <summary>
+	/// The point the player vehicle is moved to (position and rotation) when it enters this trigger
+	/// </summary>
+	public Transform _restartPoint = null;
+	void OnTriggerEnter (Collider other) 
+	{
+		if(other.gameObject.layer != LayerMask.NameToLayer("Player"))
+		{
+			return;
+		}
+		if(_restartPoint == null)
+		{
+			return;
+		}
+		VehicleEngine e = FindObjectOfType(typeof(VehicleEngine)) as VehicleEngine;
+		if(e != null)
+		{
+			e.transform.position = _restartPoint.position;
+			e.transform.rotation = _restartPoint.rotation;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class StatisticsFacadeTest_ClickLogger : MonoBehaviour
+{
+	void Update()
+	{
+		if (Input.GetMouseButtonUp(0))
+		{
+		}
+	}
+}
