@@ -26,7 +26,7 @@ public class DeepThoughtApplicationBinder : MonoBehaviour
 		DeepThought.NeuronFactoryStore.add< Relay > ( "relay" );
 		DeepThought.NeuronFactoryStore.add< DeepThoughtRoot > ( "root" );
 		DeepThought.NeuronFactoryStore.add< XMLLoader > ( "xml" );
-		DeepThought.NeuronFactoryStore.add< DtUplink.UplinkFacade > ( "UplinkFacade" );
+		DeepThought.NeuronFactoryStore.add< DtUplink.UplinkNeuron > ( "UplinkFacade" );
 		DeepThought.NeuronFactoryStore.add< GUILayoutFacade > ( "GUILayoutFacade" );
 		DeepThought.NeuronFactoryStore.add< GUIRenderFacade > ( "GUIRenderFacade" );
 		DeepThought.NeuronFactoryStore.add< VectorNeuron > ( "vector4" );

@@ -3,15 +3,15 @@ using UnityEngine;
 public class ScreenControllerShopFront : ScreenController
 {
     public GUIEd_Object _studsLabel_Ed;
-    public GUIEd_Object[] _speedorImages_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
-    public GUIEd_Object[] _charImagesHead_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
-    public GUIEd_Object[] _charImagesTorso_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
-    public GUIEd_Object[] _charImagesLegs_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
+    public GUIEd_Object[] _speedorImages_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+    public GUIEd_Object[] _charImagesHead_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+    public GUIEd_Object[] _charImagesTorso_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+    public GUIEd_Object[] _charImagesLegs_Ed = new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
 
-    private GUIObject[] _speedorImages = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
-    private GUIObject[] _charImagesHead = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
-    private GUIObject[] _charImagesTorso = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
-    private GUIObject[] _charImagesLegs = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS];
+    private GUIObject[] _speedorImages = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+    private GUIObject[] _charImagesHead = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+    private GUIObject[] _charImagesTorso = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+    private GUIObject[] _charImagesLegs = new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
 
     private GUIObject _studsLabel;
 

@@ -30,9 +30,9 @@ public class ScreenControllerShopSpeedorz : ScreenController
     public GUIEd_Object[] _speedBlocks_Ed;
     public GUIEd_Object[] _handleBlocks_Ed;
 
-    List<ImageData> _speedorImages = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS);
-    List<ImageData> _speedorImagesLeft = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS);
-    List<ImageData> _speedorImagesRight = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS);
+    List<ImageData> _speedorImages = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    List<ImageData> _speedorImagesLeft = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    List<ImageData> _speedorImagesRight = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
 
     private GUIObject _buyButton;
     private GUIObject _equipButton;
@@ -53,7 +53,7 @@ public class ScreenControllerShopSpeedorz : ScreenController
     private GUIObject[] _speedBlocks;
     private GUIObject[] _handleBlocks;
 
-    private int _charIdMax = (int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS - 1;
+    private int _charIdMax = (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS - 1;
     private int _numSpeedBlocks;
     private int _numHandleBlocks;
 
@@ -75,7 +75,7 @@ public class ScreenControllerShopSpeedorz : ScreenController
     private GUIObject _dummyPasser;
     private GUIEd_Object _dummyPasser_Ed;
 
-    private List<ImageData> _tempHolderList = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS);
+    private List<ImageData> _tempHolderList = new List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
 
     //----------------------------------------------------------------
     #region chara getters
@@ -436,7 +436,7 @@ public class ScreenControllerShopSpeedorz : ScreenController
     void WeedOutUnusedSpeedorz()
     {
         // reverse for so we dont skip any
-        for (int i = (int)GlobalDefines.CHARACTERS.NUM_OF_CHARACTERS; i >= 0; --i)
+        for (int i = (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS; i >= 0; --i)
         {
             // not a player start or a speedorz share fella then skip
             if (!GlobalDefines.IsPlayerStartCharacter(i) && !GlobalDefines.DoesCharacterShareSpeedor(i))

@@ -98,7 +98,7 @@ public class ScreenControllerSpeedorNotice : ScreenController
 	private void LookUpInitialSpeedor()
 	{		
 		// Lookup speedor type from data
-		GlobalData.SpeedorStatus data = GlobalInGameData._pUnlockedSpeedor;
+		GlobalDefines.CHARACTERS data = GlobalInGameData._pUnlockedSpeedor;
 		
 		string name = GlobalDefines.NameString(data);
 		_speedorIndex = GlobalDefines.NameId(name);

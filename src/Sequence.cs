@@ -84,6 +84,7 @@ public class Sequence : Synapse
         {
             // The elapsed value is stored in a timer child of this node before Tick runs.
             setValue("timer", Timer + UnityEngine.Time.deltaTime);
+            _timer = getChild("timer");
             Tick();
         }
     }
@@ -96,9 +97,10 @@ public class Sequence : Synapse
         Synapse current = _synapses[_currentSynapse] as Synapse;
         float currentTime = current.Time;
 
-        // Several synapses can fire in one call; the _active check ends the loop once MoveNext has
-        // terminated the sequence, before it indexes past the list.
-        while (currentTime >= Timer && _active == true)
+        // Several synapses can fire in one call, each once the timer has reached its time; the
+        // _active check ends the loop once MoveNext has terminated the sequence, before it indexes
+        // past the list.
+        while (Timer >= currentTime && _active == true)
         {
             current.Send();
             MoveNext();

@@ -195,7 +195,7 @@ namespace DtUplink
             if (type == (int)ChangeType.NEURON_CREATED)
             {
                 outgoing.Add(type + ";" + neuron.getPath());
-                outgoing.Add(ChangeType.NEURON_TYPE_CHANGED + ";" + neuron.getType());
+                outgoing.Add((int)ChangeType.NEURON_TYPE_CHANGED + ";" + neuron.getType());
             }
             else if (type == (int)ChangeType.NEURON_DELETED)
             {
