@@ -10,7 +10,7 @@ using System.IO;
 
 using UnityEngine;
 
-public static class Program
+public static partial class Program
 {
     public const string START_LOCATION = "copyrightInfo";
 
@@ -36,7 +36,7 @@ public static class Program
         DeepThoughtBehaviour behaviour = deepThought.AddComponent<DeepThoughtBehaviour>();
         behaviour.rootXml = Resources.Load("root", typeof(TextAsset)) as TextAsset;
         behaviour.preInitialisationPrefabs = new GameObject[0];
-        behaviour.launchPrefabs = new GameObject[0];
+        behaviour.launchPrefabs = LaunchPrefabs();
         behaviour.delayedInitialisationPrefabs = new GameObject[0];
         behaviour.launchPrefabs_Web = new GameObject[0];
         behaviour.launchPrefabs_Mobile = new GameObject[0];
@@ -50,12 +50,14 @@ public static class Program
         flowLoader.flowXml = Resources.Load("Flow", typeof(TextAsset)) as TextAsset;
         flowLoader.startLocation = START_LOCATION;
 
+        EngineHost.OnLevelLoad = BuildLevel;
         deepThought.SetActive(true);
         return deepThought;
     }
 
     /// <summary>
-    /// Runs one input command: frames N, key NAME, button NAME, axis NAME VALUE, quit.
+    /// Runs one input command: frames N, click SCREEN/PATH, key NAME, button NAME,
+    /// axis NAME VALUE, screen, quit.
     /// </summary>
     public static void Run(string command)
     {
@@ -66,6 +68,12 @@ public static class Program
         {
             case "frames":
                 EngineHost.Step(words.Length > 1 ? int.Parse(words[1], CultureInfo.InvariantCulture) : 1);
+                break;
+            case "click":
+                Click(words[1]);
+                break;
+            case "screen":
+                PrintScreens();
                 break;
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
