@@ -1,10 +1,12 @@
-// Stand-in for the engine's audio types: AudioSource keeps its clip and settings and counts as
-// playing from Play until Stop; nothing is heard.
+// Stand-in for the engine's audio types: AudioSource keeps its clip and settings; nothing is heard.
+// Clips are blank (no length), so a looping source plays from Play until Stop and any other ends
+// with the frame it started in.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
         bool _playing;
+        int _playFrame;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -14,12 +16,13 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return _playing; }
+            get { return _playing && (loop || _playFrame == Time.frameCount); }
         }
 
         public void Play()
         {
             _playing = true;
+            _playFrame = Time.frameCount;
         }
 
         public void Stop()
