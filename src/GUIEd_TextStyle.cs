@@ -1,4 +1,7 @@
-// SKELETON: to be written for real by the GUI owner.
+/*
+ * A text style's inspector values (distance-field edge, outline and glow), read by GUITextStyle
+ * to configure the materials of the texts that use it.
+ */
 using UnityEngine;
 
 public class GUIEd_TextStyle : MonoBehaviour

@@ -1,4 +1,7 @@
-// SKELETON: to be written for real by the GUI owner.
+/*
+ * What the GUI system asks of a GUI object or a screen dock: its group (parent), GameObject,
+ * anchor, bounds, screen rectangle, depth, screen settings and its active and interactive state.
+ */
 using UnityEngine;
 
 public interface IGUIObject
