@@ -94,6 +94,7 @@ public class TexturePack : MonoBehaviour
 		{
 			if ( entry.Length == 0 )
 			{
+				count--;
 				continue;
 			}
 			

@@ -134,6 +134,21 @@ namespace UnityEngine
         {
             _floats[propertyName] = value;
         }
+
+        public Color GetColor(string propertyName)
+        {
+            return _colors.TryGetValue(propertyName, out Color c) ? c : default(Color);
+        }
+
+        public Vector4 GetVector(string propertyName)
+        {
+            return _vectors.TryGetValue(propertyName, out Vector4 v) ? v : default(Vector4);
+        }
+
+        public float GetFloat(string propertyName)
+        {
+            return _floats.TryGetValue(propertyName, out float f) ? f : 0f;
+        }
     }
 
     public class Shader : Object

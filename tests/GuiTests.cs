@@ -1,0 +1,220 @@
+/*
+ * GUI jobs (B1's start screen, B9, B10's frozen-root buttons, M1, M2, M13, M14, D5) through the
+ * booted game, clicking through the start's own click, and the rules the screens rest on.
+ */
+using System.Collections.Generic;
+
+using DeepThought;
+using UnityEngine;
+using Xunit;
+
+public class GuiTests
+{
+    static GUILayoutFacade Layout { get { return Facades<GUILayoutFacade>.Instance; } }
+    static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
+
+    static GUIObject Object(string screenPath)
+    {
+        int slash = screenPath.IndexOf('/');
+        return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
+    }
+
+    static void StepUntil(System.Func<bool> done, int frames = 400)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            EngineHost.Step();
+        }
+        Assert.True(done());
+    }
+
+    /// <summary>
+    /// Boots the game and lets the splash run on to the main menu.
+    /// </summary>
+    static void BootToIntro()
+    {
+        TestGame.Boot();
+        StepUntil(() => Flow.CurrentLocation == "Intro");
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void B1_StartScreenIsActiveAndShown()
+    {
+        TestGame.Boot();
+
+        Assert.True(Layout.GetDock("copyrightInfo").active);
+        Assert.False(Layout.GetDock("Intro").active);
+        Assert.False(Layout.GetDock("Intro").gameObject.activeSelf);
+        Assert.Equal(new[] { "copyrightInfo/legal/notice: All trademarks are the property of their respective owners." }, Program.ScreenLines());
+    }
+
+    [Fact]
+    public void B9_GuiHelpersWorkOnTheirObjects()
+    {
+        TestGame.Boot();
+
+        TexturePack pack = new GameObject("pack").AddComponent<TexturePack>();
+        pack.map = new TextAsset("a = 0 0 32 16\r\nb = 32 0 32 16\r\n");
+        pack.originalSize = new Vector2(64, 32);
+        pack.textureOverride = new Texture2D(32, 16);
+        Assert.True(pack.Init());
+        Assert.Equal(new Rect(16, 0, 16, 8), pack.GetRect("b"));
+        Assert.Equal(new[] { "a", "b" }, pack.GetNames());
+        TexturePack blank = new GameObject("blank").AddComponent<TexturePack>();
+        blank.map = new TextAsset("\r\n\r\n");
+        blank.originalSize = new Vector2(64, 32);
+        blank.textureOverride = pack.texture;
+        Assert.False(blank.Init());
+
+        GUIVector2 pivot = (GUIVector2)Layout.add("<vector2 name=\"pivot\" x=\"0.25\" y=\"0.5\"/>");
+        Assert.Equal(new Vector2(0.25f, 0.5f), pivot.vector);
+        pivot.getChild("x").Number = 1;
+        Assert.Equal(new Vector2(1, 0.5f), pivot.vector);
+        pivot.vector = new Vector2(2, 3);
+        Assert.Equal(3, pivot.getNumber("y"));
+
+        GUIEd_Object logo = Layout.GetDock("copyrightInfo").MonoScreen.GetGUIObject("legal/logo");
+        GUIRect rect = logo._object.bounds;
+        rect.xoffset = 0.5f;
+        rect.UpdateRect();
+        Assert.Equal(new Rect(0.5f, 0.2f, 0.4f, 0.4f), rect.rect);
+        Assert.Equal(0.5f, logo._object.getNumber("bounds/xoffset"));
+        Assert.Equal(new Rect(512, 0.2f * 768, 0.4f * 1024, 0.4f * 768), logo._object.screenBounds);
+
+        GUIVertexColours colours = new GUIVertexColours(logo);
+        colours.topLeft = new Color(1, 1, 1, 0.25f);
+        Assert.Equal(1f, colours.alpha);
+        colours.alpha = 0.5f;
+        Assert.Equal(0.5f, logo.bottomRight.a);
+        Assert.Equal(0.5f, colours.alpha);
+
+        GUIEd_TextStyle styleData = new GameObject("style").AddComponent<GUIEd_TextStyle>();
+        styleData.edge = 0.5f;
+        styleData.aascale = 0.25f;
+        styleData.glowx = 2;
+        styleData.glowy = 4;
+        GUITextStyle style = new GUITextStyle(styleData);
+        Material material = new Material(Shader.Find("Text"));
+        material.name = "text";
+        style.AddMaterial(material);
+        style.AddMaterial(material);
+        style.ConfigureShaders();
+        Assert.Equal("style", style.getName());
+        Assert.Equal(new Vector4(0.5f, 0.25f, 0, 0), material.GetVector("_Edge"));
+        Assert.Equal(new Vector4(2, -4, 0, 0), material.GetVector("_Glow"));
+    }
+
+    [Fact]
+    public void B10_ButtonsStillTickWhileTheRootIsFrozen()
+    {
+        BootToIntro();
+        DeepThoughtTickRelayHandler._pInstance._pNoRootUpdates = true;
+
+        Program.Click("Intro/coolStuffBtn");
+
+        Assert.Equal("CoolStuff_Home", Flow.CurrentLocation);
+        Assert.Single(TestGame.Logs.FindAll(line => line == "FlowFacade::FollowLink() - CoolStuff_Home"));
+    }
+
+    [Fact]
+    public void M1_SplashShowsItsLogoGroupsInTurnThenGoesToIntro()
+    {
+        TestGame.Boot();
+        GUIObject legal = Object("copyrightInfo/legal");
+        GUIObject studio = Object("copyrightInfo/studio");
+        Assert.Equal(1, legal.alphaInShader);
+        Assert.Equal(0, studio.alphaInShader);
+
+        StepUntil(() => legal.alphaInShader == 0);
+        Assert.InRange(Time.time, 2.9f, 3.3f);
+        StepUntil(() => studio.alphaInShader == 1);
+        Assert.Equal(new[] { "copyrightInfo/studio/notice: Developed by the studio" }, Program.ScreenLines());
+
+        StepUntil(() => Flow.CurrentLocation == "Intro");
+        Assert.InRange(Time.time, 8.4f, 9.2f);
+        Assert.False(Layout.GetDock("copyrightInfo").active);
+        Assert.True(Layout.GetDock("Intro").active);
+    }
+
+    [Fact]
+    public void M13_DialogShowsThePopupItsLinkNamesAndConfirmGoesBack()
+    {
+        BootToIntro();
+
+        Flow.FollowLink("CONNECTION_ERROR");
+
+        Assert.False(Layout.GetDock("Intro").active);
+        Assert.Contains("Dialog/panel/title: Error", Program.ScreenLines());
+        Assert.Contains("Dialog/panel/message: Something went wrong. Please try again later.", Program.ScreenLines());
+        Program.Click("Dialog/panel/confirmBtn");
+        Assert.Equal("Intro", Flow.CurrentLocation);
+        Assert.True(Layout.GetDock("Intro").active);
+        Assert.False(Layout.GetDock("Dialog").active);
+    }
+
+    [Fact]
+    public void UnknownPopupGoesBackFromInsideItsOwnLocationChange()
+    {
+        BootToIntro();
+        Flow.getChild("Intro").addChild("NO_SUCH_POPUP", "Dialog");
+
+        Flow.FollowLink("NO_SUCH_POPUP");
+
+        Assert.Equal("Intro", Flow.CurrentLocation);
+        Assert.True(Layout.GetDock("Intro").active);
+        Assert.False(Layout.GetDock("Dialog").active);
+        Assert.Contains("Unknown dialog 'NO_SUCH_POPUP'", TestGame.Logs);
+    }
+
+    [Fact]
+    public void ButtonsFireOnlyWhenShownInteractiveAndReleasedOverThem()
+    {
+        BootToIntro();
+        GUIObject start = Object("Intro/coolStuffBtn");
+        Rect rect = start.screenBounds;
+
+        EngineHost.SetMousePosition(rect.center.x, 768 - rect.center.y);
+        EngineHost.SetMouseButton(0, true);
+        EngineHost.Step();
+        EngineHost.SetMousePosition(1, 1);
+        EngineHost.Step();
+        EngineHost.SetMouseButton(0, false);
+        EngineHost.Step();
+        Assert.Equal("Intro", Flow.CurrentLocation);
+
+        Layout.GetDock("Intro").interactive = false;
+        Program.Click("Intro/coolStuffBtn");
+        Assert.Equal("Intro", Flow.CurrentLocation);
+
+        Layout.GetDock("Intro").interactive = true;
+        start.visible = false;
+        Program.Click("Intro/coolStuffBtn");
+        Assert.Equal("Intro", Flow.CurrentLocation);
+
+        start.visible = true;
+        Program.Click("Intro/coolStuffBtn");
+        Assert.Equal("CoolStuff_Home", Flow.CurrentLocation);
+        Assert.False(Layout.GetDock("Intro").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ScreenFieldsBindFromDataAndBadOnesAreReported()
+    {
+        TestGame.Boot();
+        GUIScreenDock dock = GUIScreenBuilder.Build(Layout, DeepThought.Xml.Parse(
+            "<screen name=\"Test\" location=\"A,B\" controller=\"ScreenControllerSplash\">" +
+            "<node name=\"inspector\"><node name=\"_screens[1]._reverseAlpha\" value=\"true\"/>" +
+            "<node name=\"_screens[1]._objects_Ed\" value=\"a,b/c\"/><node name=\"_notSupportedMessage._objects_Ed[2]\" value=\"a\"/>" +
+            "<node name=\"_screens[0]._objects_Ed\" value=\"missing\"/></node>" +
+            "<uiobj name=\"a\"/><uiobj name=\"b\"><uiobj name=\"c\"/></uiobj></screen>"), Layout.GetDock("Intro").gameObject.transform.parent);
+        ScreenControllerSplash splash = dock.gameObject.GetComponent<ScreenControllerSplash>();
+
+        Assert.Equal(2, splash._screens.Length);
+        Assert.True(splash._screens[1]._reverseAlpha);
+        Assert.Equal(new[] { dock.MonoScreen.GetGUIObject("a"), dock.MonoScreen.GetGUIObject("b/c") }, splash._screens[1]._objects_Ed);
+        Assert.Equal(3, splash._notSupportedMessage._objects_Ed.Length);
+        Assert.Same(Object("Intro/startBtn").editor, Layout.GetDock("Intro").MonoScreen.GetGUIObject("startBtn"));
+        Assert.Contains("GUI screen Test: cannot set ScreenControllerSplash._screens[0]._objects_Ed: no object missing", TestGame.Logs);
+    }
+}
