@@ -217,4 +217,56 @@ public class GuiTests
         Assert.Same(Object("Intro/startBtn").editor, Layout.GetDock("Intro").MonoScreen.GetGUIObject("startBtn"));
         Assert.Contains("GUI screen Test: cannot set ScreenControllerSplash._screens[0]._objects_Ed: no object missing", TestGame.Logs);
     }
+
+    [Fact]
+    public void M14_AudioButtonsFollowTheMuteAfterARefreshAndToggleIt()
+    {
+        BootToIntro();
+        GUIObject on = Object("Intro/navBtnsHolder/audioBtn");
+        GUIObject off = Object("Intro/navBtnsHolder/audioBtnOff");
+        Assert.False(on.active || off.active);
+
+        EngineHost.SetScreenSize(800, 600);
+        EngineHost.Step();
+        Assert.True(off.active);
+        Assert.False(on.active);
+
+        Program.Click("Intro/navBtnsHolder/audioBtnOff");
+        Assert.True(SoundManager.Instance.Mute);
+        Assert.True(on.active);
+        Assert.False(off.active);
+        Program.Click("Intro/navBtnsHolder/audioBtn");
+        Assert.False(SoundManager.Instance.Mute);
+        Assert.True(off.active);
+    }
+
+    [Fact]
+    public void D5_SoundManagerPoolsEffectsPlaysMusicAndMutes()
+    {
+        BootToIntro();
+        SoundManager sound = SoundManager.Instance;
+        System.Func<int> playing = () => System.Array.FindAll(sound.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && !s.loop).Length;
+        Assert.Equal("lavalthelion_01_Main menu", sound.CurrentMusic);
+
+        for (int i = 0; i < 6; i++)
+        {
+            sound.PlayOneShot3DSound("Menu_Select_02", Vector3.zero);
+        }
+        sound.PlayOneShot3DSound("NotAClip", Vector3.zero);
+        Assert.Equal(5, playing());
+        EngineHost.Step();
+        Assert.Equal(0, playing());
+        sound.PlayOneShot3DSound("Menu_Back_02", Vector3.zero);
+        Assert.Equal(1, playing());
+
+        sound.Mute = true;
+        Assert.All(sound.GetComponentsInChildren<AudioSource>(), s => Assert.True(s.mute));
+
+        GameObject signals = new GameObject("signals");
+        signals.AddComponent<PlayMusicOnSignal>().soundName = "playfultribes_02_Race win";
+        signals.AddComponent<SetAudioListenerOnSignal>().useInternalListener = false;
+        signals.SendMessage("OnSignal");
+        Assert.Equal("playfultribes_02_Race win", sound.CurrentMusic);
+        Assert.False(sound.GetComponentInChildren<AudioListener>().enabled);
+    }
 }
