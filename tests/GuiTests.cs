@@ -199,23 +199,33 @@ public class GuiTests
     }
 
     [Fact]
-    public void ScreenFieldsBindFromDataAndBadOnesAreReported()
+    public void ScreenFieldsAndComponentsBindFromDataAndBadOnesAreReported()
     {
         TestGame.Boot();
         GUIScreenDock dock = GUIScreenBuilder.Build(Layout, DeepThought.Xml.Parse(
-            "<screen name=\"Test\" location=\"A,B\" controller=\"ScreenControllerSplash\">" +
-            "<node name=\"inspector\"><node name=\"_screens[1]._reverseAlpha\" value=\"true\"/>" +
-            "<node name=\"_screens[1]._objects_Ed\" value=\"a,b/c\"/><node name=\"_notSupportedMessage._objects_Ed[2]\" value=\"a\"/>" +
-            "<node name=\"_screens[0]._objects_Ed\" value=\"missing\"/></node>" +
-            "<uiobj name=\"a\"/><uiobj name=\"b\"><uiobj name=\"c\"/></uiobj></screen>"), Layout.GetDock("Intro").gameObject.transform.parent);
+            "<screen name=\"Test\" controller=\"ScreenControllerSplash\"><node name=\"inspector\">" +
+            "<node name=\"_screens[1]._reverseAlpha\" value=\"true\"/><node name=\"_screens[1]._objects_Ed\" value=\"a,b/c\"/>" +
+            "<node name=\"_notSupportedMessage._objects_Ed[0]\" value=\"missing\"/></node>" +
+            "<node name=\"component\" type=\"BoostController\" object=\"b\"><node name=\"button\" value=\"b\"/></node>" +
+            "<uiobj name=\"a\"/><uiobj name=\"b\"><uiobj name=\"c\"/></uiobj><button name=\"boost\" target=\"b\" press=\"OnButtonPress\"/></screen>"),
+            Layout.GetDock("Intro").gameObject.transform.parent);
         ScreenControllerSplash splash = dock.gameObject.GetComponent<ScreenControllerSplash>();
 
         Assert.Equal(2, splash._screens.Length);
+        Assert.Empty(splash._screens[0]._objects_Ed);
         Assert.True(splash._screens[1]._reverseAlpha);
         Assert.Equal(new[] { dock.MonoScreen.GetGUIObject("a"), dock.MonoScreen.GetGUIObject("b/c") }, splash._screens[1]._objects_Ed);
-        Assert.Equal(3, splash._notSupportedMessage._objects_Ed.Length);
-        Assert.Same(Object("Intro/startBtn").editor, Layout.GetDock("Intro").MonoScreen.GetGUIObject("startBtn"));
-        Assert.Contains("GUI screen Test: cannot set ScreenControllerSplash._screens[0]._objects_Ed: no object missing", TestGame.Logs);
+        Assert.Contains("GUI screen Test: cannot set ScreenControllerSplash._notSupportedMessage._objects_Ed[0]: no object missing", TestGame.Logs);
+        BoostController boost = dock.MonoScreen.GetGUIObject("b").GetComponent<BoostController>();
+        Assert.Same(dock.MonoScreen.GetGUIObject("b"), boost.button);
+
+        splash._screens[0]._objects_Ed = splash._screens[1]._objects_Ed;
+        GlobalInGameData._pRipPossible = false;
+        dock.active = true;
+        EngineHost.SetMousePosition(10, 10);
+        EngineHost.SetMouseButton(0, true);
+        EngineHost.Step();
+        Assert.True(GlobalInGameData._pRipPossible);
     }
 
     [Fact]
