@@ -130,6 +130,7 @@ public class ChimaUserAccountFacade : Neuron
     private void HandleSignedIn()
     {
         _signedIn = true;
+        _mono.StartCoroutine(LoadState());
     }
 
     private void HandleNotSignedIn()

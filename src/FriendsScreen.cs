@@ -13,7 +13,7 @@ public class FriendsScreen : MonoBehaviour
 		Facades<UserAccountFacade>.Instance.ListFriends();
 	}
 
-	void OnScreenDectivated()
+	void OnScreenDeactivated()
 	{
 		
 	}

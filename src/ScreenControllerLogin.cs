@@ -21,6 +21,8 @@ public class ScreenControllerLogin : ScreenController
 		if (_checkSignIn > 0)
 		{
 			_checkSignIn--;
+			if (_checkSignIn == 0)
+				Facades<LEGOIDFacade>.Instance.CheckSignedIn(Facades<ChimaUserAccountFacade>.Instance);
 		}
 	}
 	

@@ -1,0 +1,142 @@
+/*
+ * Online account jobs (O1 to O4) through the booted game, against the servers' stand-in. The
+ * service config (Resources "StateService") is switched by registering another one after boot,
+ * before the flow reaches the Login location.
+ */
+using DeepThought;
+using UnityEngine;
+using Xunit;
+
+public class OnlineTests
+{
+	static void UseServiceConfig(string user)
+	{
+		EngineHost.RegisterAsset("StateService", new TextAsset("<StateService><user>" + user + "</user><accounts>player1 player2</accounts></StateService>"));
+	}
+
+	/// <summary>
+	/// Goes from the start to the Login location and steps until the player has been sent back.
+	/// </summary>
+	static void ReachLogin()
+	{
+		FlowFacade flow = Facades<FlowFacade>.Instance;
+		if (flow.CurrentLocation == Program.START_LOCATION)
+			flow.FollowLink("Intro");
+		flow.FollowLink("Login");
+		EngineHost.Step(10);
+	}
+
+	static Recorder AddInbox(DeepThoughtRoot root)
+	{
+		NeuronFactoryStore.add<Recorder>("Recorder");
+		return (Recorder)root.add("<Recorder name=\"inbox\"/>");
+	}
+
+	[Fact]
+	public void O1_LoginSignsInAndLoadsTheOnlineSave()
+	{
+		TestGame.Boot();
+		UseServiceConfig("player1");
+
+		ReachLogin();
+
+		Assert.True(Facades<UserAccountFacade>.Instance.isSignedIn);
+		Assert.Equal("player1", Facades<LEGOIDFacade>.Instance.username);
+		Assert.Contains("Signed in, loading online save data", TestGame.Logs);
+		Assert.Contains("Syncing with local save...", TestGame.Logs);
+		Assert.Equal("Intro", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	[Fact]
+	public void O1_NotSignedInFallsBackToTheLocalSave()
+	{
+		TestGame.Boot();
+		UseServiceConfig("");
+
+		ReachLogin();
+
+		Assert.False(Facades<UserAccountFacade>.Instance.isSignedIn);
+		Assert.Contains("Not signed in, loading local save data", TestGame.Logs);
+		Assert.DoesNotContain("Signed in, loading online save data", TestGame.Logs);
+		Assert.Equal("Intro", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	[Fact]
+	public void O2_StateSavedOnlineComesBackOnTheNextLogin()
+	{
+		DeepThoughtRoot root = TestGame.Boot();
+		UseServiceConfig("player1");
+		ReachLogin();
+		Recorder inbox = AddInbox(root);
+		SaveDataFacade save = Facades<SaveDataFacade>.Instance;
+		// Save and load must name the same stage and difficulty.
+		save.getChild("saveData/stageId", true).Number = 2;
+		string saved = save.SerializeForServer();
+
+		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
+		ReachLogin();
+
+		Assert.Contains("SAVE_STATE_SUCCESS", inbox.Messages);
+		string loaded = TestGame.Logs.FindLast(line => line.StartsWith("Load Success: ")).Substring(14);
+		Assert.Equal(Neuron.generate("<node name=\"savedata\">" + saved + "</node>").serialize(), Neuron.generate(loaded).serialize());
+		Assert.Equal(2, TestGame.Logs.FindAll(line => line == "Syncing with local save...").Count);
+	}
+
+	[Fact]
+	public void O2_EmulatedServerSavesAndLoadsLocally()
+	{
+		DeepThoughtRoot root = TestGame.Boot();
+		Recorder inbox = AddInbox(root);
+		string saved = Facades<SaveDataFacade>.Instance.SerializeForServer();
+		LEGOIDFacade.EMULATE_SERVER_LOCALLY = true;
+		try
+		{
+			Facades<LEGOIDFacade>.Instance.SaveState(inbox);
+			Facades<LEGOIDFacade>.Instance.LoadState(inbox);
+		}
+		finally
+		{
+			LEGOIDFacade.EMULATE_SERVER_LOCALLY = false;
+		}
+
+		Assert.Equal(new[] { "SAVE_STATE_SUCCESS", "LOAD_STATE_SUCCESS" }, inbox.Messages);
+		Assert.Contains("Load Success: <node name=\"savedata\">" + saved + "</node>", TestGame.Logs);
+	}
+
+	[Fact]
+	public void O3_FriendsAreAddedByIdAndListed()
+	{
+		TestGame.Boot();
+		UseServiceConfig("player1");
+		ReachLogin();
+		GameObject friendsScreen = new GameObject("Friends");
+		friendsScreen.AddComponent<FriendsScreen>();
+
+		Facades<UserAccountFacade>.Instance.AddFriend("player2");
+		friendsScreen.SendMessage("OnScreenActivated");
+
+		Assert.Contains("Friend successfully requested: message = 'friend request sent'", TestGame.Logs);
+		Assert.Contains("Chima Friendship facade got friendship list. Data: <node name=\"getFriendshipList\"><node name=\"JSON\">" +
+			"<node name=\"Status\" value=\"0\"/><node name=\"message\" value=\"\"/><node name=\"friends\"><node name=\"0\" value=\"player2\"/></node></node></node>", TestGame.Logs);
+	}
+
+	[Fact]
+	public void O4_ErrorRepliesAreParsedAndReported()
+	{
+		DeepThoughtRoot root = TestGame.Boot();
+		UseServiceConfig("player1");
+		ReachLogin();
+		Recorder inbox = AddInbox(root);
+
+		Facades<UserAccountFacade>.Instance.AddFriend("player1");
+		Facades<UserAccountFacade>.Instance.AddFriend("nobody");
+		Facades<SaveDataFacade>.Instance.getChild("saveData/stageId", true).Number = -1;
+		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
+
+		Assert.Contains("Friend request failed: message = 'Cannot befriend yourself'", TestGame.Logs);
+		Assert.Contains("Friend request failed: message = 'Unknown LEGO ID: nobody'", TestGame.Logs);
+		// An error reply is retried until the third attempt, then reported.
+		Assert.Equal(3, TestGame.Logs.FindAll(line => line == "LEGO ID Facade - ERROR SAVING DATA").Count);
+		Assert.Equal(new[] { "SAVE_STATE_FAIL" }, inbox.Messages);
+	}
+}
