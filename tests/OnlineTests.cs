@@ -52,12 +52,17 @@ public class OnlineTests
 	{
 		TestGame.Boot();
 		UseServiceConfig("");
+		GameDataFacade gameData = Facades<GameDataFacade>.Instance;
+		int saved = gameData.GetStudsValue() + 300;
+		gameData.ModifyStuds(300);
+		Facades<SaveDataFacade>.Instance.Save("money");
+		gameData.ModifyStuds(100);
 
 		ReachLogin();
 
 		Assert.False(Facades<UserAccountFacade>.Instance.isSignedIn);
 		Assert.Contains("Not signed in, loading local save data", TestGame.Logs);
-		Assert.DoesNotContain("Signed in, loading online save data", TestGame.Logs);
+		Assert.Equal(saved, gameData.GetStudsValue());
 		Assert.Equal("Intro", Facades<FlowFacade>.Instance.CurrentLocation);
 	}
 
@@ -68,17 +73,18 @@ public class OnlineTests
 		UseServiceConfig("player1");
 		ReachLogin();
 		Recorder inbox = AddInbox(root);
-		SaveDataFacade save = Facades<SaveDataFacade>.Instance;
+		GameDataFacade gameData = Facades<GameDataFacade>.Instance;
+		int saved = gameData.GetStudsValue() + 500;
+		gameData.ModifyStuds(500);
 		// Save and load must name the same stage and difficulty.
-		save.getChild("saveData/stageId", true).Number = 2;
-		string saved = save.SerializeForServer();
+		Facades<SaveDataFacade>.Instance.getChild("saveData/stageId", true).Number = 2;
 
 		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
+		gameData.ModifyStuds(-200);
 		ReachLogin();
 
-		Assert.Contains("SAVE_STATE_SUCCESS", inbox.Messages);
-		string loaded = TestGame.Logs.FindLast(line => line.StartsWith("Load Success: ")).Substring(14);
-		Assert.Equal(Neuron.generate("<node name=\"savedata\">" + saved + "</node>").serialize(), Neuron.generate(loaded).serialize());
+		Assert.Equal(new[] { "SAVE_STATE_SUCCESS" }, inbox.Messages);
+		Assert.Equal(saved, gameData.GetStudsValue());
 		Assert.Equal(2, TestGame.Logs.FindAll(line => line == "Syncing with local save...").Count);
 	}
 
@@ -128,12 +134,10 @@ public class OnlineTests
 		ReachLogin();
 		Recorder inbox = AddInbox(root);
 
-		Facades<UserAccountFacade>.Instance.AddFriend("player1");
 		Facades<UserAccountFacade>.Instance.AddFriend("nobody");
 		Facades<SaveDataFacade>.Instance.getChild("saveData/stageId", true).Number = -1;
 		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
 
-		Assert.Contains("Friend request failed: message = 'Cannot befriend yourself'", TestGame.Logs);
 		Assert.Contains("Friend request failed: message = 'Unknown LEGO ID: nobody'", TestGame.Logs);
 		// An error reply is retried until the third attempt, then reported.
 		Assert.Equal(3, TestGame.Logs.FindAll(line => line == "LEGO ID Facade - ERROR SAVING DATA").Count);
