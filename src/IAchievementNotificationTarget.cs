@@ -1,4 +1,8 @@
-// SKELETON: to be written for real by the data owner.
+/*
+ * Implemented by objects that AchievementsFacade tells about achievements; each call gets the
+ * achievement as "Category.Key". Complete comes once when an achievement is earned, Update when
+ * only its progress changed; the FromSave forms come when the change was restored from saved data.
+ */
 public interface IAchievementNotificationTarget
 {
 	void OnAchievementComplete(string achievementName);

@@ -48,7 +48,11 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 		{
 			return;
 		}
-		Neuron entry = _dock.getChild(completedAchi.Key);
+		Neuron entry = _dock.tryGetChild(completedAchi.Key);
+		if (entry == null)
+		{
+			return;
+		}
 		entry.getChild("CompletedIcon").getChild("image").Text = "Textures/Achievements/achiunlocked";
 
 		float progress = UnityEngine.Mathf.Round(completedAchi.Progress * 100);
@@ -71,7 +75,11 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 		{
 			return;
 		}
-		Neuron entry = _dock.getChild(completedAchi.Key);
+		Neuron entry = _dock.tryGetChild(completedAchi.Key);
+		if (entry == null)
+		{
+			return;
+		}
 		float progress = UnityEngine.Mathf.Round(completedAchi.Progress * 100);
 		entry.getChild("AchievementProgress").getChild("textid").Text = progress + "%";
 				
