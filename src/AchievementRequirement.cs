@@ -31,10 +31,12 @@ public class AchievementRequirement
 
 	public static ERequirementRule StringToRule(string rule)
 	{
-		ERequirementRule result;
-		if (Enum.TryParse(rule, out result) && Enum.IsDefined(typeof(ERequirementRule), result))
+		foreach (ERequirementRule value in Enum.GetValues(typeof(ERequirementRule)))
 		{
-			return result;
+			if (value.ToString() == rule)
+			{
+				return value;
+			}
 		}
 		return ERequirementRule.INVALID;
 	}

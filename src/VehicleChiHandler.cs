@@ -179,5 +179,6 @@ public class VehicleChiHandler
 		// Starts a run with no studs and one chi.
 		GlobalInGameData._pStudsCurrent = 0;
 		GlobalInGameData._pChiCurrent = 1;
+		Facades<GameDataFacade>.Instance.ResetRaceAchievments();
 	}
 }
