@@ -278,13 +278,13 @@ public class DataTests
 		GameDataFacade gameData = Boot(NewPrefsPath());
 		FlowFacade flow = Facades<FlowFacade>.Instance;
 
-		RunRace(gameData, 1, 700, 60f);
+		RunRace(gameData, 1, 700, 10f);
 		Assert.Equal("EndOfRace", flow.CurrentLocation);
 		Assert.Equal(new[] { "firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Key));
 		Assert.Equal(700, gameData.GetStudsValue());
-		Assert.Equal(60, Get(gameData, GameDataFacade.DATA_PARAM.LASTRACETIME).getNumber());
+		Assert.Equal(10, Get(gameData, GameDataFacade.DATA_PARAM.LASTRACETIME).getNumber());
 		Assert.Equal(1, Get(gameData, GameDataFacade.DATA_PARAM.WONLASTRACE).getNumber());
-		Assert.Equal(60, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
+		Assert.Equal(10, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
 		Assert.Equal(3, SavedRoute(gameData, GameDataFacade.DATA_PARAM.STARS_EARNED, 1));
 		Assert.Equal(1, SavedRoute(gameData, GameDataFacade.DATA_PARAM.UNLOCKED, 2));
 		Assert.Equal(2, GlobalInGameData._pUnlockedRoute);
@@ -296,13 +296,13 @@ public class DataTests
 		Assert.Equal(3, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "starsGained").StatValue);
 		Assert.Equal(700, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "studsCollected").StatValue);
 
-		// A lost race on route 2 (good time 95): its studs only, its own route, no unlock.
-		RunRace(gameData, 2, 100, 200f);
+		// A lost race on route 2 (good time 16): its studs only, its own route, no unlock.
+		RunRace(gameData, 2, 100, 30f);
 		Assert.Equal(800, gameData.GetStudsValue());
 		Assert.Empty(gameData.GetAchievementsCompletedThisRace());
 		Assert.Equal(0, Get(gameData, GameDataFacade.DATA_PARAM.WONLASTRACE).getNumber());
-		Assert.Equal(200, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 2));
-		Assert.Equal(60, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
+		Assert.Equal(30, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 2));
+		Assert.Equal(10, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
 		Assert.Equal(0, SavedRoute(gameData, GameDataFacade.DATA_PARAM.STARS_EARNED, 2));
 		Assert.Equal(0, SavedRoute(gameData, GameDataFacade.DATA_PARAM.UNLOCKED, 3));
 		Assert.Equal(GlobalDefines._cInvalidInt, GlobalInGameData._pUnlockedRoute);
