@@ -308,6 +308,28 @@ public class DataTests
 		Assert.Equal(GlobalDefines._cInvalidInt, GlobalInGameData._pUnlockedRoute);
 	}
 
+	[Fact]
+	public void GameData_AStageIsWonOnceThoughItsLastRouteIsRacedAgain()
+	{
+		GameDataFacade gameData = Boot(NewPrefsPath());
+		Value stars = new Value(null, "1");
+		for (int route = 1; route <= 5; route++)
+		{
+			gameData.ManageSavedRouteData(true, GameDataFacade.DATA_PARAM.STARS_EARNED, ref stars, route);
+		}
+
+		RunRace(gameData, 6, 0, 10f);
+		Assert.Equal("cupWin", Facades<FlowFacade>.Instance.CurrentLocation);
+		Assert.Equal(1, GlobalInGameData._pCompletedStage);
+		// EndRace saves the statistics after every race.
+		Facades<StatisticsFacade>.Instance.Save();
+
+		RunRace(gameData, 6, 0, 10f);
+		Assert.Equal("EndOfRace", Facades<FlowFacade>.Instance.CurrentLocation);
+		Assert.Equal(0, GlobalInGameData._pCompletedStage);
+		Assert.Equal(1, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "stagesComplete").StatValue);
+	}
+
 	// One race as the game runs it: LevelSelect writes the route, Loading resets the race state, the
 	// vehicle's start initialises the run, the race collects studs and time, and the finish counts a
 	// win and calls EndLevel from the Game location.
