@@ -31,9 +31,10 @@ public class GuiTests
     /// <summary>
     /// Boots the game and lets the splash run on to the main menu.
     /// </summary>
-    static void BootToIntro()
+    static void BootToIntro(string prefsPath = null)
     {
-        TestGame.Boot();
+        TestGame.Boot(prefsPath);
+        GlobalInGameData.ResetGameData();
         StepUntil(() => Flow.CurrentLocation == "Intro");
         EngineHost.Step();
     }
@@ -135,6 +136,37 @@ public class GuiTests
         Assert.InRange(Time.time, 8.4f, 9.2f);
         Assert.False(Layout.GetDock("copyrightInfo").active);
         Assert.True(Layout.GetDock("Intro").active);
+    }
+
+    [Fact]
+    public void M2_IntroLoadsTheSaveAndStartsInTheShopTheFirstTimeElseTheTournaments()
+    {
+        string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gui-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
+        BootToIntro(prefs);
+        GlobalInGameData._pGameDataFacade.ModifyStuds(1500);
+        GlobalInGameData._pGameDataFacade.Save("money");
+        BootToIntro(prefs);
+        Assert.Contains("Intro/navBtnsHolder/studsTotal/label: 1,500", Program.ScreenLines());
+        Assert.DoesNotContain("Intro/loginBtn/label: Sign in", Program.ScreenLines());
+
+        GlobalInGameData._firstTimePLay = true;
+        Program.Click("Intro/startBtn");
+        Assert.Equal("CharacterShop", Flow.CurrentLocation);
+        Assert.True(GlobalInGameData._firstTimeEntry);
+        Flow.FollowLink("Intro");
+        GlobalInGameData._firstTimePLay = false;
+        Program.Click("Intro/startBtn");
+        Assert.Equal("TournamentSelect", Flow.CurrentLocation);
+        Flow.FollowLink("Intro");
+        Program.Click("Intro/coolStuffBtn");
+        Assert.Equal("CoolStuff_Home", Flow.CurrentLocation);
+        Assert.Single(TestGame.Logs.FindAll(line => line == "SaveDataFacade::LoadAll()"));
+
+        Flow.FollowLink("Intro");
+        int unlocked = 0;
+        Program.Click("Intro/unlockAllBtn");
+        GlobalInGameData._pGameDataFacade.ManageShopItem(GameDataFacade.SHOP_ITEM.HEAD, (GlobalDefines.CHARACTERS)5, true, false, ref unlocked);
+        Assert.Equal(1, unlocked);
     }
 
     [Fact]
@@ -271,6 +303,9 @@ public class GuiTests
 
         sound.Mute = true;
         Assert.All(sound.GetComponentsInChildren<AudioSource>(), s => Assert.True(s.mute));
+        Value saved = new Value(null, "1");
+        GlobalInGameData._pGameDataFacade.ManageGameData(false, GameDataFacade.DATA_PARAM.SOUND, ref saved);
+        Assert.Equal(0, saved.getNumber());
 
         GameObject signals = new GameObject("signals");
         signals.AddComponent<PlayMusicOnSignal>().soundName = "playfultribes_02_Race win";
