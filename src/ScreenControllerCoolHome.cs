@@ -114,7 +114,7 @@ public class ScreenControllerCoolHome : ScreenController
 		SetGuiElements();
 		OnScreenLeave();
 		
-		openMyUrl(_buttonId);
+		openMyUrl(buttonId);
 
 		if(_incentives[_buttonId]._linkOnPress != GlobalDefines._cEmptyString && Facades<FlowFacade>.Instance != null)
 		{

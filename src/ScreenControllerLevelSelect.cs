@@ -296,7 +296,7 @@ public class ScreenControllerLevelSelect : ScreenController
         }
         
         // Save the selected route
-        GlobalDefines._globalDummyValue.setNumber((_currentRouteIndex + 1));
+        GlobalDefines._globalDummyValue.setNumber((_currentRouteIndex + 1) + (GlobalInGameData._pTournamentNum * 6));
         _gameData.ManageGameData(true, GameDataFacade.DATA_PARAM.LASTROUTE, ref GlobalDefines._globalDummyValue);
     }
     private void SetMapOffset(float offset)

@@ -42,7 +42,7 @@ public class ScreenControllerLoading : ScreenController
     }
     protected override void OnRefreshInherited()
     {
-        SetGuiElements();
+        // The hint shown stays: showing the hints again would move on to the next one.
     }
     protected override void OnLocationChangeInherited(string[] info)
     {

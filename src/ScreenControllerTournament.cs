@@ -187,7 +187,7 @@ public class ScreenControllerTournament : ScreenController
 						i._characters.uniformColor = Color.white;						
 					}
 				}
-				if(i._raceButton != null)
+				if(i._raceButton != null && !(stage > 0 && GlobalInGameData._pCompletedStage == stage))
 				{
 					i._raceButton.active = true;
 				}
