@@ -1,16 +1,49 @@
-// SKELETON: to be written for real by the race owner.
+/*
+ * Trigger volumes along a route that tell the player's vehicle it has crossed them. A CheckPoint
+ * sends CrossedCheckpoint, a RipPoint sends CrossedRipPoint, each with a CheckpointCrossInfo, to
+ * the root object of the vehicle whose collider (on the Player layer) entered.
+ */
 using UnityEngine;
 
 public class CheckPoint : MonoBehaviour
 {
+	/// <summary>
+	/// The single argument of the crossing messages.
+	/// </summary>
 	public class CheckpointCrossInfo
 	{
 		public CheckPoint _checkpoint;
 	}
+
+	protected virtual string _pCrossedMessage
+	{
+		get { return "CrossedCheckpoint"; }
+	}
+
+	private void OnTriggerEnter( Collider other )
+	{
+		if ( other.gameObject.layer != LayerMask.NameToLayer( "Player" ) )
+		{
+			return;
+		}
+
+		CheckpointCrossInfo info = new CheckpointCrossInfo();
+		info._checkpoint = this;
+		other.transform.root.gameObject.SendMessage( _pCrossedMessage, info, SendMessageOptions.DontRequireReceiver );
+	}
 }
 
+/// <summary>
+/// A checkpoint that starts a rip: timed (_countDownLength seconds, 2 when not above 0) or by
+/// distance (_ripDistance metres along its local +z).
+/// </summary>
 public class RipPoint : CheckPoint
 {
 	public float _countDownLength;
-	public float _ripDistance;
+	public float _ripDistance = 5f;
+
+	protected override string _pCrossedMessage
+	{
+		get { return "CrossedRipPoint"; }
+	}
 }

@@ -238,6 +238,7 @@ public class Collateral : MonoBehaviour
 			if(other.gameObject.tag == "Sweeper")
 			{
 				Destroy(gameObject);
+				return;
 			}
 			if(bDone)
 			{

@@ -169,11 +169,10 @@ public class DuelController : MonoBehaviour {
 			return;
 		}
 		
-		Debug.Log("DuelController: Cutscene [" + _currentCutSceneInstance.name.Replace("(Clone)", string.Empty) + "] finished.");	//LITV-582
-		
 		//Destroy this cutscene once it quits to avoid multiple cutscenes firing
 		if(_currentCutSceneInstance != null)
 		{
+			Debug.Log("DuelController: Cutscene [" + _currentCutSceneInstance.name.Replace("(Clone)", string.Empty) + "] finished.");	//LITV-582
 			Destroy(_currentCutSceneInstance);
 		}
 		

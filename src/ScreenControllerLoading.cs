@@ -46,6 +46,7 @@ public class ScreenControllerLoading : ScreenController
     }
     protected override void OnLocationChangeInherited(string[] info)
     {
+        StartCoroutine(LoadRouteLevel());
         SetGuiElements();
         if (SoundManager.Instance != null)
         {
@@ -56,6 +57,13 @@ public class ScreenControllerLoading : ScreenController
     }
     #endregion
     #region Other Methods
+    // The route's level replaces the last one (its name is the route's), then the race begins.
+    private System.Collections.IEnumerator LoadRouteLevel()
+    {
+        GlobalInGameData.ResetGameData();
+        yield return Application.LoadLevelAsync(GlobalInGameData._pRouteName);
+        Facades<FlowFacade>.Instance.FollowLink("Game");
+    }
     private void SetGuiElements()
     {
         int length = _screensElements.Length;

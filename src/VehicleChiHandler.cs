@@ -123,9 +123,8 @@ public class VehicleChiHandler
 		if( ve._pSpeedFraction > _cSpeedFractionCutOff )
 		{
 			// Example: a speed fraction of 0.75 gives mul 0.5, so up to 500 studs, capped by the
-			// current total; at full speed mul is 0 and nothing drops from speed. Both platform
-			// branches use 1000.
-			float mul = (1 - ve._pSpeedFraction) * 2; // to get from 0.5 - 1 to 0 - 1
+			// current total; at full speed mul is 1. Both platform branches use 1000.
+			float mul = (ve._pSpeedFraction - 0.5f) * 2; // to get from 0.5 - 1 to 0 - 1
 			
 			int cutOff = Application.isWebPlayer ? _cStudsPerDrop : _cStudsPerDropiOS;
 			studsToDrop = Mathf.Min ( GlobalInGameData._pStudsCurrent, (int) (cutOff * mul ) ); 

@@ -76,6 +76,11 @@ namespace UnityEngine
             EngineHost.QueueLevelLoad(name, false);
         }
 
+        public static AsyncOperation LoadLevelAsync(string levelName)
+        {
+            return EngineHost.QueueLevelLoad(levelName, false);
+        }
+
         public static void LoadLevelAdditive(string name)
         {
             EngineHost.QueueLevelLoad(name, true);

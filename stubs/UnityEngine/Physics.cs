@@ -70,6 +70,11 @@ namespace UnityEngine
         {
             get { return Vector3.zero; }
         }
+
+        public Collider collider
+        {
+            get { return null; }
+        }
     }
 
     public struct LayerMask
