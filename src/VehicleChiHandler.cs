@@ -3,7 +3,8 @@
  * GlobalInGameData and scatters stud pickups on impacts. Pickups and challenge rewards add to the
  * totals, each boost spends one chi, and OnDropStuds throws a pool of five pre-spawned stud
  * objects and deducts studs. The pool needs VehicleEngine.Instance to exist. If it did not exist
- * when the singleton was first built, the pool is built on the first drop that has studs to lose.
+ * when the singleton was first built, or the pool went with the last level, the pool is built on
+ * the first drop that has studs to lose.
  */
 using UnityEngine;
 
@@ -141,7 +142,7 @@ public class VehicleChiHandler
 			return;
 		}
 
-		if ( _studDropPool == null )
+		if ( _studDropPool == null || _studDropPool[0] == null )
 		{
 			InitDropPool();
 		}

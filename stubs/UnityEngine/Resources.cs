@@ -150,10 +150,12 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        // The stand-in's bundles are empty: the request is finished at once with no asset.
+        // The stand-in's bundles hold the assets the host registered (EngineHost.RegisterAsset), by
+        // name: the request is finished at once, with no asset for an unknown name.
         public AssetBundleRequest LoadAsync(string name, Type type)
         {
-            return new AssetBundleRequest(null);
+            EngineHost.s_registeredAssets.TryGetValue(name, out Object asset);
+            return new AssetBundleRequest(asset);
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the engine's WWW: a download by URL. file:// URLs are read at once; http(s):// URLs
-// are fetched for real in the background (isDone when finished). assetBundle is always an empty
-// bundle.
+// are fetched for real in the background (isDone when finished). assetBundle is always a
+// bundle of the host's registered assets (see AssetBundle).
 using System;
 using System.IO;
 using System.Net;
