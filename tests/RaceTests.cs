@@ -36,7 +36,7 @@ public class RaceTests
 
         // The rip's result starts the race (-1: missed, no boost).
         engine.AddBoost_Rip(-1f);
-        EngineHost.Step(60);
+        EngineHost.Step(70);
 
         Assert.Equal(1f, engine._pSpeedFraction);
         Assert.False(engine._pIsBoosting);
@@ -96,8 +96,9 @@ public class RaceTests
         BoostController boost = hud.AddComponent<BoostController>();
         boost.button = button;
         engine.AddBoost_Rip(-1f);
-        EngineHost.Step(15);
+        EngineHost.Step(10);
         Assert.Same(boost, engine.boostController);
+        float topSpeed = engine._pCurrentSpeed / engine._pSpeedFraction;
 
         hud.SendMessage("OnButtonPress");
         EngineHost.Step(15);
@@ -107,7 +108,7 @@ public class RaceTests
         // Without chi the button is not ready: the press is dropped, the boost not renewed.
         hud.SendMessage("OnButtonPress");
         EngineHost.Step(50);
-        Assert.True(engine._pCurrentSpeed > 30f);
+        Assert.True(engine._pCurrentSpeed > topSpeed);
         EngineHost.Step(15);
         Assert.False(engine._pIsBoosting);
         Assert.DoesNotContain("VehicleChiHandler::OnBoost - we have been allowed to boost but have no CHI!", TestGame.Logs);
