@@ -195,4 +195,53 @@ public class RaceTests
         Assert.True(crate == null);
         Assert.False(engine.GetComponentInChildren<Animation>()["hit_from_front"].enabled);
     }
+
+    [Fact]
+    public void R5_FinishPlaysTheCutsceneThenEndLevelRecordsTheRace()
+    {
+        VehicleEngine engine = LoadRoute();
+        FlowFacade flow = Facades<FlowFacade>.Instance;
+        flow.CurrentLocation = "Game";
+        GlobalInGameData._pCompletedStage = 0;
+        engine.AddBoost_Rip(-1f);
+        for (int frame = 0; frame < 600 && engine.gameObject.activeSelf; frame++)
+        {
+            EngineHost.Step();
+        }
+        Assert.False(engine.gameObject.activeSelf);
+        Assert.False(GlobalInGameData._pRaceStarted);
+        float raceTime = GlobalInGameData._pRaceTime;
+        Assert.InRange(raceTime, 9f, GlobalInGameData._pTimeGood);
+        GameObject cutscene = GameObject.Find("Cutscene_Win(Clone)");
+        Assert.NotNull(cutscene);
+
+        EngineHost.Step((int)(Program.CUTSCENE_LENGTH * 30f) + 1);
+        Assert.True(cutscene == null);
+        Assert.Equal("EndOfRace", flow.CurrentLocation);
+        GlobalDefines._globalDummyValue.setNumber(0f);
+        Facades<GameDataFacade>.Instance.ManageGameData(false, GameDataFacade.DATA_PARAM.LASTRACETIME, ref GlobalDefines._globalDummyValue);
+        Assert.Equal(raceTime, GlobalDefines._globalDummyValue.getNumber());
+    }
+
+    [Fact]
+    public void R5_AKeyPressedAfterTheSkipDelayEndsTheCutscene()
+    {
+        VehicleEngine engine = LoadRoute();
+        Facades<FlowFacade>.Instance.CurrentLocation = "Game";
+        GameObject duel = GameObject.Find("DuelController(Clone)");
+        duel.SendMessage("OnPlayerEnter");
+        GameObject cutscene = ((CutsceneHandler)Object.FindObjectOfType(typeof(CutsceneHandler))).gameObject;
+
+        EngineHost.SetKey(KeyCode.Space, true);
+        EngineHost.Step(30);
+        Assert.False(cutscene == null);
+        EngineHost.Step(60);
+        Assert.False(cutscene == null);
+        EngineHost.SetKey(KeyCode.Space, false);
+        EngineHost.Step();
+        EngineHost.SetKey(KeyCode.Space, true);
+        EngineHost.Step(2);
+        Assert.True(cutscene == null);
+        Assert.NotEqual("Game", Facades<FlowFacade>.Instance.CurrentLocation);
+    }
 }
