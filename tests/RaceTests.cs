@@ -2,6 +2,7 @@
  * Race jobs (R1 driving, R3 pickups, R4 collateral, R5 finish, M8's level load) through the
  * level the start builds when the game loads a route's level.
  */
+using System.Collections.Generic;
 using System.Linq;
 
 using DeepThought;
@@ -243,5 +244,30 @@ public class RaceTests
         EngineHost.Step(2);
         Assert.True(cutscene == null);
         Assert.NotEqual("Game", Facades<FlowFacade>.Instance.CurrentLocation);
+    }
+
+    [Fact]
+    public void M8_LoadingLoadsTheRoutesLevelThenGoesToGame()
+    {
+        TestGame.Boot();
+        List<string> loads = new List<string>();
+        System.Action<string, bool> build = EngineHost.OnLevelLoad;
+        EngineHost.OnLevelLoad = (name, additive) => { loads.Add(name); build(name, additive); };
+        int lastRoute = GlobalInGameData._pRouteNum;
+        GlobalDefines._globalDummyValue.setNumber(lastRoute + 1);
+        Facades<GameDataFacade>.Instance.ManageGameData(true, GameDataFacade.DATA_PARAM.ROUTE, ref GlobalDefines._globalDummyValue);
+        FlowFacade flow = Facades<FlowFacade>.Instance;
+        flow.CurrentLocation = "Loading";
+
+        // The Loading screen (kept across loads like every GUI screen) gets the location change.
+        GameObject screen = new GameObject("Loading");
+        Object.DontDestroyOnLoad(screen);
+        screen.AddComponent<ScreenControllerLoading>();
+        screen.SendMessage("OnLocationChange", new[] { "LevelSelect", "Loading", "Loading" });
+        EngineHost.Step(2);
+
+        Assert.Equal(new[] { "route" + (lastRoute + 1) }, loads);
+        Assert.NotNull(VehicleEngine.Instance);
+        Assert.Equal("Game", flow.CurrentLocation);
     }
 }
