@@ -7,7 +7,10 @@
  * names, with its GUIEd_Object as the parameter. After the release messages it follows the flow
  * link its "link" child names. Its tick comes from the root's tick list, and from the
  * DeepThoughtTickRelayHandler while root updates are frozen (it registers there while its
- * screen is active); it runs once a frame whichever calls.
+ * screen is active); it runs once a frame whichever calls. A text field ("textfield") takes the
+ * keyboard once released over, until the pointer is pressed elsewhere or its screen goes: the
+ * characters typed (Input.inputString) go onto its text id, a backspace takes the last one off,
+ * and Return sends the messages its "enter" child names.
  */
 using UnityEngine;
 
@@ -17,6 +20,7 @@ public class GUIInputButton : GUIObject
 {
 	private bool _over;
 	private bool _pressed;
+	private bool _typing;
 	private int _lastFrame = -1;
 
 	public GUIInputButton(Neuron parent, CreationParameters parameters) : base(parent, parameters)
@@ -54,6 +58,11 @@ public class GUIInputButton : GUIObject
 		else
 		{
 			_pressed = false;
+			_typing = false;
+		}
+		if (!over && Input.GetMouseButtonDown(0))
+		{
+			_typing = false;
 		}
 
 		if (over != _over)
@@ -72,6 +81,7 @@ public class GUIInputButton : GUIObject
 			_pressed = false;
 			if (over)
 			{
+				_typing = getType() == "textfield";
 				Send("release");
 				string link = getText("link");
 				if (link.Length > 0)
@@ -83,6 +93,30 @@ public class GUIInputButton : GUIObject
 		else if (_pressed && over)
 		{
 			Send("held");
+		}
+
+		if (_typing)
+		{
+			Type();
+		}
+	}
+
+	private void Type()
+	{
+		foreach (char c in Input.inputString)
+		{
+			if (c == '\b')
+			{
+				guiText = guiText.Substring(0, System.Math.Max(0, guiText.Length - 1));
+			}
+			else if (!char.IsControl(c))
+			{
+				guiText += c;
+			}
+		}
+		if (Input.GetKeyDown(KeyCode.Return))
+		{
+			Send("enter");
 		}
 	}
 
@@ -105,6 +139,7 @@ public class GUIInputButton : GUIObject
 		{
 			_over = false;
 			_pressed = false;
+			_typing = false;
 		}
 	}
 

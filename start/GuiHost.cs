@@ -1,6 +1,7 @@
 /*
- * The host's GUI part: the objects the launch prefabs held, the pointer click on a GUI object and
- * the renderer's stand-in that prints the visible text of the active screens.
+ * The host's GUI part: the objects the launch prefabs held, the pointer click on a GUI object, the
+ * keyboard's typed characters and the renderer's stand-in that prints the visible text of the
+ * active screens.
  */
 using System;
 using System.Collections.Generic;
@@ -49,6 +50,15 @@ public static partial class Program
         EngineHost.SetMouseButton(0, true);
         EngineHost.Step();
         EngineHost.SetMouseButton(0, false);
+        EngineHost.Step();
+    }
+
+    /// <summary>
+    /// Types the text in one frame, as Input.inputString; a text field clicked before takes it.
+    /// </summary>
+    public static void Type(string text)
+    {
+        EngineHost.SetInputString(text);
         EngineHost.Step();
     }
 

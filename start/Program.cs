@@ -56,7 +56,7 @@ public static partial class Program
     }
 
     /// <summary>
-    /// Runs one input command: frames N, click SCREEN/PATH, key NAME, button NAME,
+    /// Runs one input command: frames N, click SCREEN/PATH, type TEXT, key NAME, button NAME,
     /// axis NAME VALUE, screen, quit.
     /// </summary>
     public static void Run(string command)
@@ -74,6 +74,9 @@ public static partial class Program
                 break;
             case "screen":
                 PrintScreens();
+                break;
+            case "type":
+                Type(command.Substring(words[0].Length).TrimStart());
                 break;
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);

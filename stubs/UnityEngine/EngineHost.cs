@@ -178,6 +178,12 @@ namespace UnityEngine
             Input.SetMouseButton(button, down);
         }
 
+        // The characters typed during the next frame, as Input.inputString gives them.
+        public static void SetInputString(string text)
+        {
+            Input.SetInputString(text);
+        }
+
         public static void SetScreenSize(int width, int height)
         {
             Screen.s_width = width;

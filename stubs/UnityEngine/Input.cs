@@ -1,5 +1,6 @@
-// Stand-in for the engine's Input: keys, virtual buttons, axes and the mouse, as set by the host
-// through EngineHost. Down/Up are edges: true only during the first frame after the state changed.
+// Stand-in for the engine's Input: keys, virtual buttons, axes, the mouse and the characters typed,
+// as set by the host through EngineHost. Down/Up are edges: true only during the first frame after
+// the state changed; inputString holds only the frame's characters.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,6 +17,7 @@ namespace UnityEngine
         static readonly bool[] s_mouse = new bool[MouseButtons];
         static readonly bool[] s_mouseBefore = new bool[MouseButtons];
         static Vector3 s_mousePosition;
+        static string s_inputString = string.Empty;
 
         public static bool anyKey
         {
@@ -87,6 +89,17 @@ namespace UnityEngine
             get { return s_mousePosition; }
         }
 
+        // The characters typed during this frame.
+        public static string inputString
+        {
+            get { return s_inputString; }
+        }
+
+        internal static void SetInputString(string text)
+        {
+            s_inputString = text ?? string.Empty;
+        }
+
         internal static void SetKey(KeyCode key, bool down)
         {
             if (down)
@@ -137,6 +150,7 @@ namespace UnityEngine
             s_buttonsBefore.Clear();
             s_buttonsBefore.UnionWith(s_buttons);
             System.Array.Copy(s_mouse, s_mouseBefore, MouseButtons);
+            s_inputString = string.Empty;
         }
 
         internal static void Reset()
@@ -149,6 +163,7 @@ namespace UnityEngine
             System.Array.Clear(s_mouse, 0, MouseButtons);
             System.Array.Clear(s_mouseBefore, 0, MouseButtons);
             s_mousePosition = Vector3.zero;
+            s_inputString = string.Empty;
         }
     }
 }
