@@ -4,7 +4,8 @@
  * child (root.xml); Save(target) stores those nodes as XML in PlayerPrefs under the title save key.
  * LoadAll reads every target into this facade's own gameDataSaved child, which GameDataFacade
  * hands out as the node to merge, and sets the saved values onto the game data. An online save
- * (SerializeForServer out, SyncAll in) is the game data's gameDataSaved node as XML.
+ * (SerializeForServer out, SyncAll in) is the game data's gameDataSaved node as XML; while the
+ * player is signed in, every Save also saves it online.
  */
 using DeepThought;
 using UnityEngine;
@@ -59,6 +60,13 @@ public class SaveDataFacade : Neuron
 			(slash < 0 ? saved : saved.getChild(path.Substring(0, slash), true)).add(node.serialize());
 		}
 		SetLocalSaveData(getName(), saveTarget, saved.serialize());
+
+		// Signed in, the save goes online too; the account facade takes the reply.
+		LEGOIDFacade account = Facades<LEGOIDFacade>.Instance;
+		if (account != null && account.isSignedIn)
+		{
+			account.SaveState(this, Facades<ChimaUserAccountFacade>.Instance);
+		}
 	}
 
 	public void LoadAll()

@@ -1,0 +1,71 @@
+/*
+ * The account's screens through the booted game: the Friends screen (reached from Cool Stuff) signs
+ * in through the Login location and sends the id typed into its text field (O1, O3), and a save made
+ * while signed in goes online (O2).
+ */
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+	static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
+
+	/// <summary>
+	/// Boots the game with player1 signed in to the service and goes to the Friends screen.
+	/// </summary>
+	static void BootToFriends()
+	{
+		TestGame.Boot();
+		EngineHost.RegisterAsset("StateService", new TextAsset("<StateService><user>player1</user><accounts>player1 player2</accounts></StateService>"));
+		Flow.FollowLink("Intro");
+		Flow.FollowLink("CoolStuff_Home");
+		Flow.FollowLink("Friends");
+		EngineHost.Step();
+	}
+
+	static void SignIn()
+	{
+		Program.Click("Friends/signInBtn");
+		EngineHost.Step(10);
+		Assert.Equal("Friends", Flow.CurrentLocation);
+	}
+
+	[Fact]
+	public void O3_FriendsScreenSignsInThroughLoginThenSendsTheTypedId()
+	{
+		BootToFriends();
+		Program.Type("player2");
+		SignIn();
+
+		Program.Click("Friends/legoId");
+		Program.Type("player2");
+		Program.Run("key Return");
+		Program.Click("Friends/title");
+		Program.Type("3");
+
+		Assert.True(Facades<UserAccountFacade>.Instance.isSignedIn);
+		// Listed on arrival, and again on the way back from Login.
+		Assert.Equal(2, TestGame.Logs.FindAll(line => line.StartsWith("Chima Friendship facade got friendship list")).Count);
+		Assert.Equal(new[] { "Friends Screen Got: player2" }, TestGame.Logs.FindAll(line => line.StartsWith("Friends Screen Got")));
+		Assert.Contains("Friend successfully requested: message = 'friend request sent'", TestGame.Logs);
+		Assert.Contains("Friends/legoId: player2", Program.ScreenLines());
+	}
+
+	[Fact]
+	public void O2_ASaveMadeWhileSignedInGoesOnline()
+	{
+		BootToFriends();
+		GameDataFacade gameData = Facades<GameDataFacade>.Instance;
+		gameData.Save("money");
+		SignIn();
+		int saved = gameData.GetStudsValue() + 700;
+		gameData.ModifyStuds(700);
+		gameData.Save("money");
+		gameData.ModifyStuds(-300);
+
+		SignIn();
+
+		Assert.DoesNotContain("Cannot save state. User not logged in.", TestGame.Logs);
+		Assert.Equal(saved, gameData.GetStudsValue());
+	}
+}
