@@ -3,7 +3,8 @@
  * GlobalInGameData and scatters stud pickups on impacts. Pickups and challenge rewards add to the
  * totals, each boost spends one chi, and OnDropStuds throws a pool of five pre-spawned stud
  * objects and deducts studs. The pool needs VehicleEngine.Instance to exist. If it did not exist
- * when the singleton was first built, the pool is built on the first drop that has studs to lose.
+ * when the singleton was first built, or the pool went with the last level, the pool is built on
+ * the first drop that has studs to lose.
  */
 using UnityEngine;
 
@@ -123,9 +124,8 @@ public class VehicleChiHandler
 		if( ve._pSpeedFraction > _cSpeedFractionCutOff )
 		{
 			// Example: a speed fraction of 0.75 gives mul 0.5, so up to 500 studs, capped by the
-			// current total; at full speed mul is 0 and nothing drops from speed. Both platform
-			// branches use 1000.
-			float mul = (1 - ve._pSpeedFraction) * 2; // to get from 0.5 - 1 to 0 - 1
+			// current total; at full speed mul is 1. Both platform branches use 1000.
+			float mul = (ve._pSpeedFraction - 0.5f) * 2; // to get from 0.5 - 1 to 0 - 1
 			
 			int cutOff = Application.isWebPlayer ? _cStudsPerDrop : _cStudsPerDropiOS;
 			studsToDrop = Mathf.Min ( GlobalInGameData._pStudsCurrent, (int) (cutOff * mul ) ); 
@@ -142,7 +142,7 @@ public class VehicleChiHandler
 			return;
 		}
 
-		if ( _studDropPool == null )
+		if ( _studDropPool == null || _studDropPool[0] == null )
 		{
 			InitDropPool();
 		}
