@@ -321,7 +321,7 @@ public class ScreenControllerShopCharacter : ScreenController {
 
     private void OnRandom() {
         int tmpOldVal = _pHeadCentreIndex;
-        _pHeadCentreIndex = UnityEngine.Random.Range(0, 22); // semi-random initial value
+        _pHeadCentreIndex = UnityEngine.Random.Range(0, _charIdMax + 1); // semi-random initial value
         int cycle = 1;
         while (_headLocked[_pHeadCentreIndex] && cycle <= 23) { // cycle through until unlocked is found OR exhaust all possibilities
             ++cycle;
@@ -330,7 +330,7 @@ public class ScreenControllerShopCharacter : ScreenController {
         bool newHeadSelected = (tmpOldVal != _pHeadCentreIndex);
 
         tmpOldVal = _pTorsoCentreIndex;
-        _pTorsoCentreIndex = UnityEngine.Random.Range(0, 22); // semi-random initial value
+        _pTorsoCentreIndex = UnityEngine.Random.Range(0, _charIdMax + 1); // semi-random initial value
         cycle = 1;
         while (_torsoLocked[_pTorsoCentreIndex] && cycle <= 23) { // cycle through until unlocked is found OR exhaust all possibilities
             ++cycle;
@@ -339,7 +339,7 @@ public class ScreenControllerShopCharacter : ScreenController {
         bool newTorsoSelected = (tmpOldVal != _pTorsoCentreIndex);
 
         tmpOldVal = _pLegsCentreIndex;
-        _pLegsCentreIndex = UnityEngine.Random.Range(0, 22); // semi-random initial value
+        _pLegsCentreIndex = UnityEngine.Random.Range(0, _charIdMax + 1); // semi-random initial value
         cycle = 1;
         while (_legsLocked[_pLegsCentreIndex] && cycle <= 23) { // cycle through until unlocked is found OR exhaust all possibilities
             ++cycle;
@@ -399,6 +399,7 @@ public class ScreenControllerShopCharacter : ScreenController {
             if (img == null) {
                 continue;
             }
+            val = 9898989;
             _gameData.ManageShopItem(GameDataFacade.SHOP_ITEM.HEAD, (GlobalDefines.CHARACTERS)img._actualCharId, true, false, ref val);
             _headLocked[GetListIndexOfCharacterId(img._actualCharId, PART.HEAD)] = (val != 1);
         }
@@ -406,6 +407,7 @@ public class ScreenControllerShopCharacter : ScreenController {
             if (img == null) {
                 continue;
             }
+            val = 9898989;
             _gameData.ManageShopItem(GameDataFacade.SHOP_ITEM.TORSO, (GlobalDefines.CHARACTERS)img._actualCharId, true, false, ref val);
             _torsoLocked[GetListIndexOfCharacterId(img._actualCharId, PART.TORSO)] = (val != 1);
         }
@@ -413,6 +415,7 @@ public class ScreenControllerShopCharacter : ScreenController {
             if (img == null) {
                 continue;
             }
+            val = 9898989;
             _gameData.ManageShopItem(GameDataFacade.SHOP_ITEM.LEG, (GlobalDefines.CHARACTERS)img._actualCharId, true, false, ref val);
             _legsLocked[GetListIndexOfCharacterId(img._actualCharId, PART.LEGS)] = (val != 1);
         }
@@ -878,7 +881,8 @@ public class ScreenControllerShopCharacter : ScreenController {
         }
     }
 
-    private void OnBackButtonRelease() {
+    protected override void OnBackButtonRelease() {
+        base.OnBackButtonRelease();
         OnScreenLeave();
         if (GlobalInGameData._firstTimePLay && GlobalInGameData._firstTimeEntry) {
             Facades<FlowFacade>.Instance.FollowLink("Intro");

@@ -155,7 +155,7 @@ public class ScreenControllerShopSpeedorz : ScreenController
         if(_handleBlocks == null || _handleBlocks.Length != _handleBlocks_Ed.Length)
             _handleBlocks = new GUIObject[_handleBlocks_Ed.Length];
 
-        _charIdMax = _speedorImages_Ed.Count;
+        _charIdMax = _speedorImages_Ed.Count - 1;
         _numSpeedBlocks = _speedBlocks.Length;
         _numHandleBlocks = _handleBlocks.Length;
     }
