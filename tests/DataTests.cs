@@ -330,12 +330,13 @@ public class DataTests
 		Assert.Equal(1, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "stagesComplete").StatValue);
 	}
 
-	// One race as the game runs it: LevelSelect writes the route, Loading resets the race state, the
+	// One race as the game runs it: TournamentSelect sets the tournament, LevelSelect writes the route, Loading resets the race state, the
 	// vehicle's start initialises the run, the race collects studs and time, and the finish counts a
 	// win and calls EndLevel from the Game location.
 	static void RunRace(GameDataFacade gameData, int route, int studs, float time)
 	{
 		GlobalInGameData._pCompletedStage = 0;
+		GlobalInGameData._pTournamentNum = (route - 1) / 6;
 		Value routeValue = new Value(null, route.ToString());
 		gameData.ManageGameData(true, GameDataFacade.DATA_PARAM.ROUTE, ref routeValue);
 		GlobalInGameData.ResetGameData();
