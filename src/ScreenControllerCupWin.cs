@@ -86,10 +86,11 @@ public class ScreenControllerCupWin : ScreenController
 	//------------------------------------------------------------------------------
 	protected override void OnLocationChangeInherited(string[] info)
 	{
-		SetGuiElements();
+		// update current studs, once per cup won (a refresh only shows the elements again)
+		_gameData.ModifyStuds(SetGuiElements());
 	}
 	
-	void SetGuiElements()
+	int SetGuiElements()
 	{
 		
 		tribalCupImg.isActive = false;
@@ -137,8 +138,7 @@ public class ScreenControllerCupWin : ScreenController
 		
 		studRewardLbl._object.guiText = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0}",
 									currentCashTotal);
-		// update current studs					
-		_gameData.ModifyStuds(currentCashTotal);
+		return currentCashTotal;
 	}
 	
 	//------------------------------------------------------------------------------

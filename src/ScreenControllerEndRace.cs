@@ -220,7 +220,7 @@ public class ScreenControllerEndRace : ScreenController
 
     protected override void OnRefreshInherited()
     {
-        OnLocationChangeInherited(null);
+        SetItemGuiElements();
     }
     
     protected override void OnLocationChangeInherited(string[] info)

@@ -86,6 +86,7 @@ public class ScreenControllerPause : ScreenController
     }
     private void OnButtonReleaseReturn()
     {
+        OnScreenLeave();
         Facades<FlowFacade>.Instance.FollowLink("Game");
     }
     #endregion
