@@ -260,10 +260,6 @@ public class RaceTests
         flow.CurrentLocation = "Loading";
 
         // The Loading screen (kept across loads like every GUI screen) gets the location change.
-        GameObject screen = new GameObject("Loading");
-        Object.DontDestroyOnLoad(screen);
-        screen.AddComponent<ScreenControllerLoading>();
-        screen.SendMessage("OnLocationChange", new[] { "LevelSelect", "Loading", "Loading" });
         EngineHost.Step(2);
 
         Assert.Equal(new[] { "route" + (lastRoute + 1) }, loads);
