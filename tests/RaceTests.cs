@@ -259,7 +259,7 @@ public class RaceTests
         FlowFacade flow = Facades<FlowFacade>.Instance;
         flow.CurrentLocation = "Loading";
 
-        // The Loading screen (kept across loads like every GUI screen) gets the location change.
+        // The flow's Loading screen (kept across loads like every GUI screen) got the location change.
         EngineHost.Step(2);
 
         Assert.Equal(new[] { "route" + (lastRoute + 1) }, loads);
