@@ -1,7 +1,8 @@
 /*
  * Race screen jobs (R1's rip countdown and start, R2 HUD, R5 end to end, R6 Pause, R7 Tutorial,
- * R8 cup win, R9 end of race, R10 speedor notice) through the booted game: the flow from the main
- * menu to Loading, the start's own input commands and clicks through the GUI's hit test.
+ * R8 cup win, R9 end of race, R10 speedor notice) through the booted game: from the main menu
+ * through the menus to the race, with the start's own input commands and clicks through the GUI's
+ * hit test.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -36,30 +37,28 @@ public class RaceScreenTests
         Assert.True(done());
     }
 
-    // Boots to the main menu with the game's static race state fresh (no boost button held).
+    // Boots to the main menu as a player who has played, with the game's static race state
+    // fresh (no boost button held).
     static void BootToIntro()
     {
         TestGame.Boot();
         GlobalInGameData.ResetGameData();
+        GlobalInGameData._firstTimePLay = false;
         GlobalInGameData._pRipPossible = false;
         StepUntil(() => Flow.CurrentLocation == "Intro");
     }
 
     /// <summary>
-    /// From the main menu to the race as the menus go: the first tournament, the route written as
-    /// level select's Race writes it, then Loading; steps until the countdown shows GO! and
-    /// returns the countdown texts shown.
+    /// From the main menu through the menus: Start, the first tournament, the route and Race;
+    /// steps until the countdown shows GO! and returns the countdown texts shown.
     /// </summary>
     static List<string> StartRace(int route)
     {
-        Flow.FollowLink("TournamentSelect");
-        GlobalInGameData._pTournamentNum = 0;
-        Flow.FollowLink("LevelSelect");
-        GlobalInGameData._pCompletedStage = 0;
-        GlobalInGameData._pReturnToTournamentSelect = false;
-        GlobalDefines._globalDummyValue.setNumber(route);
-        Data.ManageGameData(true, GameDataFacade.DATA_PARAM.ROUTE, ref GlobalDefines._globalDummyValue);
-        Flow.FollowLink("Loading");
+        Program.Click("Intro/startBtn");
+        Program.Click("TournamentSelect/tournament1");
+        Program.Click("LevelSelect/route" + route);
+        Program.Click("LevelSelect/raceBtn");
+        Assert.Equal("Loading", Flow.CurrentLocation);
         return Countdown();
     }
 
@@ -263,9 +262,11 @@ public class RaceScreenTests
     public void R8_TheStagesLastRouteWinsTheCupAndItsStudsOnce()
     {
         BootToIntro();
-        for (int route = 1; route <= 5; route++)
+        for (int route = 1; route <= 6; route++)
         {
             GlobalDefines._globalDummyValue.setNumber(1);
+            Data.ManageSavedRouteData(true, GameDataFacade.DATA_PARAM.UNLOCKED, ref GlobalDefines._globalDummyValue, route);
+            GlobalDefines._globalDummyValue.setNumber(route < 6 ? 1 : 0);
             Data.ManageSavedRouteData(true, GameDataFacade.DATA_PARAM.STARS_EARNED, ref GlobalDefines._globalDummyValue, route);
         }
         StartRace(6);
@@ -317,7 +318,7 @@ public class RaceScreenTests
         Assert.Equal("K7QM2X", Text("EndOfRace/vault/code"));
         StepUntil(() => Find("EndOfRace/parts").IsShown, 200);
         StepUntil(() => Find("EndOfRace/achievements").IsShown, 150);
-        Assert.Equal(Data.GetAchievementsCompletedThisRace()[0].NameId, Text("EndOfRace/achievements/bar0/name"));
+        Assert.Equal(Data.GetAchievementsCompletedThisRace()[0].NameId, Find("EndOfRace/achievements/bar0/name").guiText);
         Assert.True(Find("EndOfRace/achievements/bar0/ticked").active);
         Assert.False(Find("EndOfRace/achievements/bar1/name").active);
 
