@@ -193,8 +193,7 @@ public class ShopTests
         Assert.Equal("equipBtn", ActiveButton());
         Program.Click("SpeedorShop/purchase/equipBtn");
         Program.Click("SpeedorShop/doneBtn");
-        // The tournament screen's link to the shop front.
-        Flow.FollowLink("ShopFront");
+        Program.Click("TournamentSelect/shopBtn");
 
         Assert.Equal(new[] { "NAME_LAVAL" }, Shown("ShopFront/speedor"));
         Assert.Equal(new[] { "NAME_LAVAL" }, Shown("ShopFront/head"));
