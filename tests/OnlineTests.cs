@@ -138,7 +138,7 @@ public class OnlineTests
 		Facades<SaveDataFacade>.Instance.getChild("saveData/stageId", true).Number = -1;
 		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
 
-		Assert.Contains("Friend request failed: message = 'Unknown LEGO ID: nobody'", TestGame.Logs);
+		Assert.Contains("Friend request failed: message = 'Unknown ID: nobody'", TestGame.Logs);
 		// An error reply is retried until the third attempt, then reported.
 		Assert.Equal(3, TestGame.Logs.FindAll(line => line == "LEGO ID Facade - ERROR SAVING DATA").Count);
 		Assert.Equal(new[] { "SAVE_STATE_FAIL" }, inbox.Messages);

@@ -71,7 +71,7 @@ namespace GamesEnvironment
 					if (legoId == user)
 						return Json(-1, "Cannot befriend yourself", null);
 					if (Array.IndexOf(ConfigText(config, "accounts").Split((char[])null, StringSplitOptions.RemoveEmptyEntries), legoId) < 0)
-						return Json(-1, "Unknown LEGO ID: " + legoId, null);
+						return Json(-1, "Unknown ID: " + legoId, null);
 					if (friends.Contains(legoId))
 						return Json(-1, "Already friends with " + legoId, null);
 					friends.Add(legoId);
