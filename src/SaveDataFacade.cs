@@ -39,6 +39,18 @@ public class SaveDataFacade : Neuron
 
 	public void Save(string saveTarget)
 	{
+		SaveLocally(saveTarget);
+
+		// Signed in, the save goes online too; the account facade takes the reply.
+		LEGOIDFacade account = Facades<LEGOIDFacade>.Instance;
+		if (account != null && account.isSignedIn)
+		{
+			account.SaveState(this, Facades<ChimaUserAccountFacade>.Instance);
+		}
+	}
+
+	private void SaveLocally(string saveTarget)
+	{
 		Neuron paths = getChild(TARGETS_NAME).tryGetChild(saveTarget);
 		Neuron gameDataSaved = GameDataSaved();
 		if (paths == null || gameDataSaved == null)
@@ -60,13 +72,6 @@ public class SaveDataFacade : Neuron
 			(slash < 0 ? saved : saved.getChild(path.Substring(0, slash), true)).add(node.serialize());
 		}
 		SetLocalSaveData(getName(), saveTarget, saved.serialize());
-
-		// Signed in, the save goes online too; the account facade takes the reply.
-		LEGOIDFacade account = Facades<LEGOIDFacade>.Instance;
-		if (account != null && account.isSignedIn)
-		{
-			account.SaveState(this, Facades<ChimaUserAccountFacade>.Instance);
-		}
 	}
 
 	public void LoadAll()
@@ -84,7 +89,8 @@ public class SaveDataFacade : Neuron
 		MergeIntoGameData();
 	}
 
-	// Takes an online save (savedata holding a gameDataSaved node) into the game data and saves every target locally.
+	// Takes an online save (savedata holding a gameDataSaved node) into the game data and saves every target locally;
+	// the online save already holds it.
 	public void SyncAll(Neuron savedata)
 	{
 		Neuron online = savedata.tryGetChild(GameDataFacade._cNodeName_Saved);
@@ -97,7 +103,7 @@ public class SaveDataFacade : Neuron
 		MergeIntoGameData();
 		foreach (Neuron target in getChild(TARGETS_NAME))
 		{
-			Save(target.getName());
+			SaveLocally(target.getName());
 		}
 	}
 
