@@ -13,11 +13,6 @@ public class GuiTests
     static GUILayoutFacade Layout { get { return Facades<GUILayoutFacade>.Instance; } }
     static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
 
-    static GUIObject Object(string screenPath)
-    {
-        int slash = screenPath.IndexOf('/');
-        return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
-    }
 
     static void StepUntil(System.Func<bool> done, int frames = 400)
     {
@@ -26,17 +21,6 @@ public class GuiTests
             EngineHost.Step();
         }
         Assert.True(done());
-    }
-
-    /// <summary>
-    /// Boots the game and lets the splash run on to the main menu.
-    /// </summary>
-    static void BootToIntro(string prefsPath = null)
-    {
-        TestGame.Boot(prefsPath);
-        GlobalInGameData.ResetGameData();
-        StepUntil(() => Flow.CurrentLocation == "Intro");
-        EngineHost.Step();
     }
 
     [Fact]
@@ -109,7 +93,7 @@ public class GuiTests
     [Fact]
     public void B10_ButtonsStillTickWhileTheRootIsFrozen()
     {
-        BootToIntro();
+        TestGame.BootToIntro();
         DeepThoughtTickRelayHandler._pInstance._pNoRootUpdates = true;
 
         Program.Click("Intro/coolStuffBtn");
@@ -122,8 +106,8 @@ public class GuiTests
     public void M1_SplashShowsItsLogoGroupsInTurnThenGoesToIntro()
     {
         TestGame.Boot();
-        GUIObject legal = Object("copyrightInfo/legal");
-        GUIObject studio = Object("copyrightInfo/studio");
+        GUIObject legal = TestGame.Find("copyrightInfo/legal");
+        GUIObject studio = TestGame.Find("copyrightInfo/studio");
         Assert.Equal(1, legal.alphaInShader);
         Assert.Equal(0, studio.alphaInShader);
 
@@ -142,10 +126,10 @@ public class GuiTests
     public void M2_IntroLoadsTheSaveAndStartsInTheShopTheFirstTimeElseTheTournaments()
     {
         string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gui-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
-        BootToIntro(prefs);
+        TestGame.BootToIntro(prefs);
         GlobalInGameData._pGameDataFacade.ModifyStuds(1500);
         GlobalInGameData._pGameDataFacade.Save("money");
-        BootToIntro(prefs);
+        TestGame.BootToIntro(prefs);
         Assert.Contains("Intro/navBtnsHolder/studsTotal/label: 1,500", Program.ScreenLines());
         Assert.DoesNotContain("Intro/loginBtn/label: Sign in", Program.ScreenLines());
 
@@ -172,7 +156,7 @@ public class GuiTests
     [Fact]
     public void M13_DialogShowsThePopupItsLinkNamesAndConfirmGoesBack()
     {
-        BootToIntro();
+        TestGame.BootToIntro();
 
         Flow.FollowLink("CONNECTION_ERROR");
 
@@ -188,7 +172,7 @@ public class GuiTests
     [Fact]
     public void UnknownPopupGoesBackFromInsideItsOwnLocationChange()
     {
-        BootToIntro();
+        TestGame.BootToIntro();
         Flow.getChild("Intro").addChild("NO_SUCH_POPUP", "Dialog");
 
         Flow.FollowLink("NO_SUCH_POPUP");
@@ -202,8 +186,8 @@ public class GuiTests
     [Fact]
     public void ButtonsFireOnlyWhenShownInteractiveAndReleasedOverThem()
     {
-        BootToIntro();
-        GUIObject start = Object("Intro/coolStuffBtn");
+        TestGame.BootToIntro();
+        GUIObject start = TestGame.Find("Intro/coolStuffBtn");
         Rect rect = start.screenBounds;
 
         EngineHost.SetMousePosition(rect.center.x, 768 - rect.center.y);
@@ -263,9 +247,9 @@ public class GuiTests
     [Fact]
     public void M14_AudioButtonsFollowTheMuteAfterARefreshAndToggleIt()
     {
-        BootToIntro();
-        GUIObject on = Object("Intro/navBtnsHolder/audioBtn");
-        GUIObject off = Object("Intro/navBtnsHolder/audioBtnOff");
+        TestGame.BootToIntro();
+        GUIObject on = TestGame.Find("Intro/navBtnsHolder/audioBtn");
+        GUIObject off = TestGame.Find("Intro/navBtnsHolder/audioBtnOff");
         Assert.False(on.active || off.active);
 
         EngineHost.SetScreenSize(800, 600);
@@ -285,7 +269,7 @@ public class GuiTests
     [Fact]
     public void D5_SoundManagerPoolsEffectsPlaysMusicAndMutes()
     {
-        BootToIntro();
+        TestGame.BootToIntro();
         SoundManager sound = SoundManager.Instance;
         System.Func<int> playing = () => System.Array.FindAll(sound.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && !s.loop).Length;
         Assert.Equal("lavalthelion_01_Main menu", sound.CurrentMusic);

@@ -14,11 +14,6 @@ public class MenuTests
 	static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
 	static GameDataFacade Data { get { return GlobalInGameData._pGameDataFacade; } }
 
-	static GUIObject Object(string screenPath)
-	{
-		int slash = screenPath.IndexOf('/');
-		return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
-	}
 
 	static List<string> Lines(string prefix)
 	{
@@ -30,16 +25,10 @@ public class MenuTests
 	/// </summary>
 	static void BootToIntro(string prefsPath = null)
 	{
-		TestGame.Boot(prefsPath);
-		GlobalInGameData.ResetGameData();
 		GlobalInGameData._firstTimePLay = false;
 		GlobalInGameData._pCompletedStage = 0;
 		GlobalInGameData._hasLoadedAchis = false;
-		for (int i = 0; i < 400 && Flow.CurrentLocation != "Intro"; i++)
-		{
-			EngineHost.Step();
-		}
-		EngineHost.Step();
+		TestGame.BootToIntro(prefsPath);
 	}
 
 	static void SetSavedRoute(int route, GameDataFacade.DATA_PARAM param, float value)
@@ -65,9 +54,9 @@ public class MenuTests
 		Program.Click("Intro/startBtn");
 
 		Assert.Equal(new[] { "TournamentSelect/tournament3/lockIcon: Locked" }, Lines("TournamentSelect/tournament").FindAll(l => l.Contains("lockIcon")));
-		Assert.True(Object("TournamentSelect/tournament2/route1").active);
-		Assert.False(Object("TournamentSelect/tournament2/route2").active);
-		Assert.False(Object("TournamentSelect/tournament3/route1").active);
+		Assert.True(TestGame.Find("TournamentSelect/tournament2/route1").active);
+		Assert.False(TestGame.Find("TournamentSelect/tournament2/route2").active);
+		Assert.False(TestGame.Find("TournamentSelect/tournament3/route1").active);
 		Program.Click("TournamentSelect/tournament3");
 		Assert.Equal("TournamentSelect", Flow.CurrentLocation);
 		Program.Click("TournamentSelect/tournament2");
@@ -84,9 +73,9 @@ public class MenuTests
 
 		Program.Click("Intro/startBtn");
 
-		GUIObject characters = Object("TournamentSelect/tournament2/characters");
-		Assert.False(Object("TournamentSelect/tournament2/raceButton").active);
-		Assert.True(Object("TournamentSelect/tournament1/raceButton").active);
+		GUIObject characters = TestGame.Find("TournamentSelect/tournament2/characters");
+		Assert.False(TestGame.Find("TournamentSelect/tournament2/raceButton").active);
+		Assert.True(TestGame.Find("TournamentSelect/tournament1/raceButton").active);
 		EngineHost.Step();
 		Assert.InRange(characters.uniformColor.r, 0.1f, 0.2f);
 		EngineHost.Step(100);
@@ -110,18 +99,18 @@ public class MenuTests
 		Assert.Equal(new[] { "LevelSelect/route1/name_T1: Route 7", "LevelSelect/route1/starOn1: *", "LevelSelect/route1/starOn2: *", "LevelSelect/route1/starOff3: -" }, Lines("LevelSelect/route1/"));
 		Assert.Contains("LevelSelect/route2/highlight: Selected", Lines("LevelSelect/route2/"));
 		Assert.Contains("LevelSelect/route3/lockIcon: Locked", Lines("LevelSelect/route3/"));
-		Assert.True(Object("LevelSelect/map2").active && Object("LevelSelect/map2/path2").active);
-		Assert.False(Object("LevelSelect/map1").active || Object("LevelSelect/map2/path1").active);
+		Assert.True(TestGame.Find("LevelSelect/map2").active && TestGame.Find("LevelSelect/map2/path2").active);
+		Assert.False(TestGame.Find("LevelSelect/map1").active || TestGame.Find("LevelSelect/map2/path1").active);
 		EngineHost.Step(60);
-		Assert.False(Object("LevelSelect/route2/charLocked_T1").active);
-		Assert.True(Object("LevelSelect/route2/charUnLocked_T1").active);
+		Assert.False(TestGame.Find("LevelSelect/route2/charLocked_T1").active);
+		Assert.True(TestGame.Find("LevelSelect/route2/charUnLocked_T1").active);
 
 		Program.Click("LevelSelect/route3");
 		Assert.Contains("ScreenControllerLevelSelect::OnRoute - Selction of Route 3 DISALLOWED", TestGame.Logs);
 		Program.Click("LevelSelect/route1");
 		Assert.Contains("LevelSelect/route1/highlight: Selected", Lines("LevelSelect/route1/"));
 		EngineHost.Step(30);
-		Assert.InRange(Object("LevelSelect/map2").getNumber("bounds/yoffset"), -0.01f, 0);
+		Assert.InRange(TestGame.Find("LevelSelect/map2").getNumber("bounds/yoffset"), -0.01f, 0);
 		Program.Click("LevelSelect/raceBtn");
 
 		Assert.Equal("Loading", Flow.CurrentLocation);
@@ -157,7 +146,7 @@ public class MenuTests
 		Program.Click("CoolStuff_Home/newsBtn");
 		Assert.Equal(5000, Data.GetStudsValue());
 		Assert.Equal(2, TestGame.Logs.FindAll(l => l == "Application.OpenURL: " + GlobalDefines._cLegoWorldOfChimaUrl).Count);
-		Assert.False(Object("CoolStuff_Home/newsBtn/studs").active || Object("CoolStuff_Home/newsBtn/studsLabel").active);
+		Assert.False(TestGame.Find("CoolStuff_Home/newsBtn/studs").active || TestGame.Find("CoolStuff_Home/newsBtn/studsLabel").active);
 		Program.Click("CoolStuff_Home/videosBtn");
 		Assert.Contains("Application.OpenURL: " + GlobalDefines._cLegoVideosUrl, TestGame.Logs);
 		Assert.Equal("CoolStuff_Home/navBtnsHolder/studsTotal/label: 15,000", Lines("CoolStuff_Home/navBtnsHolder")[0]);
@@ -182,8 +171,8 @@ public class MenuTests
 
 		Program.Click("CoolBio/leftBtn");
 		Assert.Equal(new[] { "CoolBio/nameText: Worris", "CoolBio/bioText: The wolf pack leader, never far behind.", "CoolBio/pageText: 4/4" }, Lines("CoolBio/").GetRange(0, 3));
-		Assert.True(Object("CoolBio/images/worris").visible);
-		Assert.False(Object("CoolBio/images/laval").visible);
+		Assert.True(TestGame.Find("CoolBio/images/worris").visible);
+		Assert.False(TestGame.Find("CoolBio/images/laval").visible);
 		Program.Click("CoolBio/rightBtn");
 		Program.Click("CoolBio/rightBtn");
 		Assert.Contains("CoolBio/pageText: 2/4", Lines("CoolBio/"));
@@ -200,10 +189,10 @@ public class MenuTests
 		Program.Click("CoolStuff_Home/achievementsBtn");
 
 		Assert.Equal(new[] { "Achievements/bar1/name: Perfect Gates", "Achievements/bar1/desc: Vault PIN: G8VK4N", "Achievements/bar1/ticked: Done" }, Lines("Achievements/bar1/"));
-		Assert.True(Object("Achievements/bar1/head").active);
+		Assert.True(TestGame.Find("Achievements/bar1/head").active);
 		Assert.Equal(new[] { "Achievements/bar2/name: First Win", "Achievements/bar2/desc: Win a race.", "Achievements/bar2/locked: Locked" }, Lines("Achievements/bar2/"));
-		Assert.True(Object("Achievements/bar2/timer").active);
-		Assert.False(Object("Achievements/bar2/head").active);
+		Assert.True(TestGame.Find("Achievements/bar2/timer").active);
+		Assert.False(TestGame.Find("Achievements/bar2/head").active);
 		Program.Click("Achievements/upBtn");
 		Assert.Equal("Achievements/bar1/name: All Rounder", Lines("Achievements/bar1/")[0]);
 		Assert.Equal("Achievements/bar2/name: Perfect Gates", Lines("Achievements/bar2/")[0]);
@@ -237,11 +226,11 @@ public class MenuTests
 
 		statistics.modifyStat("game", "perfectRip", 1);
 		Assert.Contains("Achievements/perfectRip/AchievementProgress: 100%", Lines("Achievements/perfectRip/"));
-		Assert.Equal("Textures/Achievements/achiunlocked", Object("Achievements/perfectRip/CompletedIcon").getText("image"));
+		Assert.Equal("Textures/Achievements/achiunlocked", TestGame.Find("Achievements/perfectRip/CompletedIcon").getText("image"));
 		statistics.modifyStat("game", "speedorzBought", 1);
 		Assert.Equal(new[] { "Achievements/allRounder/AchievementName: allRounder", "Achievements/allRounder/AchievementProgress: 33%", "Achievements/allRounder/firstWin: firstWin[ ]", "Achievements/allRounder/speedorBuyer: speedorBuyer[X]", "Achievements/allRounder/newLook: newLook[ ]" }, Lines("Achievements/allRounder/"));
 		statistics.modifyStat("game", "characterChanged", 1);
 		Assert.Contains("Achievements/allRounder/AchievementProgress: 100%", Lines("Achievements/allRounder/"));
-		Assert.Equal("Textures/Achievements/achiunlocked", Object("Achievements/allRounder/CompletedIcon").getText("image"));
+		Assert.Equal("Textures/Achievements/achiunlocked", TestGame.Find("Achievements/allRounder/CompletedIcon").getText("image"));
 	}
 }

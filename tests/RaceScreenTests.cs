@@ -17,15 +17,10 @@ public class RaceScreenTests
     static GameDataFacade Data { get { return Facades<GameDataFacade>.Instance; } }
     static VehicleEngine Engine { get { return VehicleEngine.Instance; } }
 
-    static GUIObject Find(string screenPath)
-    {
-        int slash = screenPath.IndexOf('/');
-        return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
-    }
 
     static string Text(string screenPath)
     {
-        return Find(screenPath).textData.GetLocalisedText();
+        return TestGame.Find(screenPath).textData.GetLocalisedText();
     }
 
     static void StepUntil(System.Func<bool> done, int frames = 600)
@@ -41,11 +36,9 @@ public class RaceScreenTests
     // fresh (no boost button held).
     static void BootToIntro()
     {
-        TestGame.Boot();
-        GlobalInGameData.ResetGameData();
         GlobalInGameData._firstTimePLay = false;
         GlobalInGameData._pRipPossible = false;
-        StepUntil(() => Flow.CurrentLocation == "Intro");
+        TestGame.BootToIntro();
     }
 
     /// <summary>
@@ -67,7 +60,7 @@ public class RaceScreenTests
         List<string> shown = new List<string>();
         StepUntil(() =>
         {
-            GUIObject rip = Find("Game_Mobile/RipText_3");
+            GUIObject rip = TestGame.Find("Game_Mobile/RipText_3");
             if (rip.IsShown && shown.LastOrDefault() != rip.guiText)
             {
                 shown.Add(rip.guiText);
@@ -122,22 +115,22 @@ public class RaceScreenTests
         Assert.Equal("3", Text("Game_Mobile/SpeedGauge_/chiNumber"));
         Assert.Equal("20", Text("Game_Mobile/studs/count"));
         Assert.Equal("00:0" + GlobalInGameData._pRaceTime, Text("Game_Mobile/timer"));
-        Material fill = Find("Game_Mobile/SpeedGauge_/SpeedGauge_DynamicFill").imageData._imageGameObject.renderer.material;
+        Material fill = TestGame.Find("Game_Mobile/SpeedGauge_/SpeedGauge_DynamicFill").imageData._imageGameObject.renderer.material;
         Assert.Equal(Engine._pSpeedFraction, fill.GetFloat("_Cutoff"));
-        Assert.True(Find("Game_Mobile/position2").active);
-        Assert.False(Find("Game_Mobile/position1").active);
-        Assert.True(Find("Game_Mobile/posIndicator/ThierPos").GetBound("xoffset") > 0f);
+        Assert.True(TestGame.Find("Game_Mobile/position2").active);
+        Assert.False(TestGame.Find("Game_Mobile/position1").active);
+        Assert.True(TestGame.Find("Game_Mobile/posIndicator/ThierPos").GetBound("xoffset") > 0f);
         float cord = GlobalInGameData._pRipCordProportion;
         Assert.InRange(cord, 0.01f, 0.99f);
-        Assert.InRange(Find("Game_Mobile/RipArea/RipCordBase").GetBound("yoffset"), 0.8f * cord - 0.01f, 0.8f * cord + 0.01f);
+        Assert.InRange(TestGame.Find("Game_Mobile/RipArea/RipCordBase").GetBound("yoffset"), 0.8f * cord - 0.01f, 0.8f * cord + 0.01f);
 
         // A held steer button turns the vehicle until let go.
-        Rect left = Find("Game_Mobile/steerLeft").screenBounds;
+        Rect left = TestGame.Find("Game_Mobile/steerLeft").screenBounds;
         EngineHost.SetMousePosition(left.center.x, Screen.height - left.center.y);
         EngineHost.SetMouseButton(0, true);
         EngineHost.Step(2);
         Assert.Equal(-1f, steer._pInput);
-        Assert.Equal(0.5f, Find("Game_Mobile/steerRight").alphaInShader);
+        Assert.Equal(0.5f, TestGame.Find("Game_Mobile/steerRight").alphaInShader);
         EngineHost.SetMouseButton(0, false);
         EngineHost.Step(2);
         Assert.Equal(0f, steer._pInput);
@@ -200,8 +193,8 @@ public class RaceScreenTests
         bool help = GlobalInGameData._pHelpOn;
         Program.Click("Pause/helpBtn");
         Assert.Equal(!help, GlobalInGameData._pHelpOn);
-        Assert.Equal(!help, Find("Pause/helpBtn/on").IsShown);
-        Assert.Equal(help, Find("Pause/helpBtn/off").IsShown);
+        Assert.Equal(!help, TestGame.Find("Pause/helpBtn/on").IsShown);
+        Assert.Equal(help, TestGame.Find("Pause/helpBtn/off").IsShown);
 
         // Return: the race goes on.
         Program.Click("Pause/returnBtn");
@@ -237,8 +230,8 @@ public class RaceScreenTests
         Assert.Equal("Tutorial", Flow.CurrentLocation);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("Chi", Text("Tutorial/title"));
-        Assert.True(Find("Tutorial/tips/chi").IsShown);
-        Assert.False(Find("Tutorial/tips/boost").IsShown);
+        Assert.True(TestGame.Find("Tutorial/tips/chi").IsShown);
+        Assert.False(TestGame.Find("Tutorial/tips/boost").IsShown);
 
         // Exit counts down 3, 2, 1 in real time, then back to the race with the tip saved as seen.
         Program.Click("Tutorial/exitBtn");
@@ -272,10 +265,10 @@ public class RaceScreenTests
         StartRace(6);
         RaceToTheEnd();
         Assert.Equal("cupWin", Flow.CurrentLocation);
-        Assert.True(Find("cupWin/tribalCup").active);
-        Assert.True(Find("cupWin/royalUnlock").active);
-        Assert.False(Find("cupWin/royalCup").active);
-        Assert.False(Find("cupWin/studReward").active);
+        Assert.True(TestGame.Find("cupWin/tribalCup").active);
+        Assert.True(TestGame.Find("cupWin/royalUnlock").active);
+        Assert.False(TestGame.Find("cupWin/royalCup").active);
+        Assert.False(TestGame.Find("cupWin/studReward").active);
         int studs = 250000 + GlobalInGameData._pStudsCurrent;
         Assert.Equal(studs, Data.GetStudsValue());
 
@@ -300,27 +293,27 @@ public class RaceScreenTests
 
         // Three stars (the best time beaten): every part of the route's resident unlocked.
         Assert.True(GlobalInGameData._pRaceTime <= GlobalInGameData._pTimeBest);
-        Assert.True(Find("EndOfRace/parts/head/star3").visible);
-        Assert.False(Find("EndOfRace/parts/head/locked").visible);
-        Assert.True(Find("EndOfRace/parts/legs/part/legs1").active);
-        Assert.False(Find("EndOfRace/parts/legs/part/legs2").active);
+        Assert.True(TestGame.Find("EndOfRace/parts/head/star3").visible);
+        Assert.False(TestGame.Find("EndOfRace/parts/head/locked").visible);
+        Assert.True(TestGame.Find("EndOfRace/parts/legs/part/legs1").active);
+        Assert.False(TestGame.Find("EndOfRace/parts/legs/part/legs2").active);
         Assert.Equal("00:11", Text("EndOfRace/parts/head/time"));
         int holder = 0;
         Data.ManageShopItem(GameDataFacade.SHOP_ITEM.HEAD, GlobalDefines.NameEnum(GlobalInGameData._pRouteResident), true, false, ref holder);
         Assert.Equal(1, holder);
 
         // 21 stars in all: the first vault code shows first, then the parts and the achievement.
-        Assert.True(Find("EndOfRace/vault").IsShown);
+        Assert.True(TestGame.Find("EndOfRace/vault").IsShown);
         Assert.Equal("K7QM2X", Text("EndOfRace/vault/code"));
         EngineHost.SetScreenSize(800, 600);
         EngineHost.Step(2);
-        Assert.True(Find("EndOfRace/vault").IsShown);
+        Assert.True(TestGame.Find("EndOfRace/vault").IsShown);
         Assert.Equal("K7QM2X", Text("EndOfRace/vault/code"));
-        StepUntil(() => Find("EndOfRace/parts").IsShown, 200);
-        StepUntil(() => Find("EndOfRace/achievements").IsShown, 150);
-        Assert.Equal(Data.GetAchievementsCompletedThisRace()[0].NameId, Find("EndOfRace/achievements/bar0/name").guiText);
-        Assert.True(Find("EndOfRace/achievements/bar0/ticked").active);
-        Assert.False(Find("EndOfRace/achievements/bar1/name").active);
+        StepUntil(() => TestGame.Find("EndOfRace/parts").IsShown, 200);
+        StepUntil(() => TestGame.Find("EndOfRace/achievements").IsShown, 150);
+        Assert.Equal(Data.GetAchievementsCompletedThisRace()[0].NameId, TestGame.Find("EndOfRace/achievements/bar0/name").guiText);
+        Assert.True(TestGame.Find("EndOfRace/achievements/bar0/ticked").active);
+        Assert.False(TestGame.Find("EndOfRace/achievements/bar1/name").active);
 
         // Replay: the speedor this race unlocked, then the race again.
         Program.Click("EndOfRace/replayBtn");
@@ -341,7 +334,7 @@ public class RaceScreenTests
         string resident = GlobalInGameData._pRouteResident;
         Assert.Equal(GlobalDefines.NameEnum(resident), GlobalInGameData._pUnlockedSpeedor);
         List<GUIObject> shown = new List<GUIObject>();
-        GUIObject.Collect(Find("SpeedorSaleScreen/speedors"), shown);
+        GUIObject.Collect(TestGame.Find("SpeedorSaleScreen/speedors"), shown);
         Assert.Equal(new[] { resident }, shown.Where(o => o.IsShown && o.alphaInShader == 1f).Select(o => o.getName()));
 
         Program.Click("SpeedorSaleScreen/upgradeBtn");

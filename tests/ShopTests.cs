@@ -13,11 +13,6 @@ public class ShopTests
     static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
     static GameDataFacade GameData { get { return GlobalInGameData._pGameDataFacade; } }
 
-    static GUIObject Object(string screenPath)
-    {
-        int slash = screenPath.IndexOf('/');
-        return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
-    }
 
     /// <summary>
     /// Boots as a new process would (first play, no cached facade) and lets the splash run on to
@@ -25,15 +20,8 @@ public class ShopTests
     /// </summary>
     static void BootToIntro(string prefsPath = null)
     {
-        TestGame.Boot(prefsPath);
-        GlobalInGameData.ResetGameData();
         GlobalInGameData._firstTimePLay = true;
-        for (int i = 0; i < 400 && Flow.CurrentLocation != "Intro"; i++)
-        {
-            EngineHost.Step();
-        }
-        EngineHost.Step();
-        Assert.Equal("Intro", Flow.CurrentLocation);
+        TestGame.BootToIntro(prefsPath);
     }
 
     static void Unlock(GameDataFacade.SHOP_ITEM item, GlobalDefines.CHARACTERS who, bool purchased = false)
@@ -59,7 +47,7 @@ public class ShopTests
         List<string> shown = new List<string>();
         for (int id = 0; id < (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS; id++)
         {
-            if (Object(holderPath + "/" + id).IsShown)
+            if (TestGame.Find(holderPath + "/" + id).IsShown)
             {
                 shown.Add(GlobalDefines.NameString(id));
             }
@@ -72,7 +60,7 @@ public class ShopTests
         List<string> active = new List<string>();
         foreach (string name in new[] { "buyBtn", "equipBtn", "lockedBtn", "equippedBtn", "needStudsBtn" })
         {
-            if (Object("SpeedorShop/purchase/" + name).active)
+            if (TestGame.Find("SpeedorShop/purchase/" + name).active)
             {
                 active.Add(name);
             }
@@ -94,13 +82,13 @@ public class ShopTests
         Program.Click("CharacterShop/head/rightBtn");
         Program.Click("CharacterShop/torso/rightBtn");
         Assert.Equal(new[] { "NAME_LAVAL" }, Shown("CharacterShop/head/centre"));
-        Assert.False(Object("CharacterShop/head/centre/lockedIcon").visible);
+        Assert.False(TestGame.Find("CharacterShop/head/centre/lockedIcon").visible);
         Assert.Equal(new[] { "NAME_LAVAL" }, Shown("CharacterShop/torso/centre"));
-        Assert.True(Object("CharacterShop/torso/centre/lockedIcon").visible);
+        Assert.True(TestGame.Find("CharacterShop/torso/centre/lockedIcon").visible);
 
         Program.Click("CharacterShop/randomBtn");
         Assert.Equal(new[] { "NAME_LIONFS" }, Shown("CharacterShop/torso/centre"));
-        Assert.False(Object("CharacterShop/head/centre/lockedIcon").visible);
+        Assert.False(TestGame.Find("CharacterShop/head/centre/lockedIcon").visible);
         Program.Click("CharacterShop/torso/leftBtn");
         Program.Click("CharacterShop/resetBtn");
         Assert.Equal(new[] { "NAME_LIONFS" }, Shown("CharacterShop/head/centre"));
@@ -136,7 +124,7 @@ public class ShopTests
         Program.Click("CharacterShop/head/rightBtn");
 
         Assert.Equal(new[] { "NAME_LEONIDAS" }, Shown("CharacterShop/head/centre"));
-        Assert.True(Object("CharacterShop/head/centre/lockedIcon").visible);
+        Assert.True(TestGame.Find("CharacterShop/head/centre/lockedIcon").visible);
     }
 
     [Fact]
@@ -160,7 +148,7 @@ public class ShopTests
         Assert.Equal("SpeedorShop", Flow.CurrentLocation);
         Program.Click("SpeedorShop/rightBtn");
         Assert.Equal("lockedBtn", ActiveButton());
-        Assert.True(Object("SpeedorShop/spaceCentre/lockedIcon").visible);
+        Assert.True(TestGame.Find("SpeedorShop/spaceCentre/lockedIcon").visible);
         Program.Click("SpeedorShop/purchase/buyBtn");
         Program.Click("SpeedorShop/doneBtn");
         Assert.Equal("SpeedorShop", Flow.CurrentLocation);

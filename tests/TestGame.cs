@@ -1,6 +1,7 @@
 /*
  * Test helper: a fresh engine with its own PlayerPrefs file, the game booted by the start's own
- * Boot and stepped until the boot has finished, and the log lines seen since.
+ * Boot and stepped until the boot has finished (or on to the main menu), the log lines seen since,
+ * and GUI objects found by the start's "Screen/path" names.
  */
 using System;
 using System.Collections.Generic;
@@ -43,5 +44,29 @@ public static class TestGame
         }
         Assert.Contains("DeepThoughtBehaviour::~LoadPrefabs()", Logs);
         return DeepThoughtBehaviour.Instance.RootNeuron;
+    }
+
+    /// <summary>
+    /// Boots the game and lets the splash run on to the main menu, where the save is loaded.
+    /// </summary>
+    public static void BootToIntro(string prefsPath = null)
+    {
+        Boot(prefsPath);
+        GlobalInGameData.ResetGameData();
+        for (int frame = 0; frame < 400 && Facades<FlowFacade>.Instance.CurrentLocation != "Intro"; frame++)
+        {
+            EngineHost.Step();
+        }
+        EngineHost.Step();
+        Assert.Equal("Intro", Facades<FlowFacade>.Instance.CurrentLocation);
+    }
+
+    /// <summary>
+    /// A GUI object named as the start's click names it: "Screen/path".
+    /// </summary>
+    public static GUIObject Find(string screenPath)
+    {
+        int slash = screenPath.IndexOf('/');
+        return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
     }
 }
