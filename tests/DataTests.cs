@@ -34,11 +34,6 @@ public class DataTests
 		EngineHost.LogReceived += (type, message) => { if (type != "Log") Problems.Add(message); };
 	}
 
-	static string NewPrefsPath()
-	{
-		return Path.Combine(Path.GetTempPath(), "data-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
-	}
-
 	static GameDataFacade Boot(string prefsPath)
 	{
 		TestGame.Boot(prefsPath);
@@ -77,7 +72,7 @@ public class DataTests
 	[Fact]
 	public void D1_SecondStartRestoresStudsPurchasesOutfitAndRoutes()
 	{
-		string prefs = NewPrefsPath();
+		string prefs = TestGame.NewPrefsPath();
 		GameDataFacade gameData = Boot(prefs);
 		Facades<SaveDataFacade>.Instance.LoadAll();
 
@@ -111,13 +106,13 @@ public class DataTests
 	[Fact]
 	public void D1_OnlineSaveSerializedForTheServerSyncsIntoAnotherGameAndIsSavedLocally()
 	{
-		GameDataFacade gameData = Boot(NewPrefsPath());
+		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		gameData.ModifyStuds(2500);
 		Value legs = new Value(null, "NAME_ERIS");
 		gameData.ManageGameData(true, GameDataFacade.DATA_PARAM.LEGS, ref legs);
 		string online = Facades<SaveDataFacade>.Instance.SerializeForServer();
 
-		string prefs = NewPrefsPath();
+		string prefs = TestGame.NewPrefsPath();
 		gameData = Boot(prefs);
 		gameData.ModifyStuds(40);
 		Facades<SaveDataFacade>.Instance.SyncAll(Neuron.generate("<node name=\"savedata\">" + online + "</node>"));
@@ -132,7 +127,7 @@ public class DataTests
 	[Fact]
 	public void D2_StatisticsDriveAchievementsAndAreKeptAcrossStarts()
 	{
-		string prefs = NewPrefsPath();
+		string prefs = TestGame.NewPrefsPath();
 		GameDataFacade gameData = Boot(prefs);
 		Facades<SaveDataFacade>.Instance.LoadAll();
 		gameData.TransferLoadedStatData();
@@ -161,7 +156,7 @@ public class DataTests
 	[Fact]
 	public void D3_AchievementsFromResourcesAreEvaluatedAndNotified()
 	{
-		GameDataFacade gameData = Boot(NewPrefsPath());
+		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		AchievementsFacade achievements = AchievementsFacade.GetInstance();
 		Assert.Equal(11, achievements.AchievementLookup.Count);
 		Assert.Equal(3, achievements.GetAchievementsByCategory("default").Count);
@@ -199,7 +194,7 @@ public class DataTests
 	[Fact]
 	public void D4_TrackingLogsMetricsWithTheirData()
 	{
-		GameDataFacade gameData = Boot(NewPrefsPath());
+		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		Facades<StatisticsFacade>.Instance.modifyStat("game", "racesWon", 1);
 		gameData.TrackAchievements();
 		Facades<TrackingFacade>.Instance.LogCustomMetric("EndRoute");
@@ -216,7 +211,7 @@ public class DataTests
 	[Fact]
 	public void GameData_TreeAnswersEveryLookupTheGameMakes()
 	{
-		GameDataFacade gameData = Boot(NewPrefsPath());
+		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 
 		// The start character (config playerCharacter) stands in for NAME_START_CHAR and owns its items.
 		Assert.Equal("NAME_LIONFS", Get(gameData, GameDataFacade.DATA_PARAM.SPEEDOR).getText());
@@ -275,7 +270,7 @@ public class DataTests
 	[Fact]
 	public void GameData_EndLevelRecordsEachRaceOnItsOwnRoute()
 	{
-		GameDataFacade gameData = Boot(NewPrefsPath());
+		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		FlowFacade flow = Facades<FlowFacade>.Instance;
 
 		RunRace(gameData, 1, 700, 10f);
@@ -311,7 +306,7 @@ public class DataTests
 	[Fact]
 	public void GameData_AStageIsWonOnceThoughItsLastRouteIsRacedAgain()
 	{
-		GameDataFacade gameData = Boot(NewPrefsPath());
+		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		Value stars = new Value(null, "1");
 		for (int route = 1; route <= 5; route++)
 		{

@@ -125,7 +125,7 @@ public class GuiTests
     [Fact]
     public void M2_IntroLoadsTheSaveAndStartsInTheShopTheFirstTimeElseTheTournaments()
     {
-        string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gui-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
+        string prefs = TestGame.NewPrefsPath();
         TestGame.BootToIntro(prefs);
         GlobalInGameData._pGameDataFacade.ModifyStuds(1500);
         GlobalInGameData._pGameDataFacade.Save("money");

@@ -137,7 +137,7 @@ public class MenuTests
 	[Fact]
 	public void M9_CoolStuffIncentivesPayOnceOpenTheirUrlAndFollowTheirLink()
 	{
-		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
+		string prefs = TestGame.NewPrefsPath();
 		BootToIntro(prefs);
 		Program.Click("Intro/coolStuffBtn");
 		Assert.Equal(new[] { "CoolStuff_Home/newsBtn/studsLabel: 5,000", "CoolStuff_Home/videosBtn/studsLabel: 10,000", "CoolStuff_Home/biosBtn/studsLabel: 5,000" }, Lines("CoolStuff_Home").FindAll(l => l.Contains("studsLabel")));

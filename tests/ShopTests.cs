@@ -205,7 +205,7 @@ public class ShopTests
     [Fact]
     public void D1_StudsAndAPurchaseMadeInTheShopAreThereOnTheNextStart()
     {
-        string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
+        string prefs = TestGame.NewPrefsPath();
         BootToIntro(prefs);
         Unlock(GameDataFacade.SHOP_ITEM.SPEEDOR, GlobalDefines.CHARACTERS.LION_LAVAL);
         GameData.ModifyStuds(25000);

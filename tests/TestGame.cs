@@ -22,12 +22,20 @@ public static class TestGame
     }
 
     /// <summary>
+    /// A PlayerPrefs file of its own; two boots with the same one are two starts on one machine.
+    /// </summary>
+    public static string NewPrefsPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+    }
+
+    /// <summary>
     /// A fresh engine and PlayerPrefs file; no game yet.
     /// </summary>
     public static void Reset(string prefsPath = null)
     {
         EngineHost.Reset();
-        EngineHost.PlayerPrefsPath = prefsPath ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+        EngineHost.PlayerPrefsPath = prefsPath ?? NewPrefsPath();
         Logs.Clear();
     }
 
