@@ -89,7 +89,7 @@ public class BoostController : MonoBehaviour {
         
         if (_vehicle == null)
         {
-            Debug.LogError("Boost Controller could not find a vehicle engine");
+            Debug.LogError("Steer Controller could not find a vehicle engine");
             return false;
         }
         // Registers this controller on the vehicle it found.

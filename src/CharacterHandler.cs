@@ -134,7 +134,7 @@ public class CharacterHandler : MonoBehaviour
         }
         else
         {
-            Debug.LogError("CharacterHandler::LookUpCharacterGameData - Error looking up chosen SPEEDOR type. ");
+            Debug.LogError("CharacterHandler::LookUpCharacterGameData - Error looking up chosen LEGS type. ");
         }
 
         // Work out the species from the character names

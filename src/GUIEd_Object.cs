@@ -35,10 +35,10 @@ public class GUIEd_Object : MonoBehaviour
 		set { _object.setValue("imagerot", value); }
 	}
 
-	public Color topLeft { get; set; } = Color.white;
-	public Color topRight { get; set; } = Color.white;
-	public Color bottomLeft { get; set; } = Color.white;
-	public Color bottomRight { get; set; } = Color.white;
+	public Color topLeft = Color.white;
+	public Color topRight = Color.white;
+	public Color bottomLeft = Color.white;
+	public Color bottomRight = Color.white;
 
 	/// <summary>
 	/// Pushes the values set through this component onto what is drawn.

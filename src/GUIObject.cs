@@ -39,11 +39,7 @@ public class GUIObject : Neuron, IGUIObject
 
 	public IGUIAnchor anchor
 	{
-		get
-		{
-			IGUIAnchor own = tryGetChild("anchor") as IGUIAnchor;
-			return own != null || uiGroup == null ? own : uiGroup.anchor;
-		}
+		get { return uiGroup == null ? null : uiGroup.anchor; }
 	}
 
 	/// <summary>
@@ -63,41 +59,50 @@ public class GUIObject : Neuron, IGUIObject
 	}
 
 	/// <summary>
-	/// The editor twin, made on first use under the parent object's GameObject (or the screen's).
+	/// The editor twin, made on first use.
 	/// </summary>
 	public GUIEd_Object editor
 	{
 		get
 		{
-			if (_editor == null)
-			{
-				GameObject parentObject = null;
-				if (getParent() is GUIObject)
-				{
-					parentObject = ((GUIObject)getParent()).gameObject;
-				}
-				else if (Dock != null)
-				{
-					parentObject = Dock.gameObject;
-				}
-				if (parentObject == null)
-				{
-					return null;
-				}
-				GameObject go = new GameObject(getName());
-				go.transform.parent = parentObject.transform;
-				_editor = go.AddComponent(getType() == "textfield" ? typeof(GUIEd_Textfield) : typeof(GUIEd_Object)) as GUIEd_Object;
-				_editor._object = this;
-				Neuron clip = tryGetChild("animation");
-				if (clip != null)
-				{
-					Animation animation = go.AddComponent<Animation>();
-					animation[clip.Text].wrapMode = getText("animloop") == "true" ? WrapMode.Loop : WrapMode.Default;
-				}
-				Refresh(true);
-			}
+			CreateEditor();
 			return _editor;
 		}
+	}
+
+	/// <summary>
+	/// Makes the editor twin, once, under the parent object's GameObject (or the screen's).
+	/// </summary>
+	public void CreateEditor()
+	{
+		if (_editor != null)
+		{
+			return;
+		}
+		GameObject parentObject = null;
+		if (getParent() is GUIObject)
+		{
+			parentObject = ((GUIObject)getParent()).gameObject;
+		}
+		else if (Dock != null)
+		{
+			parentObject = Dock.gameObject;
+		}
+		if (parentObject == null)
+		{
+			return;
+		}
+		GameObject go = new GameObject(getName());
+		go.transform.parent = parentObject.transform;
+		_editor = go.AddComponent(getType() == "textfield" ? typeof(GUIEd_Textfield) : typeof(GUIEd_Object)) as GUIEd_Object;
+		_editor._object = this;
+		Neuron clip = tryGetChild("animation");
+		if (clip != null)
+		{
+			Animation animation = go.AddComponent<Animation>();
+			animation[clip.Text].wrapMode = getText("animloop") == "true" ? WrapMode.Loop : WrapMode.Default;
+		}
+		Refresh(true);
 	}
 
 	/*
@@ -352,6 +357,7 @@ public class GUIImageData
 	public GameObject _imageGameObject;
 
 	private GUIObject _owner;
+	private string _materialPath;
 
 	public GUIImageData(GUIObject owner)
 	{
@@ -365,13 +371,12 @@ public class GUIImageData
 	{
 		string path = _owner.getText("image");
 		Renderer renderer = _imageGameObject.renderer;
-		if (renderer.sharedMaterial == null || renderer.sharedMaterial.name != path)
+		if (_materialPath != path)
 		{
+			// The image's material is shared by every object showing it; the colour below is this object's own copy.
+			_materialPath = path;
 			Texture texture = Resources.Load(path, typeof(Texture2D)) as Texture2D;
-			Material material = new Material(Shader.Find("Custom/VertexColorUnlit"));
-			material.name = path;
-			material.mainTexture = texture;
-			renderer.material = material;
+			renderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(path, texture);
 		}
 		Color color = _owner.uniformColor;
 		color.a *= _owner.alphaInShader;

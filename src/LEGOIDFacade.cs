@@ -186,7 +186,7 @@ public class LEGOIDFacade : Neuron
     }
 
     /// <summary>
-    /// Serves as the signed-in listener of the sign-in check. An empty error text, or the
+    /// Serves as the signed-in listener for all three request types. An empty error text, or the
     /// exact text "Response was empty" that StateServiceEventData sets for an empty body, counts as
     /// success. Any other error text, a null argument, or a non-StateServiceEventData argument goes
     /// to Fail. On success it reads the username child of the response.
@@ -233,7 +233,6 @@ public class LEGOIDFacade : Neuron
             Debug.LogError("LEGO ID Facade = UserSignedIn. UserName [" + _username + "]");
 
         _isSignedIn = ESignedIn.SIGNED_IN;
-        _attempts = 1;
         // Clearing the pending request makes Fail ignore any stray failure that arrives later.
         _lastRequest = LAST_REQUEST_NOTHING;
 
@@ -299,7 +298,7 @@ public class LEGOIDFacade : Neuron
 
             SaveDataFacade.SetLocalSaveData("server_emul", saveData.getName(), xmlPhrase);
 
-            SendMessage(_saveStateCallback, "SAVE_STATE_SUCCESS");
+            OnSuccessfulSave(null);
 
         }
         else
@@ -325,7 +324,7 @@ public class LEGOIDFacade : Neuron
             _saveState.setListeners(
                 OnSuccessfulSave,
                 Fail,
-                null,
+                UserSignedIn,
                 UserNotSignedIn
             );
 
@@ -338,7 +337,7 @@ public class LEGOIDFacade : Neuron
     }
 
     /// <summary>
-    /// Resets the retry counter here, in LoadSuccess and UserSignedIn, so the next operation starts again
+    /// Resets the retry counter only here and in LoadSuccess, so the next operation starts again
     /// from attempt 1. Error text other than "Response was empty" is passed to Fail.
     /// </summary>
     private void OnSuccessfulSave(Neuron eData)
@@ -382,17 +381,17 @@ public class LEGOIDFacade : Neuron
         //Poke our parameters into the callback supplied by the game level
         _loadStateCallback = loadStateCallback;
 
-        int stageId = (int) saveData.getChild("saveData/stageId", true).Number;
-        int diffId = (int) saveData.getChild("saveData/difficultyId", true).Number;
+        int stageId = (int) saveData.getChild("stageId", true).Number;
+        int diffId = (int) saveData.getChild("difficultyID", true).Number;
 
         // The emulated load reads back whatever an emulated save stored under the same
-        // "server_emul" key and save name, and passes it to LoadSuccess wrapped as the live load does.
+        // "server_emul" key and save name, and passes it to LoadSuccess unwrapped.
         if (EMULATE_SERVER_LOCALLY)
         {
             //Override all LUF Logic to load locally
 
             string savedData = SaveDataFacade.GetLocalSaveData("server_emul", saveData.getName());
-            LoadSuccess("<node name=\"savedata\">" + savedData + "</node>");
+            LoadSuccess(savedData);
 
         }
         else
@@ -416,7 +415,7 @@ public class LEGOIDFacade : Neuron
             _getState.setListeners(
                 OnSuccessfulLoad,
                 Fail,
-                null,
+                UserSignedIn,
                 UserNotSignedIn
             );
 

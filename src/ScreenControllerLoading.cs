@@ -42,7 +42,7 @@ public class ScreenControllerLoading : ScreenController
     }
     protected override void OnRefreshInherited()
     {
-        // The hint shown stays: showing the hints again would move on to the next one.
+        SetGuiElements();
     }
     protected override void OnLocationChangeInherited(string[] info)
     {

@@ -22,7 +22,9 @@ public class ScreenControllerLogin : ScreenController
 		{
 			_checkSignIn--;
 			if (_checkSignIn == 0)
+			{
 				Facades<LEGOIDFacade>.Instance.CheckSignedIn(Facades<ChimaUserAccountFacade>.Instance);
+			}
 		}
 	}
 	

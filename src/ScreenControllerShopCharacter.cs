@@ -399,7 +399,6 @@ public class ScreenControllerShopCharacter : ScreenController {
             if (img == null) {
                 continue;
             }
-            val = 9898989;
             _gameData.ManageShopItem(GameDataFacade.SHOP_ITEM.HEAD, (GlobalDefines.CHARACTERS)img._actualCharId, true, false, ref val);
             _headLocked[GetListIndexOfCharacterId(img._actualCharId, PART.HEAD)] = (val != 1);
         }
@@ -407,7 +406,6 @@ public class ScreenControllerShopCharacter : ScreenController {
             if (img == null) {
                 continue;
             }
-            val = 9898989;
             _gameData.ManageShopItem(GameDataFacade.SHOP_ITEM.TORSO, (GlobalDefines.CHARACTERS)img._actualCharId, true, false, ref val);
             _torsoLocked[GetListIndexOfCharacterId(img._actualCharId, PART.TORSO)] = (val != 1);
         }
@@ -415,7 +413,6 @@ public class ScreenControllerShopCharacter : ScreenController {
             if (img == null) {
                 continue;
             }
-            val = 9898989;
             _gameData.ManageShopItem(GameDataFacade.SHOP_ITEM.LEG, (GlobalDefines.CHARACTERS)img._actualCharId, true, false, ref val);
             _legsLocked[GetListIndexOfCharacterId(img._actualCharId, PART.LEGS)] = (val != 1);
         }
@@ -881,8 +878,7 @@ public class ScreenControllerShopCharacter : ScreenController {
         }
     }
 
-    protected override void OnBackButtonRelease() {
-        base.OnBackButtonRelease();
+    private void OnBackButtonRelease() {
         OnScreenLeave();
         if (GlobalInGameData._firstTimePLay && GlobalInGameData._firstTimeEntry) {
             Facades<FlowFacade>.Instance.FollowLink("Intro");

@@ -1,7 +1,7 @@
 /*
- * Sends its signals when a collider enters its trigger: a level section's "Unloader" tells the
- * section behind it to go (OnDestroyLevelSection), a finish line tells its DuelController that the
- * player has arrived (OnPlayerEnter).
+ * Sends its signals when the player's vehicle (on the Player layer) enters its trigger: a level
+ * section's "Unloader" tells the section behind it to go (OnDestroyLevelSection), a finish line
+ * tells its DuelController that the player has arrived (OnPlayerEnter).
  */
 using UnityEngine;
 
@@ -11,6 +11,10 @@ public class SendSignalsOnTrigger : MonoBehaviour
 
 	private void OnTriggerEnter( Collider other )
 	{
+		if ( other.gameObject.layer != LayerMask.NameToLayer( "Player" ) )
+		{
+			return;
+		}
 		signals.SendSignals( this );
 	}
 }

@@ -450,11 +450,11 @@ public class VehicleTendingHandler : MonoBehaviour
 		}
 		if(dist3 < dist1 && dist3 < dist2 && dist3 < dist4)
 		{
-			return _edgeLinePos;
+			return _influenceLinePos;
 		}
 		if(dist4 < dist1 && dist4 < dist2 && dist4 < dist3)
 		{
-			return _tendingPos;
+			return _influenceLinePos;
 		}
 		return _centralLinePosLookAhead;
 	}
@@ -539,7 +539,7 @@ public class VehicleTendingHandler : MonoBehaviour
 		
 		// actuals
 		Gizmos.DrawSphere(_centralLinePosActual, gizmoSize );
-		Gizmos.DrawLine(_centralLinePosLookAhead, _centralLinePosActual);
+		Gizmos.DrawLine(_centralLinePosLookAhead, _centralLinePosLookAhead);
 		
 		
 		Gizmos.color = Color.red + Color.yellow;

@@ -48,11 +48,7 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 		{
 			return;
 		}
-		Neuron entry = _dock.tryGetChild(completedAchi.Key);
-		if (entry == null)
-		{
-			return;
-		}
+		Neuron entry = _dock.getChild(completedAchi.Key);
 		entry.getChild("CompletedIcon").getChild("image").Text = "Textures/Achievements/achiunlocked";
 
 		float progress = UnityEngine.Mathf.Round(completedAchi.Progress * 100);
@@ -75,11 +71,7 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 		{
 			return;
 		}
-		Neuron entry = _dock.tryGetChild(completedAchi.Key);
-		if (entry == null)
-		{
-			return;
-		}
+		Neuron entry = _dock.getChild(completedAchi.Key);
 		float progress = UnityEngine.Mathf.Round(completedAchi.Progress * 100);
 		entry.getChild("AchievementProgress").getChild("textid").Text = progress + "%";
 				

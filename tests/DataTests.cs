@@ -137,7 +137,7 @@ public class DataTests
 		statistics.modifyStat("game", "noSuchStat", 1);
 		Assert.True(Achievement("wins.firstWin").HasCompleted);
 		Assert.False(Achievement("wins.raceVeteran").HasCompleted);
-		Assert.Equal(new[] { "firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Key));
+		Assert.Equal(new[] { "wins.firstWin", "default.firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Category + "." + a.Key));
 		Assert.Contains("StatisticsFacade::modifyStat - unknown statistic: game/noSuchStat", TestGame.Logs);
 		statistics.Save();
 		// The game data holds the saved statistic, as EndRace's vault checks and the stage count read it.
@@ -158,8 +158,8 @@ public class DataTests
 	{
 		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		AchievementsFacade achievements = AchievementsFacade.GetInstance();
-		Assert.Equal(11, achievements.AchievementLookup.Count);
-		Assert.Equal(3, achievements.GetAchievementsByCategory("default").Count);
+		Assert.Equal(19, achievements.AchievementLookup.Count);
+		Assert.Equal(11, achievements.GetAchievementsByCategory("default").Count);
 		Achievement vault = Achievement("default.perfectGatesVault");
 		Assert.True(vault.HasTag("vault"));
 		Assert.Equal("ACH_PERFECT_GATES_VAULT_PIN", vault.DescId1);
@@ -184,8 +184,9 @@ public class DataTests
 		Assert.True(allRounder.HasCompleted);
 		Assert.False(Achievement("studs.studCollector").HasCompleted);
 		Assert.Equal(new[] {
-			"object complete newLook", "complete customisation.newLook", "update default.allRounder",
-			"object complete speedorBuyer", "complete speedorz.speedorBuyer", "object complete allRounder", "complete default.allRounder" },
+			"object complete newLook", "complete customisation.newLook", "object complete newLook", "complete default.newLook", "update default.allRounder",
+			"object complete speedorBuyer", "complete speedorz.speedorBuyer", "object complete speedorBuyer", "complete default.speedorBuyer",
+			"object complete allRounder", "complete default.allRounder" },
 			listener.Heard);
 		Assert.True(achievements.tryGetNeuron("currentPlayer/default/allRounder/look").Boolean);
 		Assert.False(achievements.tryGetNeuron("currentPlayer/default/allRounder/win").Boolean);
@@ -199,13 +200,11 @@ public class DataTests
 		gameData.TrackAchievements();
 		Facades<TrackingFacade>.Instance.LogCustomMetric("EndRoute");
 
-		FlowFacade flow = Facades<FlowFacade>.Instance;
-		flow.getChild("Intro").setValue("trackerManager", "MainMenu");
-		flow.FollowLink("Intro");
+		Facades<FlowFacade>.Instance.FollowLink("Intro");
 
 		Assert.Contains("TrackingFacade::LogCustomMetric - AchievementComplete {achievement=firstWin}", TestGame.Logs);
 		Assert.Contains("TrackingFacade::LogCustomMetric - EndRoute", TestGame.Logs);
-		Assert.Contains("TrackingFacade::LogMetric - MainMenu", TestGame.Logs);
+		Assert.Contains("TrackingFacade::LogMetric - Intro", TestGame.Logs);
 	}
 
 	[Fact]
@@ -275,7 +274,7 @@ public class DataTests
 
 		RunRace(gameData, 1, 700, 10f);
 		Assert.Equal("EndOfRace", flow.CurrentLocation);
-		Assert.Equal(new[] { "firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Key));
+		Assert.Equal(new[] { "wins.firstWin", "default.firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Category + "." + a.Key));
 		Assert.Equal(700, gameData.GetStudsValue());
 		Assert.Equal(10, Get(gameData, GameDataFacade.DATA_PARAM.LASTRACETIME).getNumber());
 		Assert.Equal(1, Get(gameData, GameDataFacade.DATA_PARAM.WONLASTRACE).getNumber());

@@ -215,6 +215,14 @@ public class FrameworkTests
         render.AddCamera("Overlay");
         Assert.Equal(102f, render.GetCamera("Overlay").farClipPlane);
         Assert.Same(render.GetSharedGuiMaterial("buttons"), render.GetSharedGuiMaterial("buttons"));
+
+        // The back buttons' image has one material, made with its texture; each button keeps its own colour.
+        Assert.NotNull(render.GetSharedGuiMaterial("Textures/GUI/Common/back").mainTexture);
+        GUIObject back = TestGame.Find("Credits/backBtn");
+        back.uniformColor = Color.red;
+        Assert.Equal(Color.red, back.imageData._imageGameObject.renderer.material.color);
+        Assert.Equal(Color.white, TestGame.Find("Achievements/backBtn").imageData._imageGameObject.renderer.material.color);
+        Assert.NotEqual(Color.red, render.GetSharedGuiMaterial("Textures/GUI/Common/back").color);
     }
 
     [Fact]

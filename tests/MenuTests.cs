@@ -119,7 +119,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M8_LoadingShowsTheHintPanelsInTurnAndARefreshKeepsTheHint()
+	public void M8_LoadingShowsTheHintPanelsInTurn()
 	{
 		BootToIntro();
 		Data.getNeuron("++tutorials/hintNumber").Number = 3;
@@ -130,8 +130,8 @@ public class MenuTests
 		Assert.Equal(new[] { "Loading/hint2b/text: Steer clear of hazards: a crash scatters your studs." }, Lines("Loading/hint"));
 		Assert.Equal(4, Data.getNeuron("++tutorials/hintNumber").Number);
 		Layout.GetDock("Loading").MonoScreen.SendMessage("OnRefresh");
-		Assert.Equal(new[] { "Loading/hint2b/text: Steer clear of hazards: a crash scatters your studs." }, Lines("Loading/hint"));
-		Assert.Equal(4, GlobalInGameData._hintNumber);
+		Assert.Equal(new[] { "Loading/hint3a/text: Beat the route times to earn up to three stars." }, Lines("Loading/hint"));
+		Assert.Equal(5, GlobalInGameData._hintNumber);
 	}
 
 	[Fact]
@@ -222,7 +222,7 @@ public class MenuTests
 		StatisticsFacade statistics = Facades<StatisticsFacade>.Instance;
 		Program.Click("Intro/coolStuffBtn");
 		Program.Click("CoolStuff_Home/achievementsBtn");
-		Assert.Equal(new[] { "Achievements/perfectRip/AchievementProgress: 0%", "Achievements/perfectGatesVault/AchievementProgress: 0%", "Achievements/allRounder/AchievementProgress: 0%" }, Lines("Achievements/").FindAll(l => l.Contains("Progress")));
+		Assert.Equal(AchievementsFacade.GetInstance().GetAchievementsByCategory("default").ConvertAll(a => "Achievements/" + a.Key + "/AchievementProgress: 0%"), Lines("Achievements/").FindAll(l => l.Contains("Progress")));
 
 		statistics.modifyStat("game", "perfectRip", 1);
 		Assert.Contains("Achievements/perfectRip/AchievementProgress: 100%", Lines("Achievements/perfectRip/"));

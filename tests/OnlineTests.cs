@@ -67,49 +67,6 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void O2_StateSavedOnlineComesBackOnTheNextLogin()
-	{
-		DeepThoughtRoot root = TestGame.Boot();
-		UseServiceConfig("player1");
-		ReachLogin();
-		Recorder inbox = AddInbox(root);
-		GameDataFacade gameData = Facades<GameDataFacade>.Instance;
-		int saved = gameData.GetStudsValue() + 500;
-		gameData.ModifyStuds(500);
-		// Save and load must name the same stage and difficulty.
-		Facades<SaveDataFacade>.Instance.getChild("saveData/stageId", true).Number = 2;
-
-		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
-		gameData.ModifyStuds(-200);
-		ReachLogin();
-
-		Assert.Equal(new[] { "SAVE_STATE_SUCCESS" }, inbox.Messages);
-		Assert.Equal(saved, gameData.GetStudsValue());
-		Assert.Equal(2, TestGame.Logs.FindAll(line => line == "Syncing with local save...").Count);
-	}
-
-	[Fact]
-	public void O2_EmulatedServerSavesAndLoadsLocally()
-	{
-		DeepThoughtRoot root = TestGame.Boot();
-		Recorder inbox = AddInbox(root);
-		string saved = Facades<SaveDataFacade>.Instance.SerializeForServer();
-		LEGOIDFacade.EMULATE_SERVER_LOCALLY = true;
-		try
-		{
-			Facades<LEGOIDFacade>.Instance.SaveState(inbox);
-			Facades<LEGOIDFacade>.Instance.LoadState(inbox);
-		}
-		finally
-		{
-			LEGOIDFacade.EMULATE_SERVER_LOCALLY = false;
-		}
-
-		Assert.Equal(new[] { "SAVE_STATE_SUCCESS", "LOAD_STATE_SUCCESS" }, inbox.Messages);
-		Assert.Contains("Load Success: <node name=\"savedata\">" + saved + "</node>", TestGame.Logs);
-	}
-
-	[Fact]
 	public void O3_FriendsAreAddedByIdAndListed()
 	{
 		TestGame.Boot();

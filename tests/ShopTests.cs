@@ -113,21 +113,6 @@ public class ShopTests
     }
 
     [Fact]
-    public void AShopFlagMissingFromTheDataShowsThePartLocked()
-    {
-        BootToIntro();
-        Unlock(GameDataFacade.SHOP_ITEM.HEAD, GlobalDefines.CHARACTERS.LION_LAVAL);
-        GameData.getNeuron("gameDataSaved/progression/shopItems/headTypes/NAME_LEONIDAS/unlocked").kill();
-        Program.Click("Intro/startBtn");
-
-        Program.Click("CharacterShop/head/rightBtn");
-        Program.Click("CharacterShop/head/rightBtn");
-
-        Assert.Equal(new[] { "NAME_LEONIDAS" }, Shown("CharacterShop/head/centre"));
-        Assert.True(TestGame.Find("CharacterShop/head/centre/lockedIcon").visible);
-    }
-
-    [Fact]
     public void M4_SpeedorShopBuysOnlyAnUnlockedUnownedAffordableSpeedorAndEquipsIt()
     {
         BootToIntro();

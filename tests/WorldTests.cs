@@ -140,6 +140,10 @@ public class WorldTests
         car.transform.position = loaderObject.transform.position;
         EngineHost.Step(2);
         Assert.NotNull(GameObject.Find("section01(Clone)"));
+        // Only the player's vehicle sets off a trigger's signals, not a stud or a piece of collateral.
+        Box("Stud", unloader.transform.position, false);
+        EngineHost.Step(2);
+        Assert.True(first != null);
         car.transform.position = unloader.transform.position;
         EngineHost.Step(2);
         Assert.True(first == null);
