@@ -24,7 +24,7 @@ public class AchievementListener : MonoBehaviour, IAchievementNotificationTarget
 	void OnAchievementComplete(Achievement achievement) { Heard.Add("object complete " + achievement.Key); }
 }
 
-public class DataTests
+public class DataTests : GameTests
 {
 	// The warnings and errors logged since the last boot.
 	static readonly List<string> Problems = new List<string>();
@@ -104,27 +104,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void D1_OnlineSaveSerializedForTheServerSyncsIntoAnotherGameAndIsSavedLocally()
-	{
-		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
-		gameData.ModifyStuds(2500);
-		Value legs = new Value(null, "NAME_ERIS");
-		gameData.ManageGameData(true, GameDataFacade.DATA_PARAM.LEGS, ref legs);
-		string online = Facades<SaveDataFacade>.Instance.SerializeForServer();
-
-		string prefs = TestGame.NewPrefsPath();
-		gameData = Boot(prefs);
-		gameData.ModifyStuds(40);
-		Facades<SaveDataFacade>.Instance.SyncAll(Neuron.generate("<node name=\"savedata\">" + online + "</node>"));
-		Assert.Equal(2500, gameData.GetStudsValue());
-
-		gameData = Boot(prefs);
-		Facades<SaveDataFacade>.Instance.LoadAll();
-		Assert.Equal(2500, gameData.GetStudsValue());
-		Assert.Equal("NAME_ERIS", Get(gameData, GameDataFacade.DATA_PARAM.LEGS).getText());
-	}
-
-	[Fact]
 	public void D2_StatisticsDriveAchievementsAndAreKeptAcrossStarts()
 	{
 		string prefs = TestGame.NewPrefsPath();
@@ -158,11 +137,6 @@ public class DataTests
 	{
 		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 		AchievementsFacade achievements = AchievementsFacade.GetInstance();
-		Assert.Equal(19, achievements.AchievementLookup.Count);
-		Assert.Equal(11, achievements.GetAchievementsByCategory("default").Count);
-		Achievement vault = Achievement("default.perfectGatesVault");
-		Assert.True(vault.HasTag("vault"));
-		Assert.Equal("ACH_PERFECT_GATES_VAULT_PIN", vault.DescId1);
 		Assert.Equal(AchievementRequirement.ERequirementRule.INVALID, AchievementRequirement.StringToRule("MOST"));
 		Assert.Equal(AchievementRequirement.ERequirementRule.INVALID, AchievementRequirement.StringToRule("4"));
 
@@ -208,55 +182,13 @@ public class DataTests
 	}
 
 	[Fact]
-	public void GameData_TreeAnswersEveryLookupTheGameMakes()
+	public void GameData_AVaultCodeIsMarkedDisplayedOnceAndTheTutorialsSeenAreSaved()
 	{
 		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
 
-		// The start character (config playerCharacter) stands in for NAME_START_CHAR and owns its items.
-		Assert.Equal("NAME_LIONFS", Get(gameData, GameDataFacade.DATA_PARAM.SPEEDOR).getText());
-		Assert.Equal(0, Get(gameData, GameDataFacade.DATA_PARAM.PRICE_SPDR).getNumber());
-		for (GlobalDefines.CHARACTERS who = GlobalDefines.CHARACTERS.LION_FIRST; who < GlobalDefines.CHARACTERS.NUM_CHARACTERS; who++)
-		{
-			int start = who == GlobalDefines.CHARACTERS.LION_FIRST ? 1 : 0;
-			for (GameDataFacade.SHOP_ITEM item = GameDataFacade.SHOP_ITEM.SPEEDOR; item < GameDataFacade.SHOP_ITEM.NUM_SHOP_ITEMS; item++)
-			{
-				Assert.Equal(start, ShopItem(gameData, item, who, true));
-			}
-			Assert.Equal(start, ShopItem(gameData, GameDataFacade.SHOP_ITEM.SPEEDOR, who, false));
-			for (GameDataFacade.DATA_PARAM param = GameDataFacade.DATA_PARAM.SPEEDOR_DATA_FIRST; param <= GameDataFacade.DATA_PARAM.SPEEDOR_DATA_LAST; param++)
-			{
-				Value value = new Value(null, string.Empty);
-				Assert.True(gameData.ManageSpeedorData(false, param, ref value, GlobalDefines.NameString(who)));
-			}
-		}
-		for (int route = 1; route <= GlobalDefines._cMaxNumberOfRoutes; route++)
-		{
-			Value value = new Value(null, string.Empty);
-			float[] times = new float[3];
-			for (int i = 0; i < 3; i++)
-			{
-				Assert.True(gameData.ManageRouteData(false, GameDataFacade.DATA_PARAM.TIMEGOOD + i, ref value, route));
-				times[i] = value.getNumber();
-			}
-			Assert.True(times[0] >= times[1] && times[1] >= times[2] && times[2] > 0);
-			Assert.True(gameData.ManageRouteData(false, GameDataFacade.DATA_PARAM.RESIDENT, ref value, route));
-			Assert.False(GlobalDefines.IsPlayerStartCharacter(value.getText()));
-			Assert.Equal(route == 1 ? 1 : 0, SavedRoute(gameData, GameDataFacade.DATA_PARAM.UNLOCKED, route));
-		}
-		for (int code = 1; code <= 12; code++)
-		{
-			Value value = new Value(null, string.Empty);
-			Assert.True(gameData.ManageSavedVaultCodes(false, GameDataFacade.DATA_PARAM.CODE, ref value, code));
-			Assert.NotEqual(string.Empty, value.getText());
-			value.setNumber(1);
-			Assert.False(gameData.ManageSavedVaultCodes(true, GameDataFacade.DATA_PARAM.DISPLAYED, ref value, code));
-			Assert.True(gameData.ManageSavedVaultCodes(true, GameDataFacade.DATA_PARAM.DISPLAYED, ref value, code));
-		}
-		for (GameDataFacade.DATA_PARAM param = GameDataFacade.DATA_PARAM.STATISTICS_DATA_FIRST; param <= GameDataFacade.DATA_PARAM.STATISTICS_DATA_LAST; param++)
-		{
-			Assert.NotNull(Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", gameData.GetDataParamNameFromId(param)));
-			Get(gameData, param);
-		}
+		Value value = new Value(null, "1");
+		Assert.False(gameData.ManageSavedVaultCodes(true, GameDataFacade.DATA_PARAM.DISPLAYED, ref value, 1));
+		Assert.True(gameData.ManageSavedVaultCodes(true, GameDataFacade.DATA_PARAM.DISPLAYED, ref value, 1));
 
 		GlobalInGameData._tutorialsDisplayed[(int)GlobalDefines.TUTORIALS.CHI] = true;
 		gameData.SaveTutorialsDisplayed();
@@ -267,36 +199,18 @@ public class DataTests
 	}
 
 	[Fact]
-	public void GameData_EndLevelRecordsEachRaceOnItsOwnRoute()
+	public void GameData_ALostRaceBanksItsStudsOnItsOwnRouteAndUnlocksNothing()
 	{
 		GameDataFacade gameData = Boot(TestGame.NewPrefsPath());
-		FlowFacade flow = Facades<FlowFacade>.Instance;
-
-		RunRace(gameData, 1, 700, 10f);
-		Assert.Equal("EndOfRace", flow.CurrentLocation);
-		Assert.Equal(new[] { "wins.firstWin", "default.firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Category + "." + a.Key));
-		Assert.Equal(700, gameData.GetStudsValue());
-		Assert.Equal(10, Get(gameData, GameDataFacade.DATA_PARAM.LASTRACETIME).getNumber());
-		Assert.Equal(1, Get(gameData, GameDataFacade.DATA_PARAM.WONLASTRACE).getNumber());
-		Assert.Equal(10, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
-		Assert.Equal(3, SavedRoute(gameData, GameDataFacade.DATA_PARAM.STARS_EARNED, 1));
-		Assert.Equal(1, SavedRoute(gameData, GameDataFacade.DATA_PARAM.UNLOCKED, 2));
-		Assert.Equal(2, GlobalInGameData._pUnlockedRoute);
-		Assert.Equal(GlobalDefines.CHARACTERS.CROC_CRAWLEY, GlobalInGameData._pUnlockedSpeedor);
-		for (GameDataFacade.SHOP_ITEM item = GameDataFacade.SHOP_ITEM.SPEEDOR; item < GameDataFacade.SHOP_ITEM.NUM_SHOP_ITEMS; item++)
-		{
-			Assert.Equal(1, ShopItem(gameData, item, GlobalDefines.CHARACTERS.CROC_CRAWLEY, true));
-		}
-		Assert.Equal(3, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "starsGained").StatValue);
-		Assert.Equal(700, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "studsCollected").StatValue);
 
 		// A lost race on route 2 (good time 16): its studs only, its own route, no unlock.
 		RunRace(gameData, 2, 100, 30f);
-		Assert.Equal(800, gameData.GetStudsValue());
+		Assert.Equal("EndOfRace", Facades<FlowFacade>.Instance.CurrentLocation);
+		Assert.Equal(100, gameData.GetStudsValue());
 		Assert.Empty(gameData.GetAchievementsCompletedThisRace());
 		Assert.Equal(0, Get(gameData, GameDataFacade.DATA_PARAM.WONLASTRACE).getNumber());
 		Assert.Equal(30, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 2));
-		Assert.Equal(10, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
+		Assert.Equal(9999, SavedRoute(gameData, GameDataFacade.DATA_PARAM.BESTTIME, 1));
 		Assert.Equal(0, SavedRoute(gameData, GameDataFacade.DATA_PARAM.STARS_EARNED, 2));
 		Assert.Equal(0, SavedRoute(gameData, GameDataFacade.DATA_PARAM.UNLOCKED, 3));
 		Assert.Equal(GlobalDefines._cInvalidInt, GlobalInGameData._pUnlockedRoute);

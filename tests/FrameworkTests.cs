@@ -34,7 +34,7 @@ public class Recorder : NeuronEx
     }
 }
 
-public class FrameworkTests
+public class FrameworkTests : GameTests
 {
     static Recorder AddRecorder(Neuron parent, string xml)
     {
@@ -54,6 +54,11 @@ public class FrameworkTests
         Assert.Equal(100001f, root.getNumber("config/playerCharacter"));
         Assert.Equal("copyrightInfo", Facades<FlowFacade>.Instance.CurrentLocation);
         Assert.Null(DeepThoughtBehaviour.Instance.GetComponent<FlowLoader>());
+        GUILayoutFacade layout = Facades<GUILayoutFacade>.Instance;
+        Assert.True(layout.GetDock("copyrightInfo").active);
+        Assert.False(layout.GetDock("Intro").active);
+        Assert.False(layout.GetDock("Intro").gameObject.activeSelf);
+        Assert.Equal(new[] { "copyrightInfo/legal/notice: All trademarks are the property of their respective owners." }, Program.ScreenLines());
     }
 
     [Fact]
@@ -133,7 +138,7 @@ public class FrameworkTests
     public void B5_XmlLoadersLoadFilesNestedAndTagsAsNames()
     {
         DeepThoughtRoot root = TestGame.Boot();
-        string file = Path.Combine(Path.GetTempPath(), "settings-" + System.Guid.NewGuid().ToString("N") + ".xml");
+        string file = TestGame.NewTempPath("settings-", ".xml");
         File.WriteAllText(file, "<settings level=\"3\"><music/></settings>");
         Recorder target = AddRecorder(root, "<Recorder name=\"target\"/>");
         root.add("<xml name=\"loader\" value=\"file:///" + file.TrimStart('/') + "\" parent=\"/target\" create=\"self\" nodesAsNames=\"true\">" +
@@ -230,7 +235,7 @@ public class FrameworkTests
     {
         DeepThoughtRoot root = TestGame.Boot();
         Recorder ticked = AddRecorder(root, "<Recorder name=\"ticked\" relay=\"tick\"/>");
-        DeepThoughtTickRelayHandler handler = new GameObject("handler").AddComponent<DeepThoughtTickRelayHandler>();
+        DeepThoughtTickRelayHandler handler = DeepThoughtTickRelayHandler._pInstance;
 
         handler._pNoRootUpdates = true;
         EngineHost.SetKey(KeyCode.Escape, true);

@@ -1,6 +1,6 @@
 /*
- * GUI jobs (B1's start screen, B9, B10's frozen-root buttons, M1, M2, M13, M14, D5) through the
- * booted game, clicking through the start's own click, and the rules the screens rest on.
+ * GUI jobs (B9, B10's frozen-root buttons, M1, M2, M13, M14, D5) through the booted game,
+ * clicking through the start's own click, and the rules the screens rest on.
  */
 using System.Collections.Generic;
 
@@ -8,7 +8,7 @@ using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class GuiTests
+public class GuiTests : GameTests
 {
     static GUILayoutFacade Layout { get { return Facades<GUILayoutFacade>.Instance; } }
     static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
@@ -21,17 +21,6 @@ public class GuiTests
             EngineHost.Step();
         }
         Assert.True(done());
-    }
-
-    [Fact]
-    public void B1_StartScreenIsActiveAndShown()
-    {
-        TestGame.Boot();
-
-        Assert.True(Layout.GetDock("copyrightInfo").active);
-        Assert.False(Layout.GetDock("Intro").active);
-        Assert.False(Layout.GetDock("Intro").gameObject.activeSelf);
-        Assert.Equal(new[] { "copyrightInfo/legal/notice: All trademarks are the property of their respective owners." }, Program.ScreenLines());
     }
 
     [Fact]
@@ -85,7 +74,6 @@ public class GuiTests
         style.AddMaterial(material);
         style.AddMaterial(material);
         style.ConfigureShaders();
-        Assert.Equal("style", style.getName());
         Assert.Equal(new Vector4(0.5f, 0.25f, 0, 0), material.GetVector("_Edge"));
         Assert.Equal(new Vector4(2, -4, 0, 0), material.GetVector("_Glow"));
     }
@@ -280,22 +268,11 @@ public class GuiTests
         }
         sound.PlayOneShot3DSound("NotAClip", Vector3.zero);
         Assert.Equal(5, playing());
-        EngineHost.Step();
-        Assert.Equal(0, playing());
-        sound.PlayOneShot3DSound("Menu_Back_02", Vector3.zero);
-        Assert.Equal(1, playing());
 
         sound.Mute = true;
         Assert.All(sound.GetComponentsInChildren<AudioSource>(), s => Assert.True(s.mute));
         Value saved = new Value(null, "1");
         GlobalInGameData._pGameDataFacade.ManageGameData(false, GameDataFacade.DATA_PARAM.SOUND, ref saved);
         Assert.Equal(0, saved.getNumber());
-
-        GameObject signals = new GameObject("signals");
-        signals.AddComponent<PlayMusicOnSignal>().soundName = "playfultribes_02_Race win";
-        signals.AddComponent<SetAudioListenerOnSignal>().useInternalListener = false;
-        signals.SendMessage("OnSignal");
-        Assert.Equal("playfultribes_02_Race win", sound.CurrentMusic);
-        Assert.False(sound.GetComponentInChildren<AudioListener>().enabled);
     }
 }

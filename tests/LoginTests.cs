@@ -6,7 +6,7 @@
 using UnityEngine;
 using Xunit;
 
-public class LoginTests
+public class LoginTests : GameTests
 {
 	static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
 
@@ -49,6 +49,11 @@ public class LoginTests
 		Assert.Equal(new[] { "Friends Screen Got: player2" }, TestGame.Logs.FindAll(line => line.StartsWith("Friends Screen Got")));
 		Assert.Contains("Friend successfully requested: message = 'friend request sent'", TestGame.Logs);
 		Assert.Contains("Friends/legoId: player2", Program.ScreenLines());
+
+		// The friend added is listed when the screen is shown again.
+		Program.Click("Friends/backBtn");
+		Program.Click("CoolStuff_Home/friendsBtn");
+		Assert.Contains(TestGame.Logs, line => line.StartsWith("Chima Friendship facade got friendship list") && line.Contains("<node name=\"0\" value=\"player2\"/>"));
 	}
 
 	[Fact]

@@ -8,7 +8,7 @@ using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests
+public class MenuTests : GameTests
 {
 	static GUILayoutFacade Layout { get { return Facades<GUILayoutFacade>.Instance; } }
 	static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }

@@ -1,13 +1,13 @@
 /*
- * Online account jobs (O1 to O4) through the booted game, against the servers' stand-in. The
- * service config (Resources "StateService") is switched by registering another one after boot,
- * before the flow reaches the Login location.
+ * Online account jobs (O1's sign-in check, O4's replies) through the booted game, against the
+ * servers' stand-in. The service config (Resources "StateService") is switched by registering
+ * another one after boot, before the flow reaches the Login location.
  */
 using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class OnlineTests
+public class OnlineTests : GameTests
 {
 	static void UseServiceConfig(string user)
 	{
@@ -64,23 +64,6 @@ public class OnlineTests
 		Assert.Contains("Not signed in, loading local save data", TestGame.Logs);
 		Assert.Equal(saved, gameData.GetStudsValue());
 		Assert.Equal("Intro", Facades<FlowFacade>.Instance.CurrentLocation);
-	}
-
-	[Fact]
-	public void O3_FriendsAreAddedByIdAndListed()
-	{
-		TestGame.Boot();
-		UseServiceConfig("player1");
-		ReachLogin();
-		GameObject friendsScreen = new GameObject("Friends");
-		friendsScreen.AddComponent<FriendsScreen>();
-
-		Facades<UserAccountFacade>.Instance.AddFriend("player2");
-		friendsScreen.SendMessage("OnScreenActivated");
-
-		Assert.Contains("Friend successfully requested: message = 'friend request sent'", TestGame.Logs);
-		Assert.Contains("Chima Friendship facade got friendship list. Data: <node name=\"getFriendshipList\"><node name=\"JSON\">" +
-			"<node name=\"Status\" value=\"0\"/><node name=\"message\" value=\"\"/><node name=\"friends\"><node name=\"0\" value=\"player2\"/></node></node></node>", TestGame.Logs);
 	}
 
 	[Fact]

@@ -11,7 +11,7 @@ using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class RaceScreenTests
+public class RaceScreenTests : GameTests
 {
     static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
     static GameDataFacade Data { get { return Facades<GameDataFacade>.Instance; } }
@@ -124,7 +124,8 @@ public class RaceScreenTests
         Assert.InRange(cord, 0.01f, 0.99f);
         Assert.InRange(TestGame.Find("Game_Mobile/RipArea/RipCordBase").GetBound("yoffset"), 0.8f * cord - 0.01f, 0.8f * cord + 0.01f);
 
-        // A held steer button turns the vehicle until let go.
+        // A held steer button turns the vehicle, over the keyboard's axis, until let go.
+        Program.Run("axis Horizontal 1");
         Rect left = TestGame.Find("Game_Mobile/steerLeft").screenBounds;
         EngineHost.SetMousePosition(left.center.x, Screen.height - left.center.y);
         EngineHost.SetMouseButton(0, true);
@@ -133,13 +134,20 @@ public class RaceScreenTests
         Assert.Equal(0.5f, TestGame.Find("Game_Mobile/steerRight").alphaInShader);
         EngineHost.SetMouseButton(0, false);
         EngineHost.Step(2);
-        Assert.Equal(0f, steer._pInput);
+        Assert.Equal(1f, steer._pInput);
+        Program.Run("axis Horizontal 0");
 
-        // The boost button spends a chi on a boost.
+        // The boost button spends a chi on a boost; without chi it is not ready and a press is dropped.
         Program.Click("Game_Mobile/boostBtn");
         EngineHost.Step();
         Assert.True(Engine._pIsBoosting);
         Assert.Equal("2", Text("Game_Mobile/SpeedGauge_/chiNumber"));
+        Program.Click("Game_Mobile/boostBtn");
+        Program.Click("Game_Mobile/boostBtn");
+        Assert.Equal(0, GlobalInGameData._pChiCurrent);
+        Program.Click("Game_Mobile/boostBtn");
+        StepUntil(() => !Engine._pIsBoosting, 90);
+        Assert.DoesNotContain("VehicleChiHandler::OnBoost - we have been allowed to boost but have no CHI!", TestGame.Logs);
     }
 
     [Fact]
@@ -286,6 +294,7 @@ public class RaceScreenTests
     {
         BootToIntro();
         Facades<StatisticsFacade>.Instance.modifyStat("game", "starsGained", 18);
+        Facades<StatisticsFacade>.Instance.Save();
         StartRace(1);
         RaceToTheEnd();
         Assert.Equal("EndOfRace", Flow.CurrentLocation);

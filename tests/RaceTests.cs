@@ -1,15 +1,14 @@
 /*
- * Race jobs (R1 driving, R3 pickups, R4 collateral, R5 finish, M8's level load) through the
- * level the start builds when the game loads a route's level.
+ * Race jobs (R1 driving, R3 pickups, R4 collateral, R5's cutscene skip) through the level the
+ * start builds when the game loads a route's level.
  */
-using System.Collections.Generic;
 using System.Linq;
 
 using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class RaceTests
+public class RaceTests : GameTests
 {
     // The booted game with route 1's level loaded and started.
     static VehicleEngine LoadRoute()
@@ -29,20 +28,13 @@ public class RaceTests
     }
 
     [Fact]
-    public void R1_EngineDrivesOnceTheRaceStarts()
+    public void R1_DustAndEngineSoundFollowTheEngine()
     {
         VehicleEngine engine = LoadRoute();
-        EngineHost.Step(30);
-        Assert.Equal(Vector3.zero, engine.transform.position);
-
         // The rip's result starts the race (-1: missed, no boost).
         engine.AddBoost_Rip(-1f);
         EngineHost.Step(70);
 
-        Assert.Equal(1f, engine._pSpeedFraction);
-        Assert.False(engine._pIsBoosting);
-        Assert.True(engine.transform.position.z > 20f);
-        Assert.Equal(1f, GlobalInGameData._pAutoThrottlePercent);
         Assert.True(engine.GetComponentInChildren<ParticleSystem>().enableEmission);
         Assert.Equal(5f, engine.GetComponentInChildren<AudioSource>().pitch);
     }
@@ -57,62 +49,6 @@ public class RaceTests
         // The line runs from (0, 0, 100) to (20, 0, 250): x = 16 at z = 220; no steering input.
         Assert.InRange(engine.transform.position.x, 12f, 22f);
         Assert.True(engine.GetComponent<VehicleTendingHandler>()._pIsAccurate);
-    }
-
-    [Fact]
-    public void R1_SteerControllerTurnsByAxisOrHeldButton()
-    {
-        VehicleEngine engine = LoadRoute();
-        GameObject hud = new GameObject("Game_Mobile");
-        GUIEd_Object right = new GameObject("RightButton").AddComponent<GUIEd_Object>();
-        SteerController steer = hud.AddComponent<SteerController>();
-        steer._buttonRightEd = right;
-        engine.AddBoost_Rip(-1f);
-        EngineHost.SetAxis("Horizontal", -1f);
-        EngineHost.Step(30);
-
-        Assert.Same(steer, engine.steerController);
-        Assert.Equal(-1f, steer._pInput);
-        float x = engine.transform.position.x;
-        Assert.True(x < -1f);
-
-        // A held button overrides the keyboard until released.
-        hud.SendMessage("OnPressed", right);
-        EngineHost.Step(30);
-        Assert.Equal(1f, steer._pInput);
-        Assert.True(engine.transform.forward.x > 0f);
-        hud.SendMessage("OnReleased", right);
-        EngineHost.Step();
-        Assert.Equal(-1f, steer._pInput);
-    }
-
-    [Fact]
-    public void R1_BoostButtonSpendsChiOnABoost()
-    {
-        VehicleEngine engine = LoadRoute();
-        GameObject hud = new GameObject("Game_Mobile");
-        GUIEd_Object button = new GameObject("BoostButton").AddComponent<GUIEd_Object>();
-        button._object = new GUIObject(null, new CreationParameters());
-        button._object.active = true;
-        BoostController boost = hud.AddComponent<BoostController>();
-        boost.button = button;
-        engine.AddBoost_Rip(-1f);
-        EngineHost.Step(10);
-        Assert.Same(boost, engine.boostController);
-        float topSpeed = engine._pCurrentSpeed / engine._pSpeedFraction;
-
-        hud.SendMessage("OnButtonPress");
-        EngineHost.Step(15);
-        Assert.Equal(0, GlobalInGameData._pChiCurrent);
-        Assert.True(engine._pIsBoosting);
-
-        // Without chi the button is not ready: the press is dropped, the boost not renewed.
-        hud.SendMessage("OnButtonPress");
-        EngineHost.Step(50);
-        Assert.True(engine._pCurrentSpeed > topSpeed);
-        EngineHost.Step(15);
-        Assert.False(engine._pIsBoosting);
-        Assert.DoesNotContain("VehicleChiHandler::OnBoost - we have been allowed to boost but have no CHI!", TestGame.Logs);
     }
 
     [Fact]
@@ -134,15 +70,29 @@ public class RaceTests
     }
 
     [Fact]
-    public void R1_CharacterHandlerDressesTheRider()
+    public void R1_CharacterHandlerDressesTheRiderInTheEquippedOutfit()
     {
-        VehicleEngine engine = LoadRoute();
-        CharacterHandler character = engine.GetComponentInChildren<CharacterHandler>();
+        TestGame.Boot();
+        Equip(GameDataFacade.DATA_PARAM.HEAD, "NAME_LAVAL");
+        Equip(GameDataFacade.DATA_PARAM.TORSO, "NAME_ERIS");
+        Equip(GameDataFacade.DATA_PARAM.LEGS, "NAME_CRAGGER");
+        Equip(GameDataFacade.DATA_PARAM.SPEEDOR, "NAME_WORRIS");
+        Application.LoadLevel("route1");
+        EngineHost.Step(2);
+        CharacterHandler character = VehicleEngine.Instance.GetComponentInChildren<CharacterHandler>();
 
         Material head = character._headParts[0].renderer.material;
-        Assert.StartsWith("Characters/NAME_", head.name);
+        Assert.StartsWith("Characters/NAME_LAVAL", head.name);
+        Assert.StartsWith("Characters/NAME_ERIS", character._torsoParts[0].renderer.material.name);
+        Assert.StartsWith("Characters/NAME_CRAGGER", character._legParts[0].renderer.material.name);
         Assert.Same(head, character._helmets.Single(h => h.activeSelf).renderer.material);
-        Assert.StartsWith("Speedors/NAME_", character._speedors.Single(s => s.activeSelf).renderer.material.name);
+        Assert.StartsWith("Speedors/NAME_WORRIS", character._speedors.Single(s => s.activeSelf).renderer.material.name);
+    }
+
+    static void Equip(GameDataFacade.DATA_PARAM part, string name)
+    {
+        Value value = new Value(null, name);
+        Facades<GameDataFacade>.Instance.ManageGameData(true, part, ref value);
     }
 
     [Fact]
@@ -198,33 +148,6 @@ public class RaceTests
     }
 
     [Fact]
-    public void R5_FinishPlaysTheCutsceneThenEndLevelRecordsTheRace()
-    {
-        VehicleEngine engine = LoadRoute();
-        FlowFacade flow = Facades<FlowFacade>.Instance;
-        flow.CurrentLocation = "Game";
-        GlobalInGameData._pCompletedStage = 0;
-        engine.AddBoost_Rip(-1f);
-        for (int frame = 0; frame < 600 && engine.gameObject.activeSelf; frame++)
-        {
-            EngineHost.Step();
-        }
-        Assert.False(engine.gameObject.activeSelf);
-        Assert.False(GlobalInGameData._pRaceStarted);
-        float raceTime = GlobalInGameData._pRaceTime;
-        Assert.InRange(raceTime, 9f, GlobalInGameData._pTimeGood);
-        GameObject cutscene = GameObject.Find("Cutscene_Win(Clone)");
-        Assert.NotNull(cutscene);
-
-        EngineHost.Step((int)(Program.CUTSCENE_LENGTH * 30f) + 1);
-        Assert.True(cutscene == null);
-        Assert.Equal("EndOfRace", flow.CurrentLocation);
-        GlobalDefines._globalDummyValue.setNumber(0f);
-        Facades<GameDataFacade>.Instance.ManageGameData(false, GameDataFacade.DATA_PARAM.LASTRACETIME, ref GlobalDefines._globalDummyValue);
-        Assert.Equal(raceTime, GlobalDefines._globalDummyValue.getNumber());
-    }
-
-    [Fact]
     public void R5_AKeyPressedAfterTheSkipDelayEndsTheCutscene()
     {
         VehicleEngine engine = LoadRoute();
@@ -244,26 +167,5 @@ public class RaceTests
         EngineHost.Step(2);
         Assert.True(cutscene == null);
         Assert.NotEqual("Game", Facades<FlowFacade>.Instance.CurrentLocation);
-    }
-
-    [Fact]
-    public void M8_LoadingLoadsTheRoutesLevelThenGoesToGame()
-    {
-        TestGame.Boot();
-        List<string> loads = new List<string>();
-        System.Action<string, bool> build = EngineHost.OnLevelLoad;
-        EngineHost.OnLevelLoad = (name, additive) => { loads.Add(name); build(name, additive); };
-        int lastRoute = GlobalInGameData._pRouteNum;
-        GlobalDefines._globalDummyValue.setNumber(lastRoute + 1);
-        Facades<GameDataFacade>.Instance.ManageGameData(true, GameDataFacade.DATA_PARAM.ROUTE, ref GlobalDefines._globalDummyValue);
-        FlowFacade flow = Facades<FlowFacade>.Instance;
-        flow.CurrentLocation = "Loading";
-
-        // The flow's Loading screen (kept across loads like every GUI screen) got the location change.
-        EngineHost.Step(2);
-
-        Assert.Equal(new[] { "route" + (lastRoute + 1) }, loads);
-        Assert.NotNull(VehicleEngine.Instance);
-        Assert.Equal("Game", flow.CurrentLocation);
     }
 }

@@ -8,7 +8,7 @@ using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests
+public class ShopTests : GameTests
 {
     static FlowFacade Flow { get { return Facades<FlowFacade>.Instance; } }
     static GameDataFacade GameData { get { return GlobalInGameData._pGameDataFacade; } }

@@ -16,6 +16,9 @@ public static class TestGame
 {
     public static readonly List<string> Logs = new List<string>();
 
+    // The temporary files made since the last RemoveFiles.
+    static readonly List<string> Made = new List<string>();
+
     static TestGame()
     {
         EngineHost.LogReceived += (type, message) => Logs.Add(message);
@@ -26,7 +29,29 @@ public static class TestGame
     /// </summary>
     public static string NewPrefsPath()
     {
-        return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+        return NewTempPath("prefs-", ".txt");
+    }
+
+    /// <summary>
+    /// A path of its own in the temporary folder, removed with the test's other files.
+    /// </summary>
+    public static string NewTempPath(string prefix, string extension)
+    {
+        string path = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N") + extension);
+        Made.Add(path);
+        return path;
+    }
+
+    /// <summary>
+    /// Removes the files the test made.
+    /// </summary>
+    public static void RemoveFiles()
+    {
+        foreach (string path in Made)
+        {
+            File.Delete(path);
+        }
+        Made.Clear();
     }
 
     /// <summary>
@@ -76,5 +101,16 @@ public static class TestGame
     {
         int slash = screenPath.IndexOf('/');
         return GUIObject.Find(screenPath.Substring(slash + 1), screenPath.Substring(0, slash));
+    }
+}
+
+/// <summary>
+/// The test classes: xunit disposes the class after each test, which removes the files it made.
+/// </summary>
+public abstract class GameTests : IDisposable
+{
+    public void Dispose()
+    {
+        TestGame.RemoveFiles();
     }
 }

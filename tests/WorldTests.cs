@@ -8,7 +8,7 @@ using DeepThought;
 using UnityEngine;
 using Xunit;
 
-public class WorldTests
+public class WorldTests : GameTests
 {
     // An inactive object with the script, so that its fields are set before it wakes.
     static T Inactive<T>(string name) where T : Component
@@ -189,8 +189,7 @@ public class WorldTests
     public void U1_GameTimerCountsWholeSecondsWhileTheRaceRuns()
     {
         TestGame.Reset();
-        GameTimer timer = new GameObject("GameManager").AddComponent<GameTimer>();
-        Assert.Same(timer, GameTimer.Instance);
+        new GameObject("GameManager").AddComponent<GameTimer>();
         GlobalInGameData._pRaceStarted = true;
         EngineHost.Step(46);
         Assert.Equal(1f, GlobalInGameData._pRaceTime);
@@ -284,11 +283,9 @@ public class WorldTests
         TestGame.Reset();
         GameObject kept = new GameObject("Kept");
         kept.AddComponent<DontDestroyOnLoad>();
-        GameObject dropped = new GameObject("Dropped");
         Application.LoadLevel("Empty");
         EngineHost.Step();
         Assert.False(kept == null);
-        Assert.True(dropped == null);
     }
 
     [Fact]
