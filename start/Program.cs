@@ -57,19 +57,22 @@ public static partial class Program
 
     /// <summary>
     /// Runs one input command: frames N, click SCREEN/PATH, type TEXT, key NAME, button NAME,
-    /// axis NAME VALUE, screen, quit.
+    /// axis NAME VALUE, resize W H, screen, quit. A mistyped one is an unknown command.
     /// </summary>
     public static void Run(string command)
     {
         string[] words = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return;
+        int count = 1, width = 0, height = 0;
+        float value = 0f;
+        KeyCode key = KeyCode.None;
         switch (words[0])
         {
-            case "frames":
-                EngineHost.Step(words.Length > 1 ? int.Parse(words[1], CultureInfo.InvariantCulture) : 1);
+            case "frames" when words.Length == 1 || int.TryParse(words[1], NumberStyles.None, CultureInfo.InvariantCulture, out count):
+                EngineHost.Step(count);
                 break;
-            case "click":
+            case "click" when words.Length > 1:
                 Click(words[1]);
                 break;
             case "screen":
@@ -78,21 +81,26 @@ public static partial class Program
             case "type":
                 Type(command.Substring(words[0].Length).TrimStart());
                 break;
-            case "key":
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+            case "key" when words.Length > 1 && Enum.TryParse(words[1], true, out key) && Enum.IsDefined(key):
                 EngineHost.SetKey(key, true);
                 EngineHost.Step();
                 EngineHost.SetKey(key, false);
                 EngineHost.Step();
                 break;
-            case "button":
+            case "button" when words.Length > 1:
                 EngineHost.SetButton(words[1], true);
                 EngineHost.Step();
                 EngineHost.SetButton(words[1], false);
                 EngineHost.Step();
                 break;
-            case "axis":
-                EngineHost.SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+            case "axis" when words.Length > 2 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value):
+                EngineHost.SetAxis(words[1], value);
+                break;
+            // The window resized by the user: the engine's screen size, then one frame.
+            case "resize" when words.Length > 2 && int.TryParse(words[1], NumberStyles.None, CultureInfo.InvariantCulture, out width)
+                && int.TryParse(words[2], NumberStyles.None, CultureInfo.InvariantCulture, out height):
+                EngineHost.SetScreenSize(width, height);
+                EngineHost.Step();
                 break;
             case "quit":
                 Application.Quit();

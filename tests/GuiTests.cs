@@ -252,8 +252,7 @@ public class GuiTests
         GUIObject off = TestGame.Find("Intro/navBtnsHolder/audioBtnOff");
         Assert.False(on.active || off.active);
 
-        EngineHost.SetScreenSize(800, 600);
-        EngineHost.Step();
+        Program.Run("resize 800 600");
         Assert.True(off.active);
         Assert.False(on.active);
 
