@@ -16,7 +16,8 @@ public static partial class Program
     static readonly string[] SoundEffects =
     {
         "Menu_Select_02", "Menu_HoverOver", "Menu_HoverOff", "Menu_Back_02", "Menu_Locked", "Menu_Award",
-        "Buy", "HUD_Start321", "HUD_StartRip", "HUD_Chi", "Chi_Pickup", "Obj_Tree_0", "Obj_Crate_0", "Obj_Rocks_0",
+        "Buy", "HUD_Start321", "HUD_StartRip", "HUD_Chi", "Chi_Pickup", "Obj_Tree_01", "Obj_Tree_02", "Obj_Crate_01",
+        "Obj_Crate_02", "Obj_Rocks_01", "Obj_Rocks_02",
     };
 
     static GameObject[] LaunchPrefabs()

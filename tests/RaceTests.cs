@@ -177,6 +177,7 @@ public class RaceTests
         DriveTo(engine, 90f);
         EngineHost.Step(5);
         Assert.True(bits.transform.position.z > 85.5f);
+        Assert.Contains(SoundManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.clip != null && s.clip.name.StartsWith("Obj_Crate_0"));
         EngineHost.Step(30);
         Assert.True(crate == null);
     }
