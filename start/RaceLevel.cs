@@ -3,9 +3,10 @@
  * loads one. Every route ("route" + number) gets the same minimal level along +z: the player's
  * vehicle with its scripts, one racing line with a sector, chi and stud pickups, a rip point, a
  * crate of collateral, and the finish line whose DuelControllerSpawner spawns the DuelController
- * (its trigger signals OnPlayerEnter) with a win and a lose cutscene. The prefabs that scripts load
- * by path are registered. Art is missing: renderers and materials are blank placeholders, and a
- * cutscene's animation is a blank clip of fixed length whose end event completes the cutscene.
+ * (its trigger signals OnPlayerEnter) with a win and a lose cutscene. The prefabs, and the assets
+ * that scripts load by path (registered), are made once, at the first level load. Art is missing:
+ * renderers and materials are blank placeholders, and a cutscene's animation is a blank clip of
+ * fixed length whose end event completes the cutscene.
  */
 using System.Reflection;
 
@@ -18,13 +19,27 @@ public static partial class Program
 
     static readonly Vector3[] s_racingLinePoints = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 100f), new Vector3(20f, 0f, 250f) };
 
+    // The level's prefabs; an engine reset destroys them, and the next level load makes them again.
+    static Pickup s_chi;
+    static Pickup s_stud;
+    static GameObject s_dust;
+    static GameObject s_duelController;
+
     static void BuildLevel(string levelName, bool additive)
     {
         if (!levelName.StartsWith(GameDataFacade._cNodeName_RouteNameBase))
         {
             return;
         }
-        RegisterLevelAssets();
+        if (s_chi == null)
+        {
+            RegisterLevelAssets();
+            s_chi = MakePickup("Pickups/Chi", GlobalDefines.PICKUP_TYPE.CHI, 1);
+            s_stud = MakePickup("Pickups/StudSilver", GlobalDefines.PICKUP_TYPE.STUD, 10);
+            s_dust = EngineHost.CreatePrefab("DustParticles");
+            SceneObject("Dust", s_dust.transform, Vector3.zero).AddComponent<ParticleSystem>();
+            s_duelController = DuelControllerPrefab();
+        }
 
         GameObject manager = SceneObject("GameManager", null, Vector3.zero);
         manager.AddComponent<GameTimer>();
@@ -38,12 +53,10 @@ public static partial class Program
         }
 
         GameObject track = SceneObject("Track", null, Vector3.zero);
-        Pickup chi = MakePickup("Pickups/Chi", GlobalDefines.PICKUP_TYPE.CHI, 1);
-        Pickup stud = MakePickup("Pickups/StudSilver", GlobalDefines.PICKUP_TYPE.STUD, 10);
         foreach (float z in new[] { 20f, 40f })
         {
-            Object.Instantiate(chi.gameObject, new Vector3(0f, 0f, z), Quaternion.identity);
-            Object.Instantiate(stud.gameObject, new Vector3(0f, 0f, z + 10f), Quaternion.identity);
+            Object.Instantiate(s_chi.gameObject, new Vector3(0f, 0f, z), Quaternion.identity);
+            Object.Instantiate(s_stud.gameObject, new Vector3(0f, 0f, z + 10f), Quaternion.identity);
         }
 
         GameObject ripPoint = SceneObject("RipPoint", track.transform, new Vector3(0f, 0f, 70f));
@@ -59,7 +72,7 @@ public static partial class Program
 
         GameObject finish = SceneObject("FinishLine", track.transform, s_racingLinePoints[s_racingLinePoints.Length - 1]);
         finish.transform.rotation = Quaternion.LookRotation(s_racingLinePoints[2] - s_racingLinePoints[1]);
-        finish.AddComponent<DuelControllerSpawner>().duelControllerPrefab = DuelControllerPrefab();
+        finish.AddComponent<DuelControllerSpawner>().duelControllerPrefab = s_duelController;
 
         manager.SetActive(true);
         line.SetActive(true);
@@ -76,9 +89,7 @@ public static partial class Program
         vehicle.AddComponent<VehicleEngine>();
         vehicle.AddComponent<VehicleRipCordController>();
         SetField(vehicle.AddComponent<VehicleTendingHandler>(), "_tendingEnabled", true);
-        GameObject dust = EngineHost.CreatePrefab("DustParticles");
-        SceneObject("Dust", dust.transform, Vector3.zero).AddComponent<ParticleSystem>();
-        vehicle.AddComponent<DustParticleSpewer>().particlePrefab = dust;
+        vehicle.AddComponent<DustParticleSpewer>().particlePrefab = s_dust;
         vehicle.AddComponent<ModulateSpeedorSound>();
 
         GameObject collision = SceneObject(GlobalDefines._cCollisionCollider, vehicle.transform, Vector3.zero);
