@@ -1,12 +1,13 @@
 // Stand-in for the engine's Debug: log lines to the console (warnings prefixed "WARNING: ",
-// errors "ERROR: "), also raised as EngineHost.LogReceived for tests; a debug build.
+// errors "ERROR: "), also raised as EngineHost.LogReceived for tests; a release player (not a
+// debug build), so the game's debug-only logs stay quiet and its release checks run.
 namespace UnityEngine
 {
     public static class Debug
     {
         public static bool isDebugBuild
         {
-            get { return true; }
+            get { return false; }
         }
 
         public static void Log(object message)
