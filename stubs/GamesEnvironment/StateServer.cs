@@ -26,15 +26,15 @@ namespace GamesEnvironment
 		private const string NOT_SIGNED_IN = "User is not signed in";
 
 		/// <summary>
-		/// query: the call's path, then "/" and each argument; body: the posted text. signedIn is
-		/// false when nobody is signed in; errorText names a call that no server serves.
+		/// query: the call's path, then "/" and each argument; body: the posted text. errorText
+		/// names a call that no server serves.
 		/// </summary>
-		internal static string Answer(string query, string body, out bool signedIn, out string errorText)
+		internal static string Answer(string query, string body, out string errorText)
 		{
 			string[] args = query.Split('/');
 			XElement config = LoadConfig();
 			string user = ConfigText(config, "user");
-			signedIn = user.Length > 0;
+			bool signedIn = user.Length > 0;
 			errorText = string.Empty;
 
 			switch (args[0])

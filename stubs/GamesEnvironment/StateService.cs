@@ -4,9 +4,9 @@
  * (LUFConfig), the listener delegate and the sign-in enum. A request's query is its config call
  * node's text followed by "/" and each argument. execute() has the servers' stand-in (StateServer)
  * answer it at once from the local store, wraps the reply in StateServiceEventData and routes it: a
- * call the servers do not serve to ResponseFailure, a "not signed in" reply to the not-signed-in
- * listener when one is set, any other reply to ResponseSuccess (the success listener; for the
- * sign-in check, the signed-in listener).
+ * call the servers do not serve to ResponseFailure, a "not signed in" error reply to the
+ * not-signed-in listener when one is set, any other reply to ResponseSuccess (the success listener;
+ * for the sign-in check, the signed-in listener).
  */
 using DeepThought;
 
@@ -33,6 +33,9 @@ public class LUFConfig : Neuron
 
 public abstract class AStateServiceRequest
 {
+	// The servers' error reply when nobody is signed in.
+	private const string NOT_SIGNED_IN = "User is not signed in";
+
 	private LUFConfig _config;
 	private string _queryString;
 	private string _text = string.Empty;
@@ -94,16 +97,15 @@ public abstract class AStateServiceRequest
 			return;
 		}
 
-		bool signedIn;
 		string errorText;
-		string reply = StateServer.Answer(_queryString, _text, out signedIn, out errorText);
+		string reply = StateServer.Answer(_queryString, _text, out errorText);
 		StateServiceEventData eData = new StateServiceEventData(_config, errorText, reply);
 
 		if (errorText.Length > 0)
 		{
 			ResponseFailure(eData);
 		}
-		else if (!signedIn && _onNotSignedIn != null)
+		else if (eData.ErrorText == NOT_SIGNED_IN && _onNotSignedIn != null)
 		{
 			_onNotSignedIn(eData);
 		}
