@@ -33,6 +33,14 @@ public class WorldTests
         return car;
     }
 
+    // The level's section bundle where StreamedLevelInit looks for it, holding the named assets.
+    static void WriteSectionBundle(string bundle, string contents)
+    {
+        string folder = System.IO.Path.Combine(Application.dataPath, "..", "assetbundles");
+        System.IO.Directory.CreateDirectory(folder);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, bundle + "_iOS.assetbundle"), contents);
+    }
+
     static List<string> RecordLevelLoads()
     {
         List<string> loads = new List<string>();
@@ -113,6 +121,7 @@ public class WorldTests
         destroy.action = "OnDestroyLevelSection";
         unloader.AddComponent<SendSignalsOnTrigger>().signals.receivers = new[] { destroy };
         EngineHost.RegisterAsset("section01", section);
+        WriteSectionBundle("level", "section01\n");
 
         GameObject first = new GameObject("section00");
         first.SetActive(false);
@@ -144,6 +153,28 @@ public class WorldTests
         EngineHost.Step(2);
         Assert.True(first == null);
         Assert.NotNull(GameObject.Find("section01(Clone)"));
+    }
+
+    [Fact]
+    public void R4_StreamedSectionsWaitWhenTheBundleFailedToDownload()
+    {
+        TestGame.Reset();
+        StreamedLevelLoader loader = Inactive<StreamedLevelLoader>("Loader");
+        loader.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        loader.transform.position = new Vector3(0f, 0f, 10f);
+        loader.layer = "Player";
+        loader.sections = new[] { 1 };
+        loader.gameObject.SetActive(true);
+        StreamedLevelInit init = Inactive<StreamedLevelInit>("LevelInit");
+        init.sectionAssetBundle = "noSuchLevel";
+        init.initialLoaders = new[] { loader };
+        init.gameObject.SetActive(true);
+        GameObject car = Player(Vector3.zero);
+        EngineHost.Step(3);
+
+        car.transform.position = loader.transform.position;
+        EngineHost.Step(2);
+        Assert.Contains("Cannot load next section because asset bundle is not available", TestGame.Logs);
     }
 
     [Fact]

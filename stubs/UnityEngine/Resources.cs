@@ -150,12 +150,28 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        // The stand-in's bundles hold the assets the host registered (EngineHost.RegisterAsset), by
-        // name: the request is finished at once, with no asset for an unknown name.
+        // The stand-in's bundle file lists the names of the assets it holds, one a line; art is
+        // missing, so each is the asset the host registered by that name (EngineHost.RegisterAsset).
+        readonly HashSet<string> _names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        internal AssetBundle(string contents)
+        {
+            foreach (string line in contents.Split('\n'))
+            {
+                _names.Add(line.Trim());
+            }
+        }
+
+        // The request is finished at once, with no asset for a name the bundle does not hold or
+        // an asset not of the asked type.
         public AssetBundleRequest LoadAsync(string name, Type type)
         {
-            EngineHost.s_registeredAssets.TryGetValue(name, out Object asset);
-            return new AssetBundleRequest(asset);
+            Object asset = null;
+            if (_names.Contains(name))
+            {
+                EngineHost.s_registeredAssets.TryGetValue(name, out asset);
+            }
+            return new AssetBundleRequest(type.IsInstanceOfType(asset) ? asset : null);
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the engine's WWW: a download by URL. file:// URLs are read at once; http(s):// URLs
-// are fetched for real in the background (isDone when finished). assetBundle is always a
-// bundle of the host's registered assets (see AssetBundle).
+// are fetched for real in the background (isDone when finished). assetBundle is the bundle that
+// was downloaded (see AssetBundle), null until a download has succeeded.
 using System;
 using System.IO;
 using System.Net;
@@ -61,9 +61,13 @@ namespace UnityEngine
         {
             get
             {
+                if (!_isDone || _error != null)
+                {
+                    return null;
+                }
                 if (_assetBundle is null)
                 {
-                    _assetBundle = new AssetBundle();
+                    _assetBundle = new AssetBundle(_text);
                 }
                 return _assetBundle;
             }
