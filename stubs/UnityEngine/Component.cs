@@ -1,7 +1,6 @@
 // Stand-in for the engine's Component and Behaviour: a part of a GameObject, forwarding name,
-// tag, component searches, the renderer/animation/camera/audio shortcuts and SendMessage to its
-// GameObject; Behaviour adds the enabled flag.
-using System;
+// tag, component searches, the renderer/animation shortcuts and SendMessage to its GameObject;
+// Behaviour adds the enabled flag.
 
 namespace UnityEngine
 {
@@ -47,11 +46,6 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return _gameObject.GetComponentInChildren<T>();
@@ -60,11 +54,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>()
         {
             return _gameObject.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return _gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         public Renderer renderer
@@ -77,24 +66,9 @@ namespace UnityEngine
             get { return _gameObject.GetComponent<Animation>(); }
         }
 
-        public Camera camera
-        {
-            get { return _gameObject.GetComponent<Camera>(); }
-        }
-
-        public AudioSource audio
-        {
-            get { return _gameObject.GetComponent<AudioSource>(); }
-        }
-
         public void SendMessage(string methodName)
         {
             _gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
         }
 
         public void SendMessage(string methodName, SendMessageOptions options)

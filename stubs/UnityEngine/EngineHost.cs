@@ -56,12 +56,6 @@ namespace UnityEngine
             }
         }
 
-        // All live scene GameObjects (prefab assets excluded), in creation order.
-        public static IEnumerable<GameObject> SceneObjects
-        {
-            get { return s_sceneObjects.FindAll(go => !go._destroyed); }
-        }
-
         // ---- frames ----------------------------------------------------------------------------
 
         public static void Step()

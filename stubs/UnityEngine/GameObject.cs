@@ -263,11 +263,6 @@ namespace UnityEngine
             get { return GetComponent<AudioSource>(); }
         }
 
-        public Animation animation
-        {
-            get { return GetComponent<Animation>(); }
-        }
-
         // ---- messages --------------------------------------------------------------------------
 
         public void SendMessage(string methodName)

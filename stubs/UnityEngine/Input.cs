@@ -38,19 +38,9 @@ namespace UnityEngine
             }
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return s_keys.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return s_keys.Contains(key) && !s_keysBefore.Contains(key);
-        }
-
-        public static bool GetButton(string buttonName)
-        {
-            return s_buttons.Contains(buttonName);
         }
 
         public static bool GetButtonDown(string buttonName)
@@ -58,24 +48,14 @@ namespace UnityEngine
             return s_buttons.Contains(buttonName) && !s_buttonsBefore.Contains(buttonName);
         }
 
-        public static float GetAxis(string axisName)
-        {
-            return GetAxisRaw(axisName);
-        }
-
         public static float GetAxisRaw(string axisName)
         {
             return s_axes.TryGetValue(axisName, out float value) ? value : 0f;
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button >= 0 && button < MouseButtons && s_mouse[button];
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
-            return GetMouseButton(button) && !s_mouseBefore[button];
+            return button >= 0 && button < MouseButtons && s_mouse[button] && !s_mouseBefore[button];
         }
 
         public static bool GetMouseButtonUp(int button)

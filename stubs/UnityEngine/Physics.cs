@@ -11,12 +11,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        // World-space axis-aligned bounds.
-        public Bounds bounds
-        {
-            get { return WorldBounds(); }
-        }
-
         internal virtual Bounds WorldBounds()
         {
             return new Bounds(transform.position, Vector3.zero);

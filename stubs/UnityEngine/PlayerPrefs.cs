@@ -1,9 +1,8 @@
-// Stand-in for the engine's PlayerPrefs: typed key/value pairs kept in a text file
+// Stand-in for the engine's PlayerPrefs: the string key/value pairs the game keeps, in a text file
 // (EngineHost.PlayerPrefsPath), read on first use and written on every change, so saves survive a
-// restart. One pair a line: type letter (s, i, f), key and value, tab-separated, with \\ \t \n \r
+// restart. One pair a line: type letter (s), key and value, tab-separated, with \\ \t \n \r
 // escaped.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -26,55 +25,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Set(key, 's', value ?? "");
-        }
-
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            return TryGet(key, 'i', out string value) && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return TryGet(key, 'f', out string value) && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Prefs.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Prefs.Remove(key))
-            {
-                Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Prefs.Clear();
-            Write();
         }
 
         public static void Save()

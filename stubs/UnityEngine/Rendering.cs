@@ -135,11 +135,6 @@ namespace UnityEngine
             _floats[propertyName] = value;
         }
 
-        public Color GetColor(string propertyName)
-        {
-            return _colors.TryGetValue(propertyName, out Color c) ? c : default(Color);
-        }
-
         public Vector4 GetVector(string propertyName)
         {
             return _vectors.TryGetValue(propertyName, out Vector4 v) ? v : default(Vector4);

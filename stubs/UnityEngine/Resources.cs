@@ -183,11 +183,6 @@ namespace UnityEngine
         {
             get { return _isDone; }
         }
-
-        public float progress
-        {
-            get { return _isDone ? 1f : 0f; }
-        }
     }
 
     public class AssetBundleRequest : AsyncOperation

@@ -16,11 +16,6 @@ namespace UnityEngine
             get { return FrameStep * s_timeScale; }
         }
 
-        public static float fixedDeltaTime
-        {
-            get { return FrameStep; }
-        }
-
         public static float time
         {
             get { return (float)s_time; }

@@ -52,11 +52,6 @@ namespace UnityEngine
             get { return _isDone ? _text : ""; }
         }
 
-        public string error
-        {
-            get { return _isDone ? _error : null; }
-        }
-
         public AssetBundle assetBundle
         {
             get
