@@ -17,7 +17,7 @@ public static class TestGame
     public static readonly List<string> Logs = new List<string>();
 
     // The temporary files made since the last RemoveFiles.
-    static readonly List<string> Made = new List<string>();
+    static readonly List<string> _made = new List<string>();
 
     static TestGame()
     {
@@ -37,8 +37,15 @@ public static class TestGame
     /// </summary>
     public static string NewTempPath(string prefix, string extension)
     {
-        string path = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N") + extension);
-        Made.Add(path);
+        return Made(Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N") + extension));
+    }
+
+    /// <summary>
+    /// A file the test makes at that path, removed with the test's other files.
+    /// </summary>
+    public static string Made(string path)
+    {
+        _made.Add(path);
         return path;
     }
 
@@ -47,11 +54,11 @@ public static class TestGame
     /// </summary>
     public static void RemoveFiles()
     {
-        foreach (string path in Made)
+        foreach (string path in _made)
         {
             File.Delete(path);
         }
-        Made.Clear();
+        _made.Clear();
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ public class WorldTests : GameTests
     {
         string folder = System.IO.Path.Combine(Application.dataPath, "..", "assetbundles");
         System.IO.Directory.CreateDirectory(folder);
-        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, bundle + "_iOS.assetbundle"), contents);
+        System.IO.File.WriteAllText(TestGame.Made(System.IO.Path.Combine(folder, bundle + "_iOS.assetbundle")), contents);
     }
 
     static List<string> RecordLevelLoads()
