@@ -16,7 +16,7 @@ public static class TestGame
 {
     public static readonly List<string> Logs = new List<string>();
 
-    // The temporary files made since the last RemoveFiles.
+    // The files the test made (temporary files, a bundle it wrote), removed by RemoveFiles.
     static readonly List<string> _made = new List<string>();
 
     static TestGame()
