@@ -114,9 +114,9 @@ public class DataTests : GameTests
 
 		statistics.modifyStat("game", "racesWon", 1);
 		statistics.modifyStat("game", "noSuchStat", 1);
-		Assert.True(Achievement("wins.firstWin").HasCompleted);
-		Assert.False(Achievement("wins.raceVeteran").HasCompleted);
-		Assert.Equal(new[] { "wins.firstWin", "default.firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Category + "." + a.Key));
+		Assert.True(Achievement("default.firstWin").HasCompleted);
+		Assert.False(Achievement("default.raceVeteran").HasCompleted);
+		Assert.Equal(new[] { "default.firstWin" }, gameData.GetAchievementsCompletedThisRace().ConvertAll(a => a.Category + "." + a.Key));
 		Assert.Contains("StatisticsFacade::modifyStat - unknown statistic: game/noSuchStat", TestGame.Logs);
 		statistics.Save();
 		// The game data holds the saved statistic, as EndRace's vault checks and the stage count read it.
@@ -124,11 +124,11 @@ public class DataTests : GameTests
 
 		gameData = Boot(prefs);
 		Facades<SaveDataFacade>.Instance.LoadAll();
-		Assert.False(Achievement("wins.firstWin").HasCompleted);
+		Assert.False(Achievement("default.firstWin").HasCompleted);
 		gameData.TransferLoadedStatData();
 
 		Assert.Equal(1, Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("game", "racesWon").StatValue);
-		Assert.True(Achievement("wins.firstWin").HasCompleted);
+		Assert.True(Achievement("default.firstWin").HasCompleted);
 		Assert.Empty(gameData.GetAchievementsCompletedThisRace());
 	}
 
@@ -156,10 +156,10 @@ public class DataTests : GameTests
 
 		// Two of its three achievements meet allRounder's master rule.
 		Assert.True(allRounder.HasCompleted);
-		Assert.False(Achievement("studs.studCollector").HasCompleted);
+		Assert.False(Achievement("default.studCollector").HasCompleted);
 		Assert.Equal(new[] {
-			"object complete newLook", "complete customisation.newLook", "object complete newLook", "complete default.newLook", "update default.allRounder",
-			"object complete speedorBuyer", "complete speedorz.speedorBuyer", "object complete speedorBuyer", "complete default.speedorBuyer",
+			"object complete newLook", "complete default.newLook", "update default.allRounder",
+			"object complete speedorBuyer", "complete default.speedorBuyer",
 			"object complete allRounder", "complete default.allRounder" },
 			listener.Heard);
 		Assert.True(achievements.tryGetNeuron("currentPlayer/default/allRounder/look").Boolean);

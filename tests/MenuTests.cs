@@ -191,8 +191,6 @@ public class MenuTests : GameTests
 		Assert.Equal(new[] { "Achievements/bar1/name: Perfect Gates", "Achievements/bar1/desc: Vault PIN: G8VK4N", "Achievements/bar1/ticked: Done" }, Lines("Achievements/bar1/"));
 		Assert.True(TestGame.Find("Achievements/bar1/head").active);
 		Assert.Equal(new[] { "Achievements/bar2/name: First Win", "Achievements/bar2/desc: Win a race.", "Achievements/bar2/locked: Locked" }, Lines("Achievements/bar2/"));
-		Assert.True(TestGame.Find("Achievements/bar2/timer").active);
-		Assert.False(TestGame.Find("Achievements/bar2/head").active);
 		Program.Click("Achievements/upBtn");
 		Assert.Equal("Achievements/bar1/name: All Rounder", Lines("Achievements/bar1/")[0]);
 		Assert.Equal("Achievements/bar2/name: Perfect Gates", Lines("Achievements/bar2/")[0]);

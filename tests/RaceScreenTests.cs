@@ -322,8 +322,7 @@ public class RaceScreenTests : GameTests
         StepUntil(() => TestGame.Find("EndOfRace/achievements").IsShown, 150);
         Assert.Equal(Data.GetAchievementsCompletedThisRace()[0].NameId, TestGame.Find("EndOfRace/achievements/bar0/name").guiText);
         Assert.True(TestGame.Find("EndOfRace/achievements/bar0/ticked").active);
-        Assert.Equal(Data.GetAchievementsCompletedThisRace()[1].NameId, TestGame.Find("EndOfRace/achievements/bar1/name").guiText);
-        Assert.False(TestGame.Find("EndOfRace/achievements/bar2/name").active);
+        Assert.False(TestGame.Find("EndOfRace/achievements/bar1/name").active);
 
         // Replay: the speedor this race unlocked, then the race again.
         Program.Click("EndOfRace/replayBtn");
