@@ -96,7 +96,8 @@ public class SoundManager : MonoBehaviour
             for ( int i = 0; i < numAudioClips; ++i)
             {
                 _SFXSources[i].volume = value * _cSFXVolumeRatio;
-                _SFXLoopingSources[i].volume = value * _cSFXVolumeRatio;
+                if (_SFXLoopingSources[i] != null)
+                    _SFXLoopingSources[i].volume = value * _cSFXVolumeRatio;
             }
         }
     }
@@ -151,7 +152,7 @@ public class SoundManager : MonoBehaviour
             if ( _SFXSources[i].isPlaying ){
                 _SFXSources[i].Stop();
             }
-            if ( _SFXLoopingSources[i].isPlaying) {
+            if ( _SFXLoopingSources[i] != null && _SFXLoopingSources[i].isPlaying) {
                 _SFXLoopingSources[i].Stop();
                 _SFXLoopingSources[i].transform.parent = transform;
             }
@@ -363,6 +364,9 @@ public class SoundManager : MonoBehaviour
             
         Debug.Log("SoundManager::PlayMusic() - " + soundName);
 
+        // A fade still running would lower and then stop the new music, so it ends here.
+        StopAllCoroutines();
+        _isFading = false;
         _MusicSource.Stop();
         // A different name drops the current clip so the new one is loaded; the same name keeps
         // the loaded clip and skips Resources.Load.
@@ -382,7 +386,7 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        // Reapplies the music volume, undoing the zero volume that a finished fade leaves behind.
+        // Reapplies the music volume, undoing what a finished or stopped fade left behind.
         volumeMusic = _volumeMusic;
         _MusicSource.loop = loop;
         _MusicSource.Play();

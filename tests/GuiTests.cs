@@ -260,6 +260,11 @@ public class GuiTests : GameTests
         SoundManager sound = SoundManager.Instance;
         System.Func<int> playing = () => System.Array.FindAll(sound.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && !s.loop).Length;
         Assert.Equal("lavalthelion_01_Main menu", sound.CurrentMusic);
+        sound.FadeMusicOut(1f);
+        EngineHost.Step(10);
+        sound.PlayMusic("playfultribes_02_Race win");
+        EngineHost.Step(40);
+        Assert.Equal("playfultribes_02_Race win", sound.CurrentMusic);
 
         for (int i = 0; i < 6; i++)
         {

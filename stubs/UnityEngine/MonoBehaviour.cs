@@ -32,6 +32,17 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine co in EngineHost.s_coroutines)
+            {
+                if (ReferenceEquals(co._owner, this))
+                {
+                    co._done = true;
+                }
+            }
+        }
+
         public void Invoke(string methodName, float time)
         {
             EngineHost.s_invokes.Add(new EngineHost.InvokeEntry(this, methodName, Time.s_time + time));
