@@ -152,8 +152,8 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour
         try
         {
             // This runs only after BindApplicationNeurons has been sent. On failure _rootNode
-            // stays null, which Update, LateUpdate and OnDrawGizmos check for, and the uplink step
-            // is skipped.
+            // stays null, which LoadPrefabs, Update, LateUpdate and OnDrawGizmos check for, and the
+            // uplink step is skipped.
             _rootNode = Neuron.generate(rootXml.text, null) as DeepThoughtRoot;
         }
         catch (Exception ex)
@@ -208,6 +208,9 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
+        if (_rootNode == null)
+            yield break; // may not be available due to load failure
+
         _rootNode.Initialise(this);
 
         // Polls once per frame, first for a child named config and then for LocalisationLoaded;
@@ -255,8 +258,9 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour
 
 
 
-        // Spawned with no spinner update.
-        foreach (GameObject prefab in launchPrefabs_Mobile)
+        // The web player's launch prefabs, or the mobile ones elsewhere, spawned with no spinner
+        // update.
+        foreach (GameObject prefab in Application.isWebPlayer ? launchPrefabs_Web : launchPrefabs_Mobile)
         {
             Instantiate(prefab);
             yield return new WaitForEndOfFrame();

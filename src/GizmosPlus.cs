@@ -9,8 +9,9 @@ public static class GizmosPlus
 {
 		    public static void DrawArc(Vector3 center, Vector3 dir, float angle, float distance)
     {
-        // The arc length sets the segment count, at about 0.25 units per segment and at least 2.
-        // For example, distance 2 and angle 90 give a length of about 3.14 and 12 iterations.
+        // The arc length sets the point count, at about 0.25 units per segment and at least 2.
+        // For example, distance 2 and angle 90 give a length of about 3.14 and 12 iterations,
+        // joined by 11 segments.
         float pathMetric = distance * 2.0f * Mathf.PI * (angle / 360.0f);
         int iterations = Mathf.Max((int)(pathMetric / 0.25f), 2);
         // The arc is centred on dir and rotates about the world Y axis, starting at -angle/2 and
@@ -19,7 +20,7 @@ public static class GizmosPlus
         Quaternion rotationIterate = Quaternion.Euler(0, angle / (iterations - 1), 0);
         Vector3 prevVect = dir * distance;
         prevVect = rotationBegin * prevVect;
-        for (int i = 0; i < iterations; i++)
+        for (int i = 0; i < iterations - 1; i++)
         {
             Vector3 vect = rotationIterate * prevVect;
             Gizmos.DrawLine(center + prevVect, center + vect);

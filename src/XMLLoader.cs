@@ -4,7 +4,8 @@
  * constructor when the "create" child reads "self", or from the initialise message when it reads
  * "init". A loader whose parent is itself an XMLLoader skips both and waits for the parent's
  * LoadChildren. In play mode, URLs go through the loader held by DeepThoughtRoot. Outside play
- * mode, a hidden temporary object runs a blocking load, and OnLoadComplete destroys that object.
+ * mode, a hidden temporary object runs a blocking load, and OnLoadComplete, or a timeout, destroys
+ * that object.
  */
 using UnityEngine;
 using System.Collections;
@@ -58,7 +59,7 @@ public class XMLLoader : Neuron {
 		parts = parts[1].Split('&');
 		foreach (string part in parts) {
 			var kvp = part.Split('=');
-			if (kvp[0] == value) {
+			if (kvp[0] == value && kvp.Length > 1) {
 				return ValidateURL(kvp[1]);
 			}
 		}
@@ -125,6 +126,10 @@ public class XMLLoader : Neuron {
 			_tempEditorLoaderObject.hideFlags = HideFlags.HideInHierarchy;
 			var behaviour = _tempEditorLoaderObject.AddComponent<XMLLoaderBehaviour>();
 			behaviour.LoadXML(xmlLocation, neuron, OnLoadComplete);
+			// A timed-out load skips OnLoadComplete, so the object is destroyed here.
+			if (_tempEditorLoaderObject != null) {
+				UnityEngine.Object.DestroyImmediate(_tempEditorLoaderObject);
+			}
 		}
 	}
 

@@ -35,6 +35,15 @@ namespace DtUplink
             _listener.Start();
         }
 
+        public void close()
+        {
+            if (_client != null)
+            {
+                _client.Close();
+                _client = null;
+            }
+        }
+
         public bool isOpen()
         {
             return _listener != null || (_client != null && _client.Connected);

@@ -138,10 +138,11 @@ namespace DtUplink
 
             if (listenStream.isOpen())
             {
-                // Each accepted client replaces socketStream and receives the full tree, so later
-                // changes go only to the most recently accepted client.
+                // Each accepted client replaces socketStream, closing the one before, and receives
+                // the full tree, so later changes go only to the most recently accepted client.
                 while (listenStream.hasClient())
                 {
+                    socketStream.close();
                     socketStream = listenStream.getClient();
                     sendHierarchy();
                 }
