@@ -233,6 +233,7 @@ public class LEGOIDFacade : Neuron
             Debug.LogError("LEGO ID Facade = UserSignedIn. UserName [" + _username + "]");
 
         _isSignedIn = ESignedIn.SIGNED_IN;
+        _attempts = 1;
         // Clearing the pending request makes Fail ignore any stray failure that arrives later.
         _lastRequest = LAST_REQUEST_NOTHING;
 
@@ -298,7 +299,7 @@ public class LEGOIDFacade : Neuron
 
             SaveDataFacade.SetLocalSaveData("server_emul", saveData.getName(), xmlPhrase);
 
-            OnSuccessfulSave(null);
+            SendMessage(_saveStateCallback, "SAVE_STATE_SUCCESS");
 
         }
         else
@@ -337,8 +338,8 @@ public class LEGOIDFacade : Neuron
     }
 
     /// <summary>
-    /// Resets the retry counter only here and in LoadSuccess, so the next operation starts again
-    /// from attempt 1. Error text other than "Response was empty" is passed to Fail.
+    /// Resets the retry counter here, in UserSignedIn and in LoadSuccess, so the next operation
+    /// starts again from attempt 1. Error text other than "Response was empty" is passed to Fail.
     /// </summary>
     private void OnSuccessfulSave(Neuron eData)
     {
@@ -381,17 +382,18 @@ public class LEGOIDFacade : Neuron
         //Poke our parameters into the callback supplied by the game level
         _loadStateCallback = loadStateCallback;
 
-        int stageId = (int) saveData.getChild("stageId", true).Number;
-        int diffId = (int) saveData.getChild("difficultyID", true).Number;
+        int stageId = (int) saveData.getChild("saveData/stageId", true).Number;
+        int diffId = (int) saveData.getChild("saveData/difficultyId", true).Number;
 
         // The emulated load reads back whatever an emulated save stored under the same
-        // "server_emul" key and save name, and passes it to LoadSuccess unwrapped.
+        // "server_emul" key and save name, and passes it to LoadSuccess wrapped in a savedata node
+        // as a live load does.
         if (EMULATE_SERVER_LOCALLY)
         {
             //Override all LUF Logic to load locally
 
             string savedData = SaveDataFacade.GetLocalSaveData("server_emul", saveData.getName());
-            LoadSuccess(savedData);
+            LoadSuccess("<node name=\"savedata\">" + savedData + "</node>");
 
         }
         else
@@ -592,10 +594,14 @@ public class LEGOIDFacade : Neuron
     /// <summary>
     /// Reads a config child on the given neuron to choose a configuration. For example, a callback
     /// with a config child whose text is "alt" gets LUFConfigs["alt"], and one with no config child
-    /// gets "default". An unknown name logs an error and returns DefaultConfig, which may be null.
+    /// gets "default", as does a null neuron (an operation started without a callback). An unknown
+    /// name logs an error and returns DefaultConfig, which may be null.
     /// </summary>
     public LUFConfig GetConfigFromNeuron(Neuron neuron)
     {
+        if (neuron == null)
+            return DefaultConfig;
+
         Debug.Log("Attempting to get configuration from: " + neuron.getPath());
 
         //See if the callbackItem has an attached 'config' sub-node to automatically create a new configuration for this request 

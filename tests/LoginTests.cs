@@ -61,6 +61,8 @@ public class LoginTests : GameTests
 	{
 		BootToFriends();
 		GameDataFacade gameData = Facades<GameDataFacade>.Instance;
+		// The online save and load both go to the stage that the save data names.
+		Facades<SaveDataFacade>.Instance.getChild("saveData/stageId", true).Number = 2;
 		gameData.Save("money");
 		SignIn();
 		int saved = gameData.GetStudsValue() + 700;
@@ -71,6 +73,16 @@ public class LoginTests : GameTests
 		SignIn();
 
 		Assert.DoesNotContain("Cannot save state. User not logged in.", TestGame.Logs);
+		Assert.Equal(saved, gameData.GetStudsValue());
+
+		// With the server emulated locally, a save is reported saved and a load brings it back.
+		Recorder inbox = OnlineTests.AddInbox(DeepThoughtBehaviour.Instance.RootNeuron);
+		LEGOIDFacade.EMULATE_SERVER_LOCALLY = true;
+		Facades<LEGOIDFacade>.Instance.SaveState(inbox);
+		gameData.ModifyStuds(-300);
+		Facades<UserAccountFacade>.Instance.LoadState();
+		LEGOIDFacade.EMULATE_SERVER_LOCALLY = false;
+		Assert.Equal(new[] { "SAVE_STATE_SUCCESS" }, inbox.Messages);
 		Assert.Equal(saved, gameData.GetStudsValue());
 	}
 }

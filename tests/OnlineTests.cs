@@ -26,7 +26,7 @@ public class OnlineTests : GameTests
 		EngineHost.Step(10);
 	}
 
-	static Recorder AddInbox(DeepThoughtRoot root)
+	internal static Recorder AddInbox(DeepThoughtRoot root)
 	{
 		NeuronFactoryStore.add<Recorder>("Recorder");
 		return (Recorder)root.add("<Recorder name=\"inbox\"/>");
@@ -45,6 +45,10 @@ public class OnlineTests : GameTests
 		Assert.Contains("Signed in, loading online save data", TestGame.Logs);
 		Assert.Contains("Syncing with local save...", TestGame.Logs);
 		Assert.Equal("Intro", Facades<FlowFacade>.Instance.CurrentLocation);
+
+		// A check started without a callback runs too.
+		Facades<LEGOIDFacade>.Instance.CheckSignedIn(null);
+		Assert.True(Facades<UserAccountFacade>.Instance.isSignedIn);
 	}
 
 	[Fact]
