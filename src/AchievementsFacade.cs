@@ -455,6 +455,7 @@ public class AchievementsFacade : Neuron
                         if (req.Rule == AchievementRequirement.ERequirementRule.INVALID)
                         {
                             Debug.LogWarning("Invalid Rule in Requirement for " + achievementDefinition.getName() + " achievement. Unknown rule: " + ruleAttr.Text + ". Skipping Requirement");
+                            achReq.kill();
                             continue;
                         }
 

@@ -56,7 +56,7 @@ public class ChimaFriendshipFacade : Neuron
                     Debug.LogWarning("Friend request failed: message = '" + response.getText("message") + "'");
                     break;
                 default:
-                    Debug.Log("Unknown request friend response status: " + response.getText("status"));
+                    Debug.Log("Unknown request friend response status: " + response.getText("Status"));
                     break;
             }
         }
