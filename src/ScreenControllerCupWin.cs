@@ -88,6 +88,7 @@ public class ScreenControllerCupWin : ScreenController
 	{
 		// update current studs, once per cup won (a refresh only shows the elements again)
 		_gameData.ModifyStuds(SetGuiElements());
+		_awardStuds = true;
 	}
 	
 	int SetGuiElements()

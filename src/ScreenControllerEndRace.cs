@@ -347,7 +347,7 @@ public class ScreenControllerEndRace : ScreenController
             Facades<GameDataFacade>.Instance.TrackAchievements();
         }
             
-        _numAchisToTake = Mathf.Min(_cNumBars, achievements.Count);
+        _numAchisToTake = (achievements == null) ? 0 : Mathf.Min(_cNumBars, achievements.Count);
 
         for(int i = 0 ; i < 3 ; i++)
         {
@@ -569,6 +569,11 @@ public class ScreenControllerEndRace : ScreenController
     private void setUpVaultCodes(){
         
         vaultCodeList.Clear();
+        if (_gameData == null)
+        {
+            _vaultPanel.active = false;
+            return;
+        }
         //Look for total stars;
         this._gameData.ManageGameData(false,GameDataFacade.DATA_PARAM.STARS_GAINED,ref GlobalDefines._globalDummyValue);
         

@@ -802,6 +802,10 @@ public class ScreenControllerHud : ScreenController
 		{
 			_chiMoverInitialPos = new Vector3(_chiMover_Ed.transform.position.x, _chiMover_Ed.transform.position.y, _chiMover_Ed.transform.position.z);
 		}
+		if(_chiMoverEndPos_Ed != null)
+		{
+			_chiMoverEndPos = _chiMoverEndPos_Ed.transform.position;
+		}
 	}
 	
 	
@@ -815,8 +819,9 @@ public class ScreenControllerHud : ScreenController
 			
 		if (_chiMover_Ed != null){
 		Vector3 chiMoverTransform = _chiMover_Ed.transform.position;
-		chiMoverTransform.x = chiMoverTransform.x+ 60f;
-		chiMoverTransform.y = chiMoverTransform.y + 23.5f;
+		float moved = 1.0f - (_challengeRewardCountDown / _cChallengeDisplayTime);
+		chiMoverTransform.x = Mathf.Lerp(_chiMoverInitialPos.x, _chiMoverEndPos.x, moved);
+		chiMoverTransform.y = Mathf.Lerp(_chiMoverInitialPos.y, _chiMoverEndPos.y, moved);
 		
 		_chiMover_Ed.transform.position = chiMoverTransform;
 		}

@@ -73,6 +73,10 @@ public class ScreenControllerLoading : ScreenController
 
         for (int i = 0; i < length; ++i)
         {
+            if (_screensElements[i]._screen1 == null && _screensElements[i]._screen2 == null)
+            {
+                continue;
+            }
             _screensElements[i]._screen1.active = false;
             _screensElements[i]._screen2.active = false;
             _screensElements[i]._text1.active = false;

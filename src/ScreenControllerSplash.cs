@@ -325,11 +325,13 @@ public class ScreenControllerSplash : ScreenController
 			// Empty?
 			if (i._objects_Ed == null)
 			{
+				i._objects = new GUIObject[0];
 				continue;
 			}
 
 			if (i._objects_Ed.Length == 0)
 			{
+				i._objects = new GUIObject[0];
 				continue;
 			}
 

@@ -108,6 +108,13 @@ public class GuiTests : GameTests
         Assert.InRange(Time.time, 8.4f, 9.2f);
         Assert.False(Layout.GetDock("copyrightInfo").active);
         Assert.True(Layout.GetDock("Intro").active);
+
+        // A group with no objects (a blank pause between the logos) takes its turn too.
+        ScreenControllerSplash splash = Layout.GetDock("copyrightInfo").MonoScreen.GetComponent<ScreenControllerSplash>();
+        splash._screens = new[] { splash._screens[0], new ScreenControllerSplash.SplashElements { _objects_Ed = new GUIEd_Object[0] }, splash._screens[1] };
+        Flow.CurrentLocation = "copyrightInfo";
+        StepUntil(() => legal.alphaInShader == 0);
+        StepUntil(() => Flow.CurrentLocation == "Intro", 600);
     }
 
     [Fact]

@@ -106,6 +106,8 @@ public class RaceScreenTests : GameTests
     public void R2_HudShowsTimerStudsChiSpeedPositionsAndRipCord()
     {
         BootToIntro();
+        Transform gauge = TestGame.Find("Game_Mobile/SpeedGauge_").editor.transform;
+        gauge.position = new Vector3(-300f, -200f, 0f);
         StartRace(1);
         Program.Run("button Boost");
         SteerController steer = Facades<GUILayoutFacade>.Instance.GetDock("Game_Mobile").gameObject.GetComponent<SteerController>();
@@ -148,6 +150,15 @@ public class RaceScreenTests : GameTests
         Program.Click("Game_Mobile/boostBtn");
         StepUntil(() => !Engine._pIsBoosting, 90);
         Assert.DoesNotContain("VehicleChiHandler::OnBoost - we have been allowed to boost but have no CHI!", TestGame.Logs);
+
+        // A challenge's chi moves from the challenge box to the chi gauge over the three seconds after the zone.
+        Transform mover = TestGame.Find("Game_Mobile/challenge/chiMover").editor.transform;
+        GlobalInGameData._challengeData._numChiAwarded = 1;
+        GlobalInGameData._pChallengeDataSet = true;
+        EngineHost.Step(60);
+        Assert.InRange(mover.position.x, -200f, -100f);
+        EngineHost.Step(50);
+        Assert.Equal(gauge.position, mover.position);
     }
 
     [Fact]
@@ -284,6 +295,14 @@ public class RaceScreenTests : GameTests
         EngineHost.SetScreenSize(800, 600);
         EngineHost.Step(2);
         Assert.Equal(studs, Data.GetStudsValue());
+
+        // After three seconds the stud reward takes the unlocked cup's place, and back in turn.
+        EngineHost.Step(90);
+        Assert.False(TestGame.Find("cupWin/royalUnlock").active);
+        Assert.Equal("250,000", TestGame.Find("cupWin/studReward").guiText);
+        Assert.True(TestGame.Find("cupWin/studReward").active);
+        EngineHost.Step(91);
+        Assert.True(TestGame.Find("cupWin/royalUnlock").active);
 
         Program.Click("cupWin/doneBtn");
         Assert.Equal("EndOfRace", Flow.CurrentLocation);
