@@ -15,7 +15,7 @@ public class DustParticleSpewer : MonoBehaviour
     private GameObject _PS;
     public bool forceLowMem = false;
 
-    private ParticleSystem[] _PSList;
+    private ParticleSystem[] _PSList = new ParticleSystem[0];
     private VehicleEngine _engine;
     /// <summary>
     /// Starts true so that the first SetParticleEnableState(false) call in Awake really switches

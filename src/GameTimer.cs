@@ -5,6 +5,7 @@ public class GameTimer : MonoBehaviour
     public static GameTimer Instance;
 
     private bool _runTimer;
+    private bool _raceStarted;
     private float _time;
 
     public GameTimer()
@@ -21,9 +22,10 @@ public class GameTimer : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        if(_runTimer != GlobalInGameData._pRaceStarted)
+        if(_raceStarted != GlobalInGameData._pRaceStarted)
         {
-            _runTimer = GlobalInGameData._pRaceStarted;
+            _raceStarted = GlobalInGameData._pRaceStarted;
+            _runTimer = _raceStarted;
         }
 
 	    if(_runTimer)

@@ -416,6 +416,10 @@ public class VehicleRipController : MonoBehaviour
 					
 					_ripText.guiText	= boostToGive.ToString() + _ripMessages[ messageId ];
 				}
+				else
+				{
+					_ripText.guiText	= _ripMessages[ messageId ];
+				}
 			}
 		}
 		

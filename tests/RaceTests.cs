@@ -2,6 +2,7 @@
  * Race jobs (R1 driving, R3 pickups, R4 collateral, R5's cutscene skip) through the level the
  * start builds when the game loads a route's level.
  */
+using System.Collections.Generic;
 using System.Linq;
 
 using DeepThought;
@@ -31,12 +32,36 @@ public class RaceTests : GameTests
     public void R1_DustAndEngineSoundFollowTheEngine()
     {
         VehicleEngine engine = LoadRoute();
+        // A spewer with no particle prefab stands by while the vehicle is stopped.
+        engine.gameObject.AddComponent<DustParticleSpewer>();
+        EngineHost.Step();
+        Assert.DoesNotContain(TestGame.Logs, l => l.Contains("NullReferenceException"));
         // The rip's result starts the race (-1: missed, no boost).
         engine.AddBoost_Rip(-1f);
         EngineHost.Step(70);
 
         Assert.True(engine.GetComponentInChildren<ParticleSystem>().enableEmission);
         Assert.Equal(5f, engine.GetComponentInChildren<AudioSource>().pitch);
+    }
+
+    [Fact]
+    public void R1_TheRipControllerShowsEachCountdownMessage()
+    {
+        // The controller's countdown, then the missed rip (no boost held), on its one text object.
+        GlobalInGameData._pRipPossible = false;
+        VehicleEngine engine = LoadRoute();
+        engine.gameObject.AddComponent<VehicleRipController>().InitiateRip();
+        GUIObject text = TestGame.Find("Game_Mobile/RipText_3");
+        List<string> shown = new List<string>();
+        for (int frame = 0; frame < 100; frame++)
+        {
+            EngineHost.Step();
+            if (shown.LastOrDefault() != text.guiText)
+            {
+                shown.Add(text.guiText);
+            }
+        }
+        Assert.Equal(new[] { "3", "2", "1", "GO!", "TOO LATE" }, shown);
     }
 
     [Fact]
@@ -58,6 +83,7 @@ public class RaceTests : GameTests
         Animation animation = engine.GetComponentInChildren<Animation>();
         Assert.Equal(1f, animation["idle"].weight);
         Assert.Equal(0.5f, animation["left_to_right"].normalizedTime);
+        Assert.False(animation["win"].enabled);
 
         engine.AddBoost_Rip(-1f);
         DriveTo(engine, 80f);

@@ -220,11 +220,17 @@ public class WorldTests : GameTests
     public void U1_GameTimerCountsWholeSecondsWhileTheRaceRuns()
     {
         TestGame.Reset();
-        new GameObject("GameManager").AddComponent<GameTimer>();
+        GameTimer timer = new GameObject("GameManager").AddComponent<GameTimer>();
         GlobalInGameData._pRaceStarted = true;
         EngineHost.Step(46);
         Assert.Equal(1f, GlobalInGameData._pRaceTime);
         GlobalInGameData._pRaceStarted = false;
+        EngineHost.Step(30);
+        Assert.Equal(1f, GlobalInGameData._pRaceTime);
+        // StopTimer holds the time while the race runs on.
+        GlobalInGameData._pRaceStarted = true;
+        EngineHost.Step();
+        timer.StopTimer();
         EngineHost.Step(30);
         Assert.Equal(1f, GlobalInGameData._pRaceTime);
     }
