@@ -216,6 +216,11 @@ public class VehicleTendingHandler : MonoBehaviour
 			_centralLinePosActual = _currentLinePosData.position;
 			_centralLinePosActual.y = transform.position.y + _cRaisePointDist;
 		}
+		else
+		{
+			_dataAccurate = false;
+			return;
+		}
 		
 		_currentPosRotation = _currentLinePosData.rotation;
 		_lookAheadPosSplineDir = transform.position + (_currentPosRotation * Vector3.forward) * _lookAheadDist;
@@ -450,11 +455,11 @@ public class VehicleTendingHandler : MonoBehaviour
 		}
 		if(dist3 < dist1 && dist3 < dist2 && dist3 < dist4)
 		{
-			return _influenceLinePos;
+			return _edgeLinePos;
 		}
 		if(dist4 < dist1 && dist4 < dist2 && dist4 < dist3)
 		{
-			return _influenceLinePos;
+			return _tendingPos;
 		}
 		return _centralLinePosLookAhead;
 	}
@@ -539,7 +544,7 @@ public class VehicleTendingHandler : MonoBehaviour
 		
 		// actuals
 		Gizmos.DrawSphere(_centralLinePosActual, gizmoSize );
-		Gizmos.DrawLine(_centralLinePosLookAhead, _centralLinePosLookAhead);
+		Gizmos.DrawLine(_centralLinePosActual, _centralLinePosLookAhead);
 		
 		
 		Gizmos.color = Color.red + Color.yellow;
