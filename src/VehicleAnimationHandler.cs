@@ -256,6 +256,10 @@ public class VehicleAnimationHandler : MonoBehaviour
 		animation[ Name( ANIMS.LEFT_TO_RIGHT ) ].speed = 0f;
 		animation[ Name( ANIMS.LEFT_TO_RIGHT ) ].weight = 1f;
 		animation[ Name( ANIMS.LEFT_TO_RIGHT ) ].normalizedTime = 0.5f;
+
+
+		// A win clip plays as soon as setup finishes.
+		PlayOneShotAnim( ANIMS.WIN, _cTweenMedium );
 	}
 	
 	private void Update() 

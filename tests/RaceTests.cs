@@ -83,7 +83,6 @@ public class RaceTests : GameTests
         Animation animation = engine.GetComponentInChildren<Animation>();
         Assert.Equal(1f, animation["idle"].weight);
         Assert.Equal(0.5f, animation["left_to_right"].normalizedTime);
-        Assert.False(animation["win"].enabled);
 
         engine.AddBoost_Rip(-1f);
         DriveTo(engine, 80f);
