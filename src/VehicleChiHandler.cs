@@ -57,16 +57,12 @@ public class VehicleChiHandler
 
 		_studDropPool = new GameObject[ _cStudsToSpawnOnDrop ];
 		
-		int num = _cStudsToSpawnOnDrop;
-	
-	
-		
-		Object something = Resources.Load( _cStudResourceName );
-		for ( int i = 0; i < num; i++ )
+		Object studPrefab = Resources.Load( _cStudResourceName );
+		for ( int i = 0; i < _cStudsToSpawnOnDrop; i++ )
 		{
 			// Spawned one unit up and one unit forward of the engine in its local axes, then
 			// hidden and tagged as a dropped pickup.
-			GameObject go = Object.Instantiate( something, vehicleEngine.transform.position + vehicleEngine.transform.up + vehicleEngine.transform.forward, vehicleEngine.transform.rotation ) as GameObject;
+			GameObject go = Object.Instantiate( studPrefab, vehicleEngine.transform.position + vehicleEngine.transform.up + vehicleEngine.transform.forward, vehicleEngine.transform.rotation ) as GameObject;
 			
 			_studDropPool[i] = go;
 			Pickup pickup = go.GetComponent<Pickup>();
