@@ -564,7 +564,7 @@ public class GlobalInGameData
 		_finishPosInit = false;
 		_replayPressed = false;
 		_showReviewPrompt = false;
-		_chiCurrent = 1;
+		_chiCurrent = GlobalDefines._cStartChiValue;
 		_chiCollected = 0;
 		_chiGoldCollected = 0;
 		_studsCurrent = 0;

@@ -174,7 +174,7 @@ public class VehicleChiHandler
 	{
 		// Starts a run with no studs and one chi.
 		GlobalInGameData._pStudsCurrent = 0;
-		GlobalInGameData._pChiCurrent = 1;
+		GlobalInGameData._pChiCurrent = GlobalDefines._cStartChiValue;
 		Facades<GameDataFacade>.Instance.ResetRaceAchievments();
 	}
 }
