@@ -153,7 +153,7 @@ public class CharacterHandler : MonoBehaviour
     {
         int routeNum = GlobalInGameData._pRouteNum;
 
-        if ( routeNum == 0 ){
+        if ( routeNum == GlobalDefines._cRouteNumFreeRace ){
             // Random.Range with ints excludes its upper bound, so each piece is drawn
             // independently from values 0 to 22.
             _chosenHead = (GlobalDefines.CHARACTERS)Random.Range(0, 23); // This takes an int and for some reaosn goes to 23; 

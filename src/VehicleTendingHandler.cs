@@ -316,7 +316,7 @@ public class VehicleTendingHandler : MonoBehaviour
 		}
 		
 		if (_currentLineIndex == RacingLineManager.invalidLineIndex) {
-			if(_routeNum == 0) {
+			if(_routeNum == GlobalDefines._cRouteNumFreeRace) {
 				_currentLineIndex = _lineManager.GetClosestRacingLineStartIndex(_ourEngine.transform.position);
 			} else {
 				_currentLineIndex = _lineManager.GetClosestRacingLineStartIndexWithRayCast(_ourEngine.transform.position, GlobalDefines._cTagRouteBloacker);
