@@ -17,10 +17,10 @@ public class PortalCullDisable : MonoBehaviour
             return;
         }
         _done = true;
-        StartCoroutine(EnableObjects());
+        StartCoroutine(DisableObjects());
     }
 
-    IEnumerator EnableObjects()
+    IEnumerator DisableObjects()
     {
         foreach (GameObject obj in gameObjectsToDisable)
         {
