@@ -208,11 +208,11 @@ public class VehicleTendingHandler : MonoBehaviour
 			return; 
 		}
 		
-		Vector3 altLine = Vector3.zero;
+		Vector3 actualLinePos = Vector3.zero;
 		_currentLinePosData = _currentLine.GetNode(percent);
 		if(_currentLinePosData != null)
 		{
-			altLine = _currentLinePosData.position;
+			actualLinePos = _currentLinePosData.position;
 			_centralLinePosActual = _currentLinePosData.position;
 			_centralLinePosActual.y = transform.position.y + _cRaisePointDist;
 		}
@@ -277,7 +277,7 @@ public class VehicleTendingHandler : MonoBehaviour
 
 		// say we are done
 		_dataAccurate = true;
-		_lastValidLinePos = altLine;
+		_lastValidLinePos = actualLinePos;
 		_lastValidLineDir = _currentPosRotation;
 		
 		_currSector = _lineManager.GetSector(_currentLineIndex, percent);
@@ -444,20 +444,20 @@ public class VehicleTendingHandler : MonoBehaviour
 	 */
 	public Vector3 GetNearestLinePos()
 	{
-		float dist1 = (_lookAheadPosSplineDir - _centralLinePosLookAhead).sqrMagnitude;
-		float dist2 = (_lookAheadPosSplineDir - _influenceLinePos).sqrMagnitude;
-		float dist3 = (_lookAheadPosSplineDir - _edgeLinePos).sqrMagnitude;
-		float dist4 = (_lookAheadPosSplineDir - _tendingPos).sqrMagnitude;
+		float centralDistSqr = (_lookAheadPosSplineDir - _centralLinePosLookAhead).sqrMagnitude;
+		float influenceDistSqr = (_lookAheadPosSplineDir - _influenceLinePos).sqrMagnitude;
+		float edgeDistSqr = (_lookAheadPosSplineDir - _edgeLinePos).sqrMagnitude;
+		float tendingDistSqr = (_lookAheadPosSplineDir - _tendingPos).sqrMagnitude;
 		
-		if(dist2 < dist1 && dist2 < dist3 && dist2 < dist4)
+		if(influenceDistSqr < centralDistSqr && influenceDistSqr < edgeDistSqr && influenceDistSqr < tendingDistSqr)
 		{
 			return _influenceLinePos;
 		}
-		if(dist3 < dist1 && dist3 < dist2 && dist3 < dist4)
+		if(edgeDistSqr < centralDistSqr && edgeDistSqr < influenceDistSqr && edgeDistSqr < tendingDistSqr)
 		{
 			return _edgeLinePos;
 		}
-		if(dist4 < dist1 && dist4 < dist2 && dist4 < dist3)
+		if(tendingDistSqr < centralDistSqr && tendingDistSqr < influenceDistSqr && tendingDistSqr < edgeDistSqr)
 		{
 			return _tendingPos;
 		}
