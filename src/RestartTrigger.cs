@@ -20,11 +20,11 @@ public class RestartTrigger : MonoBehaviour {
 		{
 			return;
 		}
-		VehicleEngine e = FindObjectOfType(typeof(VehicleEngine)) as VehicleEngine;
-		if(e != null)
+		VehicleEngine vehicle = FindObjectOfType(typeof(VehicleEngine)) as VehicleEngine;
+		if(vehicle != null)
 		{
-			e.transform.position = _restartPoint.position;
-			e.transform.rotation = _restartPoint.rotation;
+			vehicle.transform.position = _restartPoint.position;
+			vehicle.transform.rotation = _restartPoint.rotation;
 		}
 	}
 }

@@ -90,7 +90,7 @@ public class SpeedStreak : MonoBehaviour
 		}
 	
 		//	this is the plane on which the effect is ended.
-		Plane p = new Plane(transform.forward, transform.position);
+		Plane endPlane = new Plane(transform.forward, transform.position);
 		
 		//	Spawn position is a distance along transform.forward from start in z
 		int len = streaks.Length;
@@ -101,7 +101,7 @@ public class SpeedStreak : MonoBehaviour
 			pos -= transform.forward * Time.deltaTime * (travelSpeed+_variances[i]); 
 	
 			//	If it goes beyond the camerea's reach, reset it to the spawn point
-			if(!p.GetSide(pos))
+			if(!endPlane.GetSide(pos))
 			{
 				//	render off
 				if(!_playEffect && _renderers[i].enabled)
