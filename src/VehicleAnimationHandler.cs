@@ -284,7 +284,7 @@ public class VehicleAnimationHandler : MonoBehaviour
 		if ( _vehiclaAnimationDebugRendering && Input.GetMouseButtonDown( 0 ) )
 		{
 			PlayOneShotAnim( anim, _cTweenMedium );
-			anim = (VehicleAnimationHandler.ANIMS)(anim + 1);
+			anim = anim + 1;
 
 			if ( anim == ANIMS.NUM_ANIMS )
 			{
