@@ -22,8 +22,7 @@ public class BoostController : MonoBehaviour {
         get {
             if (_vehicle == null)
                 return false;
-            bool ready = GlobalInGameData._pChiCurrent > 0 && !_vehicle._pRip._waitingForRip;
-            return ready;
+            return GlobalInGameData._pChiCurrent > 0 && !_vehicle._pRip._waitingForRip;
         }
     }
     
