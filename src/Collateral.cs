@@ -95,7 +95,7 @@ public class Collateral : MonoBehaviour
 	/// <summary>
 	/// Chance (in percent) this piece of collateral will be disabled when disabling randomly
 	/// </summary>
-	private const int _cRandomChunckleChance = 75;
+	private const int _cRandomDisableChance = 75;
 	
 	/* MonoBehaviour functions */
 
@@ -104,7 +104,7 @@ public class Collateral : MonoBehaviour
 			bool shouldIBeRemoved = false;
 			if(disableRandomly)
 			{
-				if(Random.Range(0, 100) < _cRandomChunckleChance)
+				if(Random.Range(0, 100) < _cRandomDisableChance)
 				{
 					MakeInactive();
 					shouldIBeRemoved = true;
