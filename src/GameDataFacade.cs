@@ -240,7 +240,7 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 			break;
 		case "setRoute":
 			Debug.Log("GameDataFacade::onMessage - set route: " + messageItem.getNumber(_cChangeRouteMessageRouteNumKey));
-			_dummyValue.setNumber((float)messageItem.getNumber(_cChangeRouteMessageRouteNumKey));
+			_dummyValue.setNumber(messageItem.getNumber(_cChangeRouteMessageRouteNumKey));
 			ManageGameData(true, GameDataFacade.DATA_PARAM.GENERAL_DATA_FIRST, ref _dummyValue);
 			break;
 
