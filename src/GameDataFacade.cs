@@ -813,7 +813,7 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 		}
 		
 		// See if NEW route may be played (ie should be unlocked soon?)
-		GlobalInGameData._pUnlockedRoute = 9898989;
+		GlobalInGameData._pUnlockedRoute = GlobalDefines._cInvalidInt;
 		int nextRaceNumber = GlobalInGameData._pRouteNum;
 		if (playerWon == 1) 
 		{
