@@ -820,7 +820,7 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 			nextRaceNumber++;
 
 			// Wrap back to the 1st route after the 18th
-			if (nextRaceNumber > 18) 
+			if (nextRaceNumber > GlobalDefines._cMaxNumberOfRoutes) 
 			{
 				nextRaceNumber = 1;
 			}
@@ -1136,8 +1136,8 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 
 	private bool HasCompletedCurrentStage()
 	{
-		int offset = GlobalInGameData._pTournamentNum * 6;
-		for (int n = 1; n <= 6; ++n) 
+		int offset = GlobalInGameData._pTournamentNum * GlobalDefines._cNumberOfRoutes;
+		for (int n = 1; n <= GlobalDefines._cNumberOfRoutes; ++n) 
 		{
 			ManageSavedRouteData(false, GameDataFacade.DATA_PARAM.STARS_EARNED, ref GlobalDefines._globalDummyValue, n + offset);
 			int value = (int)GlobalDefines._globalDummyValue.getNumber();
