@@ -62,22 +62,22 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 
 	public void OnAchievementUpdate(string achievementName)
 	{
-		Achievement completedAchi = null;
+		Achievement updatedAchi = null;
 		if (AchievementsFacade.GetInstance() != null)
         {
-			completedAchi = AchievementsFacade.GetInstance().GetAchievementByKey(achievementName);
+			updatedAchi = AchievementsFacade.GetInstance().GetAchievementByKey(achievementName);
 		}
-		if (completedAchi == null)
+		if (updatedAchi == null)
 		{
 			return;
 		}
-		Neuron entry = _dock.getChild(completedAchi.Key);
-		float progress = UnityEngine.Mathf.Round(completedAchi.Progress * 100);
+		Neuron entry = _dock.getChild(updatedAchi.Key);
+		float progress = UnityEngine.Mathf.Round(updatedAchi.Progress * 100);
 		entry.getChild("AchievementProgress").getChild("textid").Text = progress + "%";
 				
-		if (completedAchi.HasTag("showSubRequirements"))
+		if (updatedAchi.HasTag("showSubRequirements"))
 		{
-			refeshSubRequirement(entry, completedAchi);
+			refeshSubRequirement(entry, updatedAchi);
 		}
 	}
 
@@ -90,8 +90,8 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 				Neuron component = getRoot().getNeuron(requirement.Location);
 				if (component.getType() == "achievement")
 				{
-					AchievementNode adding = (AchievementNode)component;
-					string partName = adding.AchievementReference.Key;
+					AchievementNode subAchievementNode = (AchievementNode)component;
+					string partName = subAchievementNode.AchievementReference.Key;
 					guiObj.getChild(partName).getChild("textid").Text = partName + "[X]";
 				}
 			}
@@ -139,8 +139,8 @@ public class AchievementUI : Neuron, IAchievementNotificationTarget
 					Neuron component = getRoot().getNeuron(requirement.Location);
 					if (component.getType() == "achievement")
 					{
-						AchievementNode adding = (AchievementNode)component;
-						string partName = adding.AchievementReference.Key;
+						AchievementNode subAchievementNode = (AchievementNode)component;
+						string partName = subAchievementNode.AchievementReference.Key;
 						subUIString += "<uiobj name=\""+partName+"\" zdepth=\"15.0\" textid=\""+partName+"[ ]\" textfont=\"Arial_32\" textalign=\"left\" textanchor=\"top\" textscale=\"1\">"+
 										"<anchor name=\"anchor\" left=\"true\" top=\"true\" right=\"false\" bottom=\"false\" anchorModeH=\"center\" anchorModeV=\"center\"/>"+
 										"<rect name=\"bounds\" xoffset=\""+(10 + appIconXoffset)+"\" yoffset=\"30\" width=\"502\" height=\"32\"/>"+
