@@ -219,31 +219,31 @@ public class AchievementsFacade : Neuron
         }
 
         //Notification Interface object "listeners"
-        foreach (IAchievementNotificationTarget g in _notificationTargets)
+        foreach (IAchievementNotificationTarget target in _notificationTargets)
         {
-            if (g != null)
+            if (target != null)
             {
                 
                 if (completed == true)
                 {
                     if (fromSaveData)
                     {
-                        g.OnAchievementCompleteFromSave( achievement.Category + "." + achievement.Key );
+                        target.OnAchievementCompleteFromSave( achievement.Category + "." + achievement.Key );
                     }
                     else
                     {
-                        g.OnAchievementComplete(achievement.Category + "." + achievement.Key);
+                        target.OnAchievementComplete(achievement.Category + "." + achievement.Key);
                     }
                 }
                 else
                 {
                     if (fromSaveData)
                     {
-                        g.OnAchievementUpdateFromSave(achievement.Category + "." + achievement.Key);
+                        target.OnAchievementUpdateFromSave(achievement.Category + "." + achievement.Key);
                     }
                     else
                     {
-                        g.OnAchievementUpdate(achievement.Category + "." + achievement.Key);
+                        target.OnAchievementUpdate(achievement.Category + "." + achievement.Key);
                     }
                 }
                 
