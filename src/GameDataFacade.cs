@@ -240,7 +240,7 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 			break;
 		case "setRoute":
 			Debug.Log("GameDataFacade::onMessage - set route: " + messageItem.getNumber(_cChangeRouteMessageRouteNumKey));
-			_dummyValue.setNumber((float)messageItem.getNumber(_cChangeRouteMessageRouteNumKey));
+			_dummyValue.setNumber(messageItem.getNumber(_cChangeRouteMessageRouteNumKey));
 			ManageGameData(true, GameDataFacade.DATA_PARAM.GENERAL_DATA_FIRST, ref _dummyValue);
 			break;
 
@@ -813,14 +813,14 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 		}
 		
 		// See if NEW route may be played (ie should be unlocked soon?)
-		GlobalInGameData._pUnlockedRoute = 9898989;
+		GlobalInGameData._pUnlockedRoute = GlobalDefines._cInvalidInt;
 		int nextRaceNumber = GlobalInGameData._pRouteNum;
 		if (playerWon == 1) 
 		{
 			nextRaceNumber++;
 
 			// Wrap back to the 1st route after the 18th
-			if (nextRaceNumber > 18) 
+			if (nextRaceNumber > GlobalDefines._cMaxNumberOfRoutes) 
 			{
 				nextRaceNumber = 1;
 			}
@@ -1136,8 +1136,8 @@ public class GameDataFacade : DeepThought.Neuron, IAchievementNotificationTarget
 
 	private bool HasCompletedCurrentStage()
 	{
-		int offset = GlobalInGameData._pTournamentNum * 6;
-		for (int n = 1; n <= 6; ++n) 
+		int offset = GlobalInGameData._pTournamentNum * GlobalDefines._cNumberOfRoutes;
+		for (int n = 1; n <= GlobalDefines._cNumberOfRoutes; ++n) 
 		{
 			ManageSavedRouteData(false, GameDataFacade.DATA_PARAM.STARS_EARNED, ref GlobalDefines._globalDummyValue, n + offset);
 			int value = (int)GlobalDefines._globalDummyValue.getNumber();
