@@ -230,7 +230,7 @@ public class GUIRenderFacade : Neuron
 		// attempt to fetch the camera far clip plane from config
 		Neuron camAttribFarClipPlane = camRootNode.tryGetChild( "farClipPlane" );
 		if ( camAttribFarClipPlane != null )
-			newCamera.farClipPlane = (float) camAttribFarClipPlane.getValue().getNumber();
+			newCamera.farClipPlane = camAttribFarClipPlane.getValue().getNumber();
 		
 		// fetch the enabled setting
 		Neuron camAttribEnabled = camRootNode.tryGetChild( ENABLED_STRING );

@@ -84,7 +84,7 @@ public class GUIVector2 : Neuron
 	// read the vector from its x and y params.
 	private void RefreshVectorValue()
 	{
-		_vector = new Vector2( (float) getNumber("x"), (float) getNumber("y"));
+		_vector = new Vector2( getNumber("x"), getNumber("y"));
 	}
 
 

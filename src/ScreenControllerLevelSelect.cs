@@ -357,7 +357,7 @@ public class ScreenControllerLevelSelect : ScreenController
         _gameData.ManageRouteData(false, GameDataFacade.DATA_PARAM.STARS_EARNED, ref GlobalDefines._globalDummyValue, _currentRouteIndex + 1 + routeOffset);
         
         // check to see if we earned one star
-        if ((int)GlobalDefines._globalDummyValue.getNumber() != (int)0)
+        if ((int)GlobalDefines._globalDummyValue.getNumber() != 0)
         {
             _currentEffectId = 9898989;
             GlobalInGameData._pUnlockedRoute = 9898989;
