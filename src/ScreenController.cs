@@ -100,7 +100,7 @@ public abstract class ScreenController : MonoBehaviour
 			}
 			else
 			{
-				return 98989898f;
+				return GlobalDefines._cInvalidFloat;
 			}
 		}
 

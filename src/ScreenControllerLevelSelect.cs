@@ -152,7 +152,7 @@ public class ScreenControllerLevelSelect : ScreenController
             SetGuiElements(true);
         }
 
-        if (_currentEffectId != 9898989)
+        if (_currentEffectId != GlobalDefines._cInvalidInt)
         {
             if (_effectTimer >= _effectDelay)
             {
@@ -190,7 +190,7 @@ public class ScreenControllerLevelSelect : ScreenController
     }
     protected override void OnRefreshInherited()
     {
-        _currentEffectId = 9898989;
+        _currentEffectId = GlobalDefines._cInvalidInt;
         ClearEffects();
         SetGuiElements(false);
     }
@@ -198,7 +198,7 @@ public class ScreenControllerLevelSelect : ScreenController
     #region Update Effects
     void UpdateEffects()
     {
-        if (_currentEffectId == 9898989)
+        if (_currentEffectId == GlobalDefines._cInvalidInt)
         {
             return;
         }
@@ -227,7 +227,7 @@ public class ScreenControllerLevelSelect : ScreenController
         else if (_routeUnlockFx[_currentEffectId]._dummyInt == 1 && _routeUnlockFx[_currentEffectId]._pPlaying == false)
         {
             ClearEffects();
-            _currentEffectId = 9898989;
+            _currentEffectId = GlobalDefines._cInvalidInt;
         }
     }
     #endregion
@@ -359,8 +359,8 @@ public class ScreenControllerLevelSelect : ScreenController
         // check to see if we earned one star
         if ((int)GlobalDefines._globalDummyValue.getNumber() != 0)
         {
-            _currentEffectId = 9898989;
-            GlobalInGameData._pUnlockedRoute = 9898989;
+            _currentEffectId = GlobalDefines._cInvalidInt;
+            GlobalInGameData._pUnlockedRoute = GlobalDefines._cInvalidInt;
         }
         else
         {
