@@ -22,8 +22,8 @@ public class ScreenControllerLevelSelect : ScreenController
 		public GUIEd_Object _charName_Ed_T1;
 		public GUIEd_Object _charName_Ed_T2;	
 		
-        public GUIEd_Object[] _starsOn_Ed = new GUIEd_Object[3];
-        public GUIEd_Object[] _starsOff_Ed = new GUIEd_Object[3];
+        public GUIEd_Object[] _starsOn_Ed = new GUIEd_Object[_cNumStars];
+        public GUIEd_Object[] _starsOff_Ed = new GUIEd_Object[_cNumStars];
         public GUIEd_Object _lockIcon_Ed;
         public GUIEd_Object _highlight_Ed;
 
@@ -41,8 +41,8 @@ public class ScreenControllerLevelSelect : ScreenController
 		internal GUIObject _charName_T2;
         internal GUIObject _lockIcon;
         internal GUIObject _highlight;
-        internal GUIObject[] _starsOn = new GUIObject[3];
-        internal GUIObject[] _starsOff = new GUIObject[3];
+        internal GUIObject[] _starsOn = new GUIObject[_cNumStars];
+        internal GUIObject[] _starsOff = new GUIObject[_cNumStars];
     }
 	
     [System.Serializable]
@@ -60,7 +60,7 @@ public class ScreenControllerLevelSelect : ScreenController
     public class RouteMapElementList
     {
         public GUIEd_Object tournamentTitle;
-        public RouteMapElements[] _maps = new RouteMapElements[6];
+        public RouteMapElements[] _maps = new RouteMapElements[GlobalDefines._cNumberOfRoutes];
     }
     // constant variables
     private const float _cScrollSpeed = 0.25f;
@@ -69,11 +69,11 @@ public class ScreenControllerLevelSelect : ScreenController
     //
     public GUIEd_Object[] _map_Ed;
     // elements
-    public GUIEd_Object[] TournamentNames = new GUIEd_Object[3];
-    public RouteGuiElements[] _routeElements = new RouteGuiElements[6];
-    public ScreenController.ElementFxData[] _routeUnlockFx = new ScreenController.ElementFxData[6];
-    public ScreenController.ElementFxData[] _routeGoldChiFx = new ScreenController.ElementFxData[6];
-    public RouteMapElementList[] _mapElements = new RouteMapElementList[3]; //: there is a bunch of path images contain inside the map
+    public GUIEd_Object[] TournamentNames = new GUIEd_Object[GlobalDefines._cNumberOfTournaments];
+    public RouteGuiElements[] _routeElements = new RouteGuiElements[GlobalDefines._cNumberOfRoutes];
+    public ScreenController.ElementFxData[] _routeUnlockFx = new ScreenController.ElementFxData[GlobalDefines._cNumberOfRoutes];
+    public ScreenController.ElementFxData[] _routeGoldChiFx = new ScreenController.ElementFxData[GlobalDefines._cNumberOfRoutes];
+    public RouteMapElementList[] _mapElements = new RouteMapElementList[GlobalDefines._cNumberOfTournaments]; //: there is a bunch of path images contain inside the map
     // Internal route variable
     private int _currentRouteIndex = 0;
     private int _currentEffectId = 0;
@@ -242,7 +242,7 @@ public class ScreenControllerLevelSelect : ScreenController
 		SoundManager.Instance.PlayOneShot3DSound("Menu_Select_02", Vector3.zero);
         SaveLevelData();
 
-		int routeOffset = ( GlobalInGameData._pTournamentNum * 6 );
+		int routeOffset = ( GlobalInGameData._pTournamentNum * GlobalDefines._cNumberOfRoutes );
 		
 		GlobalDefines._globalDummyValue.setNumber( ( _currentRouteIndex+1 ) + routeOffset );
 		_gameData.ManageGameData( true, GameDataFacade.DATA_PARAM.GENERAL_DATA_FIRST, ref GlobalDefines._globalDummyValue );
@@ -296,7 +296,7 @@ public class ScreenControllerLevelSelect : ScreenController
         }
         
         // Save the selected route
-        GlobalDefines._globalDummyValue.setNumber((_currentRouteIndex + 1) + (GlobalInGameData._pTournamentNum * 6));
+        GlobalDefines._globalDummyValue.setNumber((_currentRouteIndex + 1) + (GlobalInGameData._pTournamentNum * GlobalDefines._cNumberOfRoutes));
         _gameData.ManageGameData(true, GameDataFacade.DATA_PARAM.LASTROUTE, ref GlobalDefines._globalDummyValue);
     }
     private void SetMapOffset(float offset)
@@ -322,7 +322,7 @@ public class ScreenControllerLevelSelect : ScreenController
 		
         int tournamentIndex = GlobalInGameData._pTournamentNum;
         int mapElementMax = _mapElements[tournamentIndex]._maps.Length;
-		int routeOffset = ( GlobalInGameData._pTournamentNum * 6 );
+		int routeOffset = ( GlobalInGameData._pTournamentNum * GlobalDefines._cNumberOfRoutes );
 
         // determine lock state
         for (int i = 0; i < mapElementMax; ++i)
@@ -391,7 +391,7 @@ public class ScreenControllerLevelSelect : ScreenController
         }
 		
 		
-		for(int i = 0; i < 3; ++i)
+		for(int i = 0; i < GlobalDefines._cNumberOfTournaments; ++i)
 		{
 		    if(tournamentIndex == i)
 	        {
@@ -500,7 +500,7 @@ public class ScreenControllerLevelSelect : ScreenController
             if(mapEd != null)
             {
                 mapEd.isActive = false;
-				for(int i = 0; i < 6; ++i)
+				for(int i = 0; i < GlobalDefines._cNumberOfRoutes; ++i)
 				{
                 	_mapElements[index]._maps[i]._path_Ed.isActive = false;
 				}
@@ -632,7 +632,7 @@ public class ScreenControllerLevelSelect : ScreenController
     {
 		// number of effect play elements depend on how many routes there are
 		
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < GlobalDefines._cNumberOfRoutes; ++i)
         {
             if (_routeGoldChiFx[i] == null)
             {
@@ -693,7 +693,7 @@ public class ScreenControllerLevelSelect : ScreenController
     }
     private void ClearEffects()
     {
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < GlobalDefines._cNumberOfRoutes; ++i)
         {
             if (_routeGoldChiFx[i] == null)
             {
