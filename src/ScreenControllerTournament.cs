@@ -21,14 +21,14 @@ public class ScreenControllerTournament : ScreenController
 		public GUIEd_Object _characters_Ed;
 		public GUIEd_Object _raceButton_Ed;
 
-		public GUIEd_Object[] _raceUnlockBlocks_Ed = new GUIEd_Object[6];
+		public GUIEd_Object[] _raceUnlockBlocks_Ed = new GUIEd_Object[GlobalDefines._cNumberOfRoutes];
 
 		internal GUIObject _lockIcon;
 		internal GUIObject _characters;
 		internal GUIObject _raceButton;
 
-		internal bool[] _raceUnlocked = new bool[6];
-		internal GUIObject[] _raceUnlockBlocks = new GUIObject[6];
+		internal bool[] _raceUnlocked = new bool[GlobalDefines._cNumberOfRoutes];
+		internal GUIObject[] _raceUnlockBlocks = new GUIObject[GlobalDefines._cNumberOfRoutes];
 	};
 
 	//--------------
@@ -132,47 +132,47 @@ public class ScreenControllerTournament : ScreenController
 
 		// NOTE: assumes _tournamentElements reflect routes correctly from 0 (tutorial is ignored)
 		
-		int i = 0;
-		foreach (TournamentElements j in _tournamentElements)
+		int routeOffset = 0;
+		foreach (TournamentElements tournament in _tournamentElements)
 		{
-			for (int k = 0; k < 6; ++k)
+			for (int k = 0; k < GlobalDefines._cNumberOfRoutes; ++k)
 			{
-				_gameData.ManageSavedRouteData(false, GameDataFacade.DATA_PARAM.SAVED_ROUTE_DATA_FIRST, ref GlobalDefines._globalDummyValue, k+1+i);
+				_gameData.ManageSavedRouteData(false, GameDataFacade.DATA_PARAM.SAVED_ROUTE_DATA_FIRST, ref GlobalDefines._globalDummyValue, k+1+routeOffset);
 
 				// Is unlocked?
-				j._raceUnlocked[k] = (((int)GlobalDefines._globalDummyValue.getNumber()) == 1);
+				tournament._raceUnlocked[k] = (((int)GlobalDefines._globalDummyValue.getNumber()) == 1);
 			}
 	
 			// Set main unlock state to the first route's unlock state
-			j._unlocked = j._raceUnlocked[0];
+			tournament._unlocked = tournament._raceUnlocked[0];
 
-			i += 6;
+			routeOffset += GlobalDefines._cNumberOfRoutes;
 		}
 	}
 	private void SetGuiElements()
 	{
 		int stage = 0;
-		foreach (TournamentElements i in _tournamentElements)
+		foreach (TournamentElements tournament in _tournamentElements)
 		{
-			if(i._lockIcon != null){
-				i._lockIcon.active = ! i._unlocked;
+			if(tournament._lockIcon != null){
+				tournament._lockIcon.active = ! tournament._unlocked;
 			}
-			if (!i._unlocked)
+			if (!tournament._unlocked)
 			{
-				if(i._characters!= null){
+				if(tournament._characters!= null){
 					Color 	_UnavailableTournamentCol = new Color(0.1f , 0.1f , 0.1f , 1.0f);
-					i._characters.uniformColor = _UnavailableTournamentCol;
+					tournament._characters.uniformColor = _UnavailableTournamentCol;
 				}
-				if(i._raceButton!= null ){
-					i._raceButton.active = false;
+				if(tournament._raceButton!= null ){
+					tournament._raceButton.active = false;
 				}
 			}
 			else
 			{
-				if(stage >0 && i._characters != null){
+				if(stage >0 && tournament._characters != null){
 					if(GlobalInGameData._pCompletedStage == stage)
 					{
-						_TournamentRef = i;
+						_TournamentRef = tournament;
 						
 						_unLockedTournamentCol.r = 0.1f;
 						_unLockedTournamentCol.g = 0.1f;
@@ -180,25 +180,25 @@ public class ScreenControllerTournament : ScreenController
 						_unLockedTournamentCol.a= 1.0f;
 						
 
-						i._raceButton.active = false;
+						tournament._raceButton.active = false;
 					}
 					else
 					{
-						i._characters.uniformColor = Color.white;						
+						tournament._characters.uniformColor = Color.white;						
 					}
 				}
-				if(i._raceButton != null && !(stage > 0 && GlobalInGameData._pCompletedStage == stage))
+				if(tournament._raceButton != null && !(stage > 0 && GlobalInGameData._pCompletedStage == stage))
 				{
-					i._raceButton.active = true;
+					tournament._raceButton.active = true;
 				}
 			}
 
-			for (int j = 0; j < 6; ++j)
+			for (int j = 0; j < GlobalDefines._cNumberOfRoutes; ++j)
 			{
 				// If is unlocked, change GUI
-				if (i._raceUnlockBlocks[j] != null)
+				if (tournament._raceUnlockBlocks[j] != null)
 				{					
-					i._raceUnlockBlocks[j].active = (i._unlocked && i._raceUnlocked[j]);
+					tournament._raceUnlockBlocks[j].active = (tournament._unlocked && tournament._raceUnlocked[j]);
 				}
 			}
 			++stage;
@@ -208,26 +208,26 @@ public class ScreenControllerTournament : ScreenController
 	{
         // Tournament icons
 		{
-			foreach (TournamentElements i in _tournamentElements)
+			foreach (TournamentElements tournament in _tournamentElements)
 			{
-				if (i == null)
+				if (tournament == null)
 				{
 					continue;
 				}
 				
 				// Icon
-				FindSingleGuiObject(ref i._characters_Ed, ref i._characters);
+				FindSingleGuiObject(ref tournament._characters_Ed, ref tournament._characters);
 				
 				// Race Button
-				FindSingleGuiObject(ref i._raceButton_Ed, ref i._raceButton);
+				FindSingleGuiObject(ref tournament._raceButton_Ed, ref tournament._raceButton);
 				
 				// Lock Icons
-				FindSingleGuiObject(ref i._lockIcon_Ed, ref i._lockIcon);
+				FindSingleGuiObject(ref tournament._lockIcon_Ed, ref tournament._lockIcon);
 				
 				// Race unlock blocks
-				for (int j = 0; j < 6; ++j)
+				for (int j = 0; j < GlobalDefines._cNumberOfRoutes; ++j)
 				{
-					FindSingleGuiObject(ref i._raceUnlockBlocks_Ed[j], ref i._raceUnlockBlocks[j]);
+					FindSingleGuiObject(ref tournament._raceUnlockBlocks_Ed[j], ref tournament._raceUnlockBlocks[j]);
 				}
 			}
 		}
@@ -236,7 +236,7 @@ public class ScreenControllerTournament : ScreenController
 	private void FindUnlockedRoutes()
 	{
 		_unlockedTotal = 0;
-		for (int i = 0; i < 18; ++i)
+		for (int i = 0; i < GlobalDefines._cMaxNumberOfRoutes; ++i)
 		{
 			_gameData.ManageSavedRouteData(false, GameDataFacade.DATA_PARAM.SAVED_ROUTE_DATA_FIRST, ref GlobalDefines._globalDummyValue, i+1);
 			_unlockedTotal += (int)GlobalDefines._globalDummyValue.getNumber();
