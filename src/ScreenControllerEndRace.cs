@@ -56,7 +56,7 @@ public class ScreenControllerEndRace : ScreenController
     public GUIEd_Object _achisParent_Ed = null;
     GUIObject _achisParent = null;
     [SerializeField]
-    public ScreenController.AchievementBar[] _bars = new ScreenController.AchievementBar[3];
+    public ScreenController.AchievementBar[] _bars = new ScreenController.AchievementBar[_cNumBars];
     [SerializeField]
     public ScreenController.ElementFxData[] _rewardFx = new ScreenController.ElementFxData[3];
     [SerializeField]
@@ -349,7 +349,7 @@ public class ScreenControllerEndRace : ScreenController
             
         _numAchisToTake = (achievements == null) ? 0 : Mathf.Min(_cNumBars, achievements.Count);
 
-        for(int i = 0 ; i < 3 ; i++)
+        for(int i = 0 ; i < _cNumBars ; i++)
         {
             if((i < _numAchisToTake) && (_bars[i] != null) && (achievements[i] != null))
             {
@@ -393,48 +393,48 @@ public class ScreenControllerEndRace : ScreenController
     private void SetAchievementGuiElements()
     {
         bool showAchi = true;
-        foreach(AchievementBar i in _bars)
+        foreach(AchievementBar bar in _bars)
         {
-            if(i == null)
+            if(bar == null)
                 continue;
             
-            showAchi = !(i._imageType == IMAGE_TYPES.INVALID);
+            showAchi = !(bar._imageType == IMAGE_TYPES.INVALID);
             
-            if(i._descText != null)
+            if(bar._descText != null)
             {
-                i._descText.active = showAchi;
-                i._descText.guiText = i._descId;
+                bar._descText.active = showAchi;
+                bar._descText.guiText = bar._descId;
             }
 
-            if(i._nameText != null)
+            if(bar._nameText != null)
             {
-                i._nameText.active = showAchi;
-                i._nameText.guiText = i._nameId;
+                bar._nameText.active = showAchi;
+                bar._nameText.guiText = bar._nameId;
             }
             
-            if(i._lockedIcon != null)
-                i._lockedIcon.active = showAchi && !i._unlocked;
+            if(bar._lockedIcon != null)
+                bar._lockedIcon.active = showAchi && !bar._unlocked;
             
-            if(i._tickedIcon != null)
-                i._tickedIcon.active = showAchi && i._unlocked;
+            if(bar._tickedIcon != null)
+                bar._tickedIcon.active = showAchi && bar._unlocked;
 
-            if(i._chi != null)
-                i._chi.active = (showAchi && (i._imageType == IMAGE_TYPES.CHI));
+            if(bar._chi != null)
+                bar._chi.active = (showAchi && (bar._imageType == IMAGE_TYPES.CHI));
             
-            if(i._flag != null)
-                i._flag.active = (showAchi && (i._imageType == IMAGE_TYPES.FLAG));
+            if(bar._flag != null)
+                bar._flag.active = (showAchi && (bar._imageType == IMAGE_TYPES.FLAG));
             
-            if(i._head != null)
-                i._head.active = (showAchi && (i._imageType == IMAGE_TYPES.HEAD));
+            if(bar._head != null)
+                bar._head.active = (showAchi && (bar._imageType == IMAGE_TYPES.HEAD));
 
-            if(i._parts != null)
-                i._parts.active = (showAchi && (i._imageType == IMAGE_TYPES.PARTS));
+            if(bar._parts != null)
+                bar._parts.active = (showAchi && (bar._imageType == IMAGE_TYPES.PARTS));
             
-            if(i._stud != null)
-                i._stud.active = (showAchi && (i._imageType == IMAGE_TYPES.STUD));
+            if(bar._stud != null)
+                bar._stud.active = (showAchi && (bar._imageType == IMAGE_TYPES.STUD));
             
-            if(i._timer != null)
-                i._timer.active = (showAchi && (i._imageType == IMAGE_TYPES.TIMER));
+            if(bar._timer != null)
+                bar._timer.active = (showAchi && (bar._imageType == IMAGE_TYPES.TIMER));
         }
     }//end SetAchievementGuiElements();
 
@@ -513,46 +513,46 @@ public class ScreenControllerEndRace : ScreenController
         if (_achisParent == null)
             FindSingleGuiObject(ref _achisParent_Ed, ref _achisParent);
         
-        foreach(AchievementBar i in _bars)
+        foreach(AchievementBar bar in _bars)
         {
-            if(i == null)
+            if(bar == null)
                 continue;
 
-            if (i._nameText == null)
-                FindSingleGuiObject(ref i._nameText_Ed, ref i._nameText);
+            if (bar._nameText == null)
+                FindSingleGuiObject(ref bar._nameText_Ed, ref bar._nameText);
             
-            if (i._descText == null)
-                FindSingleGuiObject(ref i._descText_Ed, ref i._descText);
+            if (bar._descText == null)
+                FindSingleGuiObject(ref bar._descText_Ed, ref bar._descText);
             
-            if (i._lockedIcon == null)
-                FindSingleGuiObject(ref i._lockedIcon_Ed, ref i._lockedIcon);
+            if (bar._lockedIcon == null)
+                FindSingleGuiObject(ref bar._lockedIcon_Ed, ref bar._lockedIcon);
             
-            if (i._tickedIcon == null)
-                FindSingleGuiObject(ref i._tickedIcon_Ed, ref i._tickedIcon);
+            if (bar._tickedIcon == null)
+                FindSingleGuiObject(ref bar._tickedIcon_Ed, ref bar._tickedIcon);
         
-            if (i._chi == null)
-                FindSingleGuiObject(ref i._chi_Ed, ref i._chi);
+            if (bar._chi == null)
+                FindSingleGuiObject(ref bar._chi_Ed, ref bar._chi);
         
-            if (i._flag == null)
-                FindSingleGuiObject(ref i._flag_Ed, ref i._flag);
+            if (bar._flag == null)
+                FindSingleGuiObject(ref bar._flag_Ed, ref bar._flag);
             
-            if (i._head == null)
-                FindSingleGuiObject(ref i._head_Ed, ref i._head);
+            if (bar._head == null)
+                FindSingleGuiObject(ref bar._head_Ed, ref bar._head);
             
-            if (i._parts == null)
-                FindSingleGuiObject(ref i._parts_Ed, ref i._parts);
+            if (bar._parts == null)
+                FindSingleGuiObject(ref bar._parts_Ed, ref bar._parts);
         
-            if (i._stud == null)
-                FindSingleGuiObject(ref i._stud_Ed, ref i._stud);
+            if (bar._stud == null)
+                FindSingleGuiObject(ref bar._stud_Ed, ref bar._stud);
         
-            if (i._timer == null)
-                FindSingleGuiObject(ref i._timer_Ed, ref i._timer);
+            if (bar._timer == null)
+                FindSingleGuiObject(ref bar._timer_Ed, ref bar._timer);
         }
         
-        foreach(ElementFxData i in _rewardFx)
+        foreach(ElementFxData fx in _rewardFx)
         {
-            if((i != null) && (i._element == null))
-                FindSingleGuiObject(ref i._element_Ed, ref i._element);
+            if((fx != null) && (fx._element == null))
+                FindSingleGuiObject(ref fx._element_Ed, ref fx._element);
         }
 
         if(_vaultPanel == null)
