@@ -6,7 +6,7 @@ using DeepThought;
             
 public class ScreenControllerAchievements : ScreenController 
 {
-	public ScreenController.AchievementBar[] _bars = new AchievementBar[3];
+	public ScreenController.AchievementBar[] _bars = new AchievementBar[_cNumBars];
 	
 	private const int _cNumBars = 3;
 	private int  _currentIndex;

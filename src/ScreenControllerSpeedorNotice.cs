@@ -17,8 +17,8 @@ public class ScreenControllerSpeedorNotice : ScreenController
 	private int 				_speedorIndex			= 0;
 	
 	// Rainbow Speedor
-	public GUIEd_Object[]		_speedorImages_Ed		= new GUIEd_Object[23];
-	private GUIObject[]			_speedorImages			= new GUIObject[23];
+	public GUIEd_Object[]		_speedorImages_Ed		= new GUIEd_Object[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
+	private GUIObject[]			_speedorImages			= new GUIObject[(int)GlobalDefines.CHARACTERS.NUM_CHARACTERS];
 
 	//--------------
     // INITIALISATION

@@ -72,7 +72,7 @@ public class ScreenControllerTutorials : ScreenController
 	//--------------
 	
 	// User given tutorial data
-	public TutorialData[]                   _tutorialData = new TutorialData[11];
+	public TutorialData[]                   _tutorialData = new TutorialData[(int)GlobalDefines.TUTORIALS.NUM_TUTORIALS];
 	
 	// Values for updating each frame
 	private TutorialData                    _activeData;                                              // Actual active data
@@ -194,7 +194,7 @@ public class ScreenControllerTutorials : ScreenController
 		GlobalInGameData._pHelpOn = false;
 		
 		// All data as displayed
-		for (int i = 0; i < 11; ++i)
+		for (int i = 0; i < (int)GlobalDefines.TUTORIALS.NUM_TUTORIALS; ++i)
 		{
 			GlobalInGameData._tutorialsDisplayed[i] = true;
 		}
