@@ -265,35 +265,35 @@ public class ScreenControllerTutorials : ScreenController
 	private void SetGuiElements()
 	{
 		// Find correct number to activate		
-		foreach (TutorialData i in _tutorialData)
+		foreach (TutorialData tutorial in _tutorialData)
 		{
-			if (i == null)
+			if (tutorial == null)
 			{
 				continue;
 			}
 			
 			// Not the active flash?
-			if (i._type != _activeType)
+			if (tutorial._type != _activeType)
 			{
 				continue;
 			}
                 
             // Save active data
-			_activeData = i;
+			_activeData = tutorial;
 			
             // Reset flashes
-            i._currentFlash = 0;
+            tutorial._currentFlash = 0;
             
 			// Activate the current flash
-			i.ActivateCurrentFlash(true);
+			tutorial.ActivateCurrentFlash(true);
 			
 			// Time to wait before swapping the active flash
-			i._flashCountDown = i._flashRate;
+			tutorial._flashCountDown = tutorial._flashRate;
           
 			// Change text
 			if (_titleText != null)
 			{
-				_titleText.guiText = i._titleTextId;
+				_titleText.guiText = tutorial._titleTextId;
 			}
 			
 			// Turn countdown off till needed
@@ -320,53 +320,53 @@ public class ScreenControllerTutorials : ScreenController
 		}
 		
 		// Tutorials
-		foreach (TutorialData i in _tutorialData)
+		foreach (TutorialData tutorial in _tutorialData)
 		{
 			// Ignore if not given data
-			if (i == null)
+			if (tutorial == null)
 			{
 				continue;
 			}
 			
 			// Flashes
-			i._numFlashes = i._flashObject_Ed.Length;
-			if (i._numFlashes == 0)
+			tutorial._numFlashes = tutorial._flashObject_Ed.Length;
+			if (tutorial._numFlashes == 0)
 			{
 				continue;
 			}
 			
 			// Find the gui object's associate with each flash
-			i._flashObject = new GUIObject[i._numFlashes];
-			for (int j = 0; j < i._numFlashes; ++j)
+			tutorial._flashObject = new GUIObject[tutorial._numFlashes];
+			for (int j = 0; j < tutorial._numFlashes; ++j)
 			{
-				FindSingleGuiObject(ref i._flashObject_Ed[j], ref i._flashObject[j]);
+				FindSingleGuiObject(ref tutorial._flashObject_Ed[j], ref tutorial._flashObject[j]);
 				
-				if (i._flashObject[j] != null)
+				if (tutorial._flashObject[j] != null)
 				{
 					// Make the flash visible but switched off
-					i._flashObject[j].visible = true;
+					tutorial._flashObject[j].visible = true;
 					
 					// Flashes have to be visible so that there children can be visible
 					// so we need to jump through hoops to get the toggling flashing bits off and on
 					List<DeepThought.Neuron> childList = new List<DeepThought.Neuron>();
-					i._flashObject[j].getChildren(childList);
+					tutorial._flashObject[j].getChildren(childList);
 					
 					GUIObject child = null;
-					foreach (DeepThought.Neuron k in childList)
+					foreach (DeepThought.Neuron node in childList)
 					{
-						if (k.getType() != "uiobj")
+						if (node.getType() != "uiobj")
 						{
 							// Ignore touch feeback elements
 							continue;
 						}
 						
 						// Get child and make visible
-						child = i._flashObject[j].tryGetChild(k.getName()) as GUIObject;
+						child = tutorial._flashObject[j].tryGetChild(node.getName()) as GUIObject;
 						child.visible = true;
 					}
 					
 					// Turn off active
-					i._flashObject[j].active = false;
+					tutorial._flashObject[j].active = false;
 				}
 			}
 		}
