@@ -124,13 +124,13 @@ public class ScreenControllerSplash : ScreenController
                             
                             _alpha = (_screens[_currentScreen]._reverseAlpha) ? 1.0f - _alpha : _alpha;
                             
-                            foreach (GUIObject i in _screens[_currentScreen]._objects)
+                            foreach (GUIObject guiObject in _screens[_currentScreen]._objects)
                             {
-                                if (i != null)
+                                if (guiObject != null)
                                 {
-                                    if (i.alphaInShader != _alpha)
+                                    if (guiObject.alphaInShader != _alpha)
                                     {
-                                        i.alphaInShader = _alpha;
+                                        guiObject.alphaInShader = _alpha;
                                     }
                                 }
                             }
@@ -169,13 +169,13 @@ public class ScreenControllerSplash : ScreenController
                             
                             _alpha = (_screens[_currentScreen]._reverseAlpha) ? 1.0f - _alpha : _alpha;
 
-                                foreach (GUIObject i in _screens[_currentScreen]._objects)
+                                foreach (GUIObject guiObject in _screens[_currentScreen]._objects)
                                 {
-                                    if (i != null)
+                                    if (guiObject != null)
                                     {
-                                        if (i.alphaInShader != _alpha)
+                                        if (guiObject.alphaInShader != _alpha)
                                         {
-                                            i.alphaInShader = _alpha;
+                                            guiObject.alphaInShader = _alpha;
                                         }
                                     }
                                 }
@@ -231,38 +231,38 @@ public class ScreenControllerSplash : ScreenController
         
         if(_notSupportedMessage != null)
         {
-            foreach (GUIObject i in _notSupportedMessage._objects)
+            foreach (GUIObject guiObject in _notSupportedMessage._objects)
             {
-                if (i != null)
+                if (guiObject != null)
                 {
                     if(!_allowAccessToGame)
                     {
-                        i.alphaInShader = _notSupportedMessage._reverseAlpha ? 0.0f : 1.0f;
+                        guiObject.alphaInShader = _notSupportedMessage._reverseAlpha ? 0.0f : 1.0f;
                     }
                     else
                     {
-                        i.alphaInShader = _notSupportedMessage._reverseAlpha ? 1.0f : 0.0f;
-                        i.active = false;
+                        guiObject.alphaInShader = _notSupportedMessage._reverseAlpha ? 1.0f : 0.0f;
+                        guiObject.active = false;
                     }
                     
                 }
             }
         }
-		foreach (SplashElements j in _screens)
+		foreach (SplashElements screen in _screens)
 		{
-			if (j != null)
+			if (screen != null)
 			{
-				foreach (GUIObject i in j._objects)
+				foreach (GUIObject guiObject in screen._objects)
 				{
-					if (i != null)
+					if (guiObject != null)
 					{
 						if (zeroAlpha && _allowAccessToGame)	// First screen to be active is all on otherwise all off
 						{
-							i.alphaInShader = j._reverseAlpha ? 0.0f : 1.0f;
+							guiObject.alphaInShader = screen._reverseAlpha ? 0.0f : 1.0f;
 						}
 						else
 						{
-							i.alphaInShader = j._reverseAlpha ? 1.0f : 0.0f;
+							guiObject.alphaInShader = screen._reverseAlpha ? 1.0f : 0.0f;
 						}
 					}
 				}
@@ -315,36 +315,36 @@ public class ScreenControllerSplash : ScreenController
 		}        
        
 		// Find each screen groups gui objects
-		foreach (SplashElements i in _screens)
+		foreach (SplashElements screen in _screens)
 		{
-			if (i == null)
+			if (screen == null)
 			{
 				continue;
 			}
 			
 			// Empty?
-			if (i._objects_Ed == null)
+			if (screen._objects_Ed == null)
 			{
-				i._objects = new GUIObject[0];
+				screen._objects = new GUIObject[0];
 				continue;
 			}
 
-			if (i._objects_Ed.Length == 0)
+			if (screen._objects_Ed.Length == 0)
 			{
-				i._objects = new GUIObject[0];
+				screen._objects = new GUIObject[0];
 				continue;
 			}
 
 			// Find the screen's gui object
-			if (i._objects == null)
+			if (screen._objects == null)
 			{
-				i._objects = new GUIObject[i._objects_Ed.Length];
+				screen._objects = new GUIObject[screen._objects_Ed.Length];
 			}
-			for (int j = 0; j < i._objects_Ed.Length; ++j)
+			for (int j = 0; j < screen._objects_Ed.Length; ++j)
 			{
-				if (i._objects[j] == null)
+				if (screen._objects[j] == null)
 				{
-					FindSingleGuiObject(ref i._objects_Ed[j], ref i._objects[j]);
+					FindSingleGuiObject(ref screen._objects_Ed[j], ref screen._objects[j]);
 				}
 			}
 		}
