@@ -242,24 +242,24 @@ public class ScreenControllerShopCharacter : ScreenController {
     #region LocalLogic
 
     private void OnScreenLeave() {
-        bool tmp = false;
+        bool characterChanged = false;
 
         if (_headLocked[_pHeadCentreIndex]) {
             _pHeadCentreIndex = GetListIndexOfCharacterId(_charInitialHead, PART.HEAD);
         }
-        tmp = (_charInitialHead != GetCharacterIdOfListIndex(_pHeadCentreIndex, PART.HEAD));
+        characterChanged = (_charInitialHead != GetCharacterIdOfListIndex(_pHeadCentreIndex, PART.HEAD));
 
         if (_torsoLocked[_pTorsoCentreIndex]) {
             _pTorsoCentreIndex = GetListIndexOfCharacterId(_charInitialTorso, PART.TORSO);
         }
-        tmp |= (_charInitialTorso != GetCharacterIdOfListIndex(_pTorsoCentreIndex, PART.TORSO));
+        characterChanged |= (_charInitialTorso != GetCharacterIdOfListIndex(_pTorsoCentreIndex, PART.TORSO));
 
         if (_legsLocked[_pLegsCentreIndex]) {
             _pLegsCentreIndex = GetListIndexOfCharacterId(_charInitialLegs, PART.LEGS);
         }
-        tmp |= (_charInitialLegs != GetCharacterIdOfListIndex(_pLegsCentreIndex, PART.LEGS));
+        characterChanged |= (_charInitialLegs != GetCharacterIdOfListIndex(_pLegsCentreIndex, PART.LEGS));
 
-        if (tmp && Facades<StatisticsFacade>.Instance != null) {
+        if (characterChanged && Facades<StatisticsFacade>.Instance != null) {
             Facades<StatisticsFacade>.Instance.modifyStat("game", "characterChanged", 1f);
             Facades<TrackingFacade>.Instance.LogCustomMetric("head");
             Facades<TrackingFacade>.Instance.LogCustomMetric("torso");
