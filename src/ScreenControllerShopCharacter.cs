@@ -38,32 +38,32 @@ public class ScreenControllerShopCharacter : ScreenController {
     private GUIObject _lockedIconLegsLeft;
     private GUIObject _lockedIconLegsRight;
     private GUIObject _studsLabel;
-    private System.Collections.Generic.List<bool> _headLocked = new System.Collections.Generic.List<bool>(23);
-    private System.Collections.Generic.List<bool> _torsoLocked = new System.Collections.Generic.List<bool>(23);
-    private System.Collections.Generic.List<bool> _legsLocked = new System.Collections.Generic.List<bool>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesHead_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesHeadLeft_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesHeadRight_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
+    private System.Collections.Generic.List<bool> _headLocked = new System.Collections.Generic.List<bool>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<bool> _torsoLocked = new System.Collections.Generic.List<bool>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<bool> _legsLocked = new System.Collections.Generic.List<bool>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesHead_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesHeadLeft_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesHeadRight_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
 
-    public System.Collections.Generic.List<GUIEd_Object> _imagesTorso_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesTorsoLeft_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesTorsoRight_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesTorso_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesTorsoLeft_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesTorsoRight_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
 
-    public System.Collections.Generic.List<GUIEd_Object> _imagesLegs_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesLegsLeft_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    public System.Collections.Generic.List<GUIEd_Object> _imagesLegsRight_Ed = new System.Collections.Generic.List<GUIEd_Object>(23);
-    private System.Collections.Generic.List<ImageData> _imagesHead = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _imagesHeadLeft = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _imagesHeadRight = new System.Collections.Generic.List<ImageData>(23);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesLegs_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesLegsLeft_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    public System.Collections.Generic.List<GUIEd_Object> _imagesLegsRight_Ed = new System.Collections.Generic.List<GUIEd_Object>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesHead = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesHeadLeft = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesHeadRight = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
 
-    private System.Collections.Generic.List<ImageData> _imagesTorso = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _imagesTorsoLeft = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _imagesTorsoRight = new System.Collections.Generic.List<ImageData>(23);
+    private System.Collections.Generic.List<ImageData> _imagesTorso = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesTorsoLeft = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesTorsoRight = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
 
-    private System.Collections.Generic.List<ImageData> _imagesLegs = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _imagesLegsLeft = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _imagesLegsRight = new System.Collections.Generic.List<ImageData>(23);
-    private System.Collections.Generic.List<ImageData> _tempHolderList = new System.Collections.Generic.List<ImageData>(23);
+    private System.Collections.Generic.List<ImageData> _imagesLegs = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesLegsLeft = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _imagesLegsRight = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
+    private System.Collections.Generic.List<ImageData> _tempHolderList = new System.Collections.Generic.List<ImageData>((int)GlobalDefines.CHARACTERS.NUM_CHARACTERS);
     private GUIObject _dummyPasser;
     private GUIEd_Object _dummyPasser_Ed;
 
@@ -323,7 +323,7 @@ public class ScreenControllerShopCharacter : ScreenController {
         int tmpOldVal = _pHeadCentreIndex;
         _pHeadCentreIndex = UnityEngine.Random.Range(0, _charIdMax + 1); // semi-random initial value
         int cycle = 1;
-        while (_headLocked[_pHeadCentreIndex] && cycle <= 23) { // cycle through until unlocked is found OR exhaust all possibilities
+        while (_headLocked[_pHeadCentreIndex] && cycle <= (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS) { // cycle through until unlocked is found OR exhaust all possibilities
             ++cycle;
             ++_pHeadCentreIndex;
         }
@@ -332,7 +332,7 @@ public class ScreenControllerShopCharacter : ScreenController {
         tmpOldVal = _pTorsoCentreIndex;
         _pTorsoCentreIndex = UnityEngine.Random.Range(0, _charIdMax + 1); // semi-random initial value
         cycle = 1;
-        while (_torsoLocked[_pTorsoCentreIndex] && cycle <= 23) { // cycle through until unlocked is found OR exhaust all possibilities
+        while (_torsoLocked[_pTorsoCentreIndex] && cycle <= (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS) { // cycle through until unlocked is found OR exhaust all possibilities
             ++cycle;
             ++_pTorsoCentreIndex;
         }
@@ -341,7 +341,7 @@ public class ScreenControllerShopCharacter : ScreenController {
         tmpOldVal = _pLegsCentreIndex;
         _pLegsCentreIndex = UnityEngine.Random.Range(0, _charIdMax + 1); // semi-random initial value
         cycle = 1;
-        while (_legsLocked[_pLegsCentreIndex] && cycle <= 23) { // cycle through until unlocked is found OR exhaust all possibilities
+        while (_legsLocked[_pLegsCentreIndex] && cycle <= (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS) { // cycle through until unlocked is found OR exhaust all possibilities
             ++cycle;
             ++_pLegsCentreIndex;
         }
@@ -442,7 +442,7 @@ public class ScreenControllerShopCharacter : ScreenController {
     private void WeedOutUnusedPlayerCharacters() {
         Debug.Log("ScreenControllerShopCharacter::WeedOutUnusedPlayerCharacters()");
         // the characters are tagged as indepent, and player start charatcers - check theses tags to find the player starters
-        for (int i = 23; i >= 0; --i) {
+        for (int i = (int)GlobalDefines.CHARACTERS.NUM_CHARACTERS; i >= 0; --i) {
             if(!GlobalDefines.IsPlayerStartCharacter(i)) {
                 continue; // this is unused now but perhaps will be in the future if we get 2-3 playable characters
             }
