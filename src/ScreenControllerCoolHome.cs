@@ -93,20 +93,20 @@ public class ScreenControllerCoolHome : ScreenController
 		Debug.Log("ScreenControllerCoolHome::OnButtonPressed()");
 		
 		//buttons start at 1 not 0 so fix this now)
-		int _buttonId = buttonId-1;
+		int buttonIndex = buttonId-1;
 		
-		if(_buttonId>=_incentives.Length)
+		if(buttonIndex>=_incentives.Length)
 		{
 			Debug.LogError("ScreenControllerCoolHome::OnButtonPressed - the button ID passes in is not valid: " + buttonId);
 			return;
 		}
 		
-		if(_incentives[_buttonId]._incentiveActive == true)
+		if(_incentives[buttonIndex]._incentiveActive == true)
 		{
-			if(_incentives[_buttonId]._incentiveGathered == false)
+			if(_incentives[buttonIndex]._incentiveGathered == false)
 			{
-				_incentives[_buttonId]._incentiveGathered = true;
-				UpdateStudValue(_incentives[_buttonId]._incentiveValue * 1000);
+				_incentives[buttonIndex]._incentiveGathered = true;
+				UpdateStudValue(_incentives[buttonIndex]._incentiveValue * 1000);
 			}
 		}
 		
@@ -116,9 +116,9 @@ public class ScreenControllerCoolHome : ScreenController
 		
 		openMyUrl(buttonId);
 
-		if(_incentives[_buttonId]._linkOnPress != GlobalDefines._cEmptyString && Facades<FlowFacade>.Instance != null)
+		if(_incentives[buttonIndex]._linkOnPress != GlobalDefines._cEmptyString && Facades<FlowFacade>.Instance != null)
 		{
-			Facades<FlowFacade>.Instance.FollowLink(_incentives[_buttonId]._linkOnPress);
+			Facades<FlowFacade>.Instance.FollowLink(_incentives[buttonIndex]._linkOnPress);
 		}
 		Debug.Log("ScreenControllerCoolHome::~OnButtonPressed()");
 	}
