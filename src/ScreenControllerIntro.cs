@@ -88,9 +88,7 @@ public class ScreenControllerIntro : ScreenController
 
 		FindGuiObjects();
 
-		string firstInfo = info[0];
-
-		if(firstInfo == "copyrightInfo")
+		if(info[0] == "copyrightInfo")
 		{
 			Facades<SaveDataFacade>.Instance.LoadAll();
 		}

@@ -98,9 +98,7 @@ public class ScreenControllerSpeedorNotice : ScreenController
 	private void LookUpInitialSpeedor()
 	{		
 		// Lookup speedor type from data
-		GlobalDefines.CHARACTERS data = GlobalInGameData._pUnlockedSpeedor;
-		
-		string name = GlobalDefines.NameString(data);
+		string name = GlobalDefines.NameString(GlobalInGameData._pUnlockedSpeedor);
 		_speedorIndex = GlobalDefines.NameId(name);
 	}
 	
