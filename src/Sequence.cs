@@ -28,11 +28,11 @@ public class Sequence : Synapse
         _synapses = new List<Neuron>();
         // Each child that has children contributes its first child of type synapse; children
         // without one add nothing.
-        foreach (Neuron root in this)
+        foreach (Neuron sequenceNode in this)
         {
-            if (root.numChildren > 0)
+            if (sequenceNode.numChildren > 0)
             {
-                foreach (Neuron child in root)
+                foreach (Neuron child in sequenceNode)
                 {
                     if (child.getType() == "synapse")
                     {
@@ -57,7 +57,7 @@ public class Sequence : Synapse
         if (_active)
         {
             Neuron tickList = Facades<DeepThoughtRoot>.Instance.GetTickRelayList();
-            _relay = string.Format("{0}_relay", getName()).CreateNode("relay", tickList, string.Empty) as Relay;
+            _relay = string.Format("{0}_relay", getName()).CreateNode(Relay.RELAY_STRING, tickList, string.Empty) as Relay;
             _relay.SetTarget(this);
         }
     }
