@@ -173,11 +173,10 @@ public class XMLLoader : Neuron {
 
 	private string Preprocess(string xml) {
 		if (NodesAsNames) {
-			var p = new Mono.Xml.SecurityParser();
-			p.LoadXml(xml, false);
+			var parser = new Mono.Xml.SecurityParser();
+			parser.LoadXml(xml, false);
 			
-			var x = PreprocessElement(p.ToXml());
-			return x.ToString();
+			return PreprocessElement(parser.ToXml()).ToString();
 		}
 		return xml;
 	}
