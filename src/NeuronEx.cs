@@ -209,10 +209,10 @@ public class NeuronEx : Neuron
                 }
                 break;
             case "setNumber":
-                float v;
+                float value;
                 // Reads a float from the message's reference value into Number.
-                messageItem.GetRefValue(out v);
-                Number = v;
+                messageItem.GetRefValue(out value);
+                Number = value;
 			break;
             
             /// Is a neuron subscribed to broadcasts?
