@@ -140,11 +140,11 @@ public class LEGOIDFacade : Neuron
 		}
 		
 		
-        foreach (Neuron fXml in configs)
+        foreach (Neuron configNode in configs)
         {
             // Dictionary.Add throws on a repeated key, so every config node must have a distinct
             // name.
-            LUFConfigs.Add(fXml.getName(), fXml as LUFConfig);
+            LUFConfigs.Add(configNode.getName(), configNode as LUFConfig);
         }
 
         //Setup default configuration
